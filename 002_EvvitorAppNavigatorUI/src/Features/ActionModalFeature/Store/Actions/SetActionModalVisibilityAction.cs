@@ -1,0 +1,3 @@
+namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Store.Actions;
+
+public record SetActionModalVisibilityAction(bool IsVisible);

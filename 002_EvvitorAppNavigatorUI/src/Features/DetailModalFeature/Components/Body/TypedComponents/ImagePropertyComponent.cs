@@ -1,0 +1,41 @@
+using Fluxor;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.Localization;
+using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
+using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models.Data;
+using Evvitor.App.Navigator.UI.Logging;
+using Evvitor.App.Navigator.UI.Resources;
+using Evvitor.App.Navigator.UI.Services;
+using Evvitor.App.Navigator.UI.Shared.Ui.TemporaryIcons;
+using Evvitor.App.Navigator.UI.Utils;
+
+namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Components.Body.TypedComponents;
+
+[Authorize]
+public partial class ImagePropertyComponent
+{
+	[Parameter, EditorRequired]
+	public ImageUrlProvider DataProvider { get; init; } = default!;
+
+	[Parameter, EditorRequired]
+	public DetailModalFilterArgs SelectedFilters { get; init; } = default!;
+
+	[Parameter, EditorRequired]
+	public IDetailUiInformation UiDisplay { get; init; } = default!;
+
+	[Inject]
+	private IDateService DateService { get; set; } = default!;
+
+	[Inject]
+	private INavigationService NavigationService { get; set; } = default!;
+
+	[Inject]
+	private IStringLocalizer<SharedResources> Localizer { get; set; } = default!;
+
+	[Inject]
+	private IDispatcher Dispatcher { get; set; } = default!;
+
+	private string? ImageUrl => DataProvider?.GetValue(null);
+}

@@ -1,0 +1,7 @@
+namespace Evvitor.App.Navigator.UI.Features.SearchResultFeature.Models;
+
+public enum View
+{
+    List,
+    Grid
+}

@@ -1,0 +1,7 @@
+namespace Evvitor.App.Navigator.UI.Services;
+
+public interface IJSService
+{
+    Task<string> GetBrowserLanguage();
+    Task ScrollIntoView(string elementId);
+}

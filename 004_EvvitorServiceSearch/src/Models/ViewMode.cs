@@ -1,0 +1,11 @@
+namespace Evvitor.Service.Search.Models;
+
+/// <summary>
+/// Numeric values are explicit, so the numbers stay fixed if members are reordered.
+/// </summary>
+public enum ViewMode
+{
+    Viewer = 0,
+    Editor = 1,
+    Any = 2,
+}

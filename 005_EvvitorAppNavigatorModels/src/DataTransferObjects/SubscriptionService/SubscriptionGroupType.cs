@@ -1,0 +1,13 @@
+namespace Evvitor.App.Navigator.Models.DataTransferObjects.SubscriptionService;
+
+/// <summary>
+/// Specifies the types of SubscriptionGroups.
+/// </summary>
+public enum SubscriptionGroupType
+{
+    /// <summary>
+    /// Default is zero, so groups without a type are treated as Default.
+    /// </summary>
+    Default = 0,
+    Dynamic = 1,
+}

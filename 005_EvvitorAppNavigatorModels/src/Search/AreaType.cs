@@ -1,0 +1,10 @@
+namespace Evvitor.App.Navigator.Models.Search;
+
+public enum AreaType
+{
+    /// <summary>
+    /// Values are implicit, so Area is zero and the default.
+    /// </summary>
+    Area,
+    Facet
+}

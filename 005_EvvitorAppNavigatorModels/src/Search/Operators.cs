@@ -1,0 +1,21 @@
+namespace Evvitor.App.Navigator.Models.Search;
+
+public enum ComparisonOperator
+{
+    /// <summary>
+    /// No explicit values, so reordering changes the numbers behind each member.
+    /// </summary>
+    Eq,
+    Ne,
+    Gt,
+    Lt,
+    Ge,
+    Le
+}
+
+public enum LogicalOperator
+{
+    And,
+    Or,
+    Not
+}
