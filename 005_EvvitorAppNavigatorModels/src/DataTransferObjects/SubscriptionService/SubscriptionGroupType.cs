@@ -10,4 +10,9 @@ public enum SubscriptionGroupType
     /// </summary>
     Default = 0,
     Dynamic = 1,
+    Static = 2,
+    Named = 3,
+    Global = 4,
+    ElementGroup = 5,
+    Title = 6,
 }

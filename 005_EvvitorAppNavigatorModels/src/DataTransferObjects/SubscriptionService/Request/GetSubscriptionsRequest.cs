@@ -15,7 +15,7 @@ public record GetSubscriptionsRequest
     {
         public string? CultureName { get; init; } = null;
         public Paging Paging { get; init; } = null!;
-        public SortOrder SortOrder { get; init; } = null!;
+        public SortOrder SortOrder { get; init; }
         public SubscriptionFilter SubscriptionFilter { get; init; } = null!;
         /// <summary>
         /// Settable, unlike its init-only siblings, so it can be changed on an existing instance.
