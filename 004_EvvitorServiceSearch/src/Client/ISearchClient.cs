@@ -43,7 +43,7 @@ public interface ISearchClient
     Task<Result<Element>> GetDocumentAsync(string companyId, string tenantId, string surrogateKey, DocumentsOptions documentsOptions);
 
     /// <summary>
-    /// The overload with a ViewKey maps to a POST in ISearchApi, and the one without maps to a GET.
+    /// The overload without a ViewKey asks for ViewKey.Default.
     /// </summary>
     Task<Result<IViewConfigurationWithAccessMethods>> GetViewConfiguration(string companyId, string tenantId, ViewKey viewKey, string elementType, int lcid, bool isViewer);
 

@@ -1,7 +1,6 @@
 namespace Evvitor.Service.Search.Client;
 
 using System;
-using Evvitor.Abstractions.Models.ConnectedServerInstance;
 using Evvitor.Abstractions.Skills.ConnectedServerProductInstanceUrlResolver;
 using Microsoft.Extensions.Logging;
 using Refit;

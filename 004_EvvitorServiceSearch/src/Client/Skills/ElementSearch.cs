@@ -2,7 +2,6 @@ using Refit;
 using Evvitor.Abstractions.Models.Element;
 using Evvitor.Abstractions.Skills.ElementSearch;
 using Evvitor.Service.Search.Models.Search;
-using Evvitor.Service.Search.Models.Skills;
 using System.Globalization;
 
 namespace Evvitor.Service.Search.Client.Skills;

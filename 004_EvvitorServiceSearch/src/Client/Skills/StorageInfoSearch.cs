@@ -1,6 +1,5 @@
 using Evvitor.Abstractions.Models.Storage;
 using Evvitor.Abstractions.Skills.StorageInfoSearch;
-using Evvitor.Service.Search.Models.Skills;
 
 namespace Evvitor.Service.Search.Client.Skills;
 

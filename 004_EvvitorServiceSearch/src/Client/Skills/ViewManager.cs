@@ -1,6 +1,5 @@
 using Evvitor.Abstractions.Models.Views;
 using Evvitor.Abstractions.Skills.ViewManager;
-using Evvitor.Service.Search.Models.Skills;
 
 namespace Evvitor.Service.Search.Client.Skills;
 

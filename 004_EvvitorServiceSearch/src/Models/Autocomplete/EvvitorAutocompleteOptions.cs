@@ -1,6 +1,3 @@
-using Evvitor.Abstractions.Models.Documents.DocumentProperties;
-using Evvitor.Abstractions.Models.Indexes;
-
 namespace Evvitor.Service.Search.Models.Autocomplete;
 
 /// <summary>

@@ -4,11 +4,11 @@ using System.Text.Json.Serialization;
 namespace Evvitor.Service.Search.Models.Documents;
 
 /// <summary>
-/// Hand-written class that mirrors the members a compiler generates for a record, so value
+/// Record whose hand-written members mirror those a compiler generates, so value
 /// equality, printing, copying and deconstruction cover the three relation fields on top of the
 /// typed-reference ones.
 /// </summary>
-public class RelatedElementRef : TypedElementRef, IEquatable<RelatedElementRef>
+public record RelatedElementRef : TypedElementRef, IEquatable<RelatedElementRef>
 {
     #region Constructor
     public RelatedElementRef(string ContainerId, string VersionId, string Name, ConsolidatedType ConsolidatedType, string ConsolidatedTypeName, string Relation, string RelationName, string Stereotype, string StereotypeName, string Type, string TypeName, bool IsAggregated) : base(ContainerId, VersionId, Name, ConsolidatedType, ConsolidatedTypeName, Stereotype, StereotypeName, Type, TypeName)
@@ -69,32 +69,12 @@ public class RelatedElementRef : TypedElementRef, IEquatable<RelatedElementRef>
     /// </summary>
     public override int GetHashCode() => ((base.GetHashCode() * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.Relation)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.RelationName)) * - 1521134295 + EqualityComparer<bool>.Default.GetHashCode(IsAggregated);
 
-    public override bool Equals(object obj) => Equals(obj as RelatedElementRef);
-
-    /// <summary>
-    /// Sealed so a RelatedElementRef compared as a TypedElementRef still goes through the typed
-    /// overload below and checks the relation fields too.
-    /// </summary>
-    public sealed override bool Equals(TypedElementRef other) => Equals((object)other);
-
     /// <summary>
     /// Reference identity wins first; base.Equals also compares EqualityContract, so a plain
     /// TypedElementRef with the same values is never equal to this one.
     /// </summary>
     public virtual bool Equals(RelatedElementRef other) =>
         (object)this == other || (base.Equals((TypedElementRef)other) && EqualityComparer<string>.Default.Equals(this.Relation, other.Relation) && EqualityComparer<string>.Default.Equals(this.RelationName, other.RelationName) && EqualityComparer<bool>.Default.Equals(this.IsAggregated, other.IsAggregated));
-    public static bool operator !=(RelatedElementRef left, RelatedElementRef right) => !(left == right);
-
-    /// <summary>
-    /// Null on both sides is equal; null on the left only is unequal without calling Equals.
-    /// </summary>
-    public static bool operator ==(RelatedElementRef left, RelatedElementRef right) => (object)left == right || ((object)left != null && left.Equals(right));
-
-    /// <summary>
-    /// Copy hook overriding the base one; returning the derived copy constructor keeps the runtime
-    /// type, so copies do not fall back to the base type.
-    /// </summary>
-    public override RelatedElementRef __nd4d539afbf8bbae9094ab1c6() => new RelatedElementRef(this);
 
     protected RelatedElementRef(RelatedElementRef original) : base(original)
     {

@@ -1,5 +1,4 @@
 using Evvitor.Abstractions;
-using Evvitor.Base.Models;
 using System.Text.Json.Serialization;
 
 namespace Evvitor.Service.Search.Models.Documents;
@@ -8,7 +7,7 @@ namespace Evvitor.Service.Search.Models.Documents;
 /// Middle level of the reference chain; it adds type and stereotype data to ElementRef and
 /// reproduces record semantics by hand so that subclasses can extend equality and printing.
 /// </summary>
-public class TypedElementRef
+public record TypedElementRef
         : ElementRef, IEquatable<TypedElementRef>
 {
     #region Constructor
@@ -80,29 +79,12 @@ public class TypedElementRef
     /// </summary>
     public override int GetHashCode() => (((((base.GetHashCode() * -1521134295 + EqualityComparer<ConsolidatedType>.Default.GetHashCode(this.ConsolidatedType)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.ConsolidatedTypeName)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.Stereotype)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.StereotypeName)) * -1521134295 + EqualityComparer<string>.Default.GetHashCode(this.Type)) * - 1521134295 + EqualityComparer<string>.Default.GetHashCode(this.TypeName);
 
-    public override bool Equals(object obj) => Equals(obj as TypedElementRef);
-
-    /// <summary>
-    /// Sealed so any ElementRef comparison reaches the most derived Equals through virtual dispatch
-    /// on the object overload.
-    /// </summary>
-    public sealed override bool Equals(ElementRef other) => Equals((object)other);
-
     /// <summary>
     /// Equal only when the EqualityContract types match, checked in base.Equals, and all six fields
     /// match by ordinal string comparison.
     /// </summary>
     public virtual bool Equals(TypedElementRef other) =>
         (object)this == other || (base.Equals((ElementRef)other) && EqualityComparer<ConsolidatedType>.Default.Equals(this.ConsolidatedType, other.ConsolidatedType) && EqualityComparer<string>.Default.Equals(this.ConsolidatedTypeName, other.ConsolidatedTypeName) && EqualityComparer<string>.Default.Equals(this.Stereotype, other.Stereotype) && EqualityComparer<string>.Default.Equals(this.StereotypeName, other.StereotypeName) && EqualityComparer<string>.Default.Equals(this.Type, other.Type) && EqualityComparer<string>.Default.Equals(this.TypeName, other.TypeName));
-    public static bool operator !=(TypedElementRef left, TypedElementRef right) => !(left == right);
-
-    public static bool operator ==(TypedElementRef left, TypedElementRef right) => (object)left == right || ((object)left != null && left.Equals(right));
-
-    /// <summary>
-    /// Derived types must override this hook to return their own copy, otherwise cloning would cut
-    /// the object down to this type.
-    /// </summary>
-    public override TypedElementRef __nd4d539afbf8bbae9094ab1c6() => new TypedElementRef(this);
 
     /// <summary>
     /// Copies every field of this level after the base copies its own; this is a shallow copy.
