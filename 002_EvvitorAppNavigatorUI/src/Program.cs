@@ -27,7 +27,6 @@ using Evvitor.App.Navigator.UI.Features.JournalFeature.Store;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Utils;
-using Evvitor.App.Navigator.UI.Views;
 using Evvitor.Base.Components;
 using Evvitor.Base.Components.OutsideHandleContainer;
 using Evvitor.Base.Components.ProcessJourney.Extensions;

@@ -1,7 +1,7 @@
 using System;
 using System.Text.Json.Serialization;
-using Evvitor.App.Navigator.Models.Relations.Shared;
-using Evvitor.App.Navigator.Models.DataTransferObjects.Search.Shared;
+// The search result fields that UserElement reads by name.
+using UserElementDto = Evvitor.App.Navigator.Models.Search.ElementResult;
 using Newtonsoft.Json;
 
 namespace Evvitor.App.Navigator.UI.Models;

@@ -10,7 +10,6 @@ using Evvitor.Abstractions.Models.Views;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
-using Evvitor.App.Navigator.UI.Shared.Extensions;
 using Evvitor.Service.Search.Client;
 using Evvitor.Service.Search.Models;
 using Evvitor.Service.Search.Models.Documents;

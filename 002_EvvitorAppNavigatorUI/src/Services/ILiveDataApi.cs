@@ -3,6 +3,7 @@ using Refit;
 using Evvitor.App.Navigator.Models.Configuration;
 using Evvitor.App.Navigator.Models.Graphic;
 using Evvitor.App.Navigator.Models.DataTransferObjects;
+using Evvitor.App.Navigator.UI.Pages;
 
 using System.Net.Http.Json;
 

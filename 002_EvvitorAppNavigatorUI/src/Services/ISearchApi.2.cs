@@ -19,7 +19,7 @@ namespace Evvitor.App.Navigator.UI.Services;
 /// Refit interface for search, autocomplete, suggestions and editor graphics; these routes carry no
 /// leading slash, unlike INavigatorApi.
 /// </summary>
-public interface ISearchApi
+public partial interface ISearchApi
 {
     [Post(Urls.Search + "/Autocomplete")]
     Task<IApiResponse<EvvitorAutocompleteResults>> GetAutocompleteResultAsync([Body] EvvitorAutocompleteOptions autocompleteOptions);

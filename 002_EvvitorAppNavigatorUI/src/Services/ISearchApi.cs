@@ -1,7 +1,6 @@
 using Refit;
 
 using Evvitor.App.Navigator.Models;
-using Evvitor.App.Navigator.Models.Filter;
 using Evvitor.App.Navigator.Models.Search;
 using Evvitor.App.Navigator.UI.Features.GraphicFeature.Models;
 using Evvitor.App.Navigator.UI.Features.HomeFeature.Models;
@@ -14,58 +13,8 @@ namespace Evvitor.App.Navigator.UI.Services
     /// <summary>
     /// Defines methods for search operations against a backend service.
     /// </summary>
-    public interface ISearchApi
+    public partial interface ISearchApi
     {
-        /// <summary>
-        /// Gets the autocomplete results based on the specified options.
-        /// </summary>
-        /// <param name="autocompleteOptions">Options for autocomplete operation.</param>
-        /// <returns>A task that represents the asynchronous operation. The task result contains the API response with autocomplete results.</returns>
-        [Post("/api/search/autocomplete")]
-        Task<IApiResponse<EvvitorAutocompleteResults>> GetAutocompleteResultAsync(
-            EvvitorAutocompleteOptions autocompleteOptions);
-
-        /// <summary>
-        /// Gets the search results for consolidated types based on the specified search options.
-        /// </summary>
-        /// <param name="searchOptions">Options for consolidated types search.</param>
-        /// <returns>A task that represents the asynchronous operation. The task result contains the API response with search results.</returns>
-        [Post("/api/search/search")]
-        Task<IApiResponse<EvvitorSearchResults<ElementResult>>> GetConsolidatedTypesSearchResultAsync(
-            EvvitorConsolidatedTypesSearchOptions searchOptions);
-
-        /// <summary>
-        /// Gets the compressed editor graphic of a search document.
-        /// </summary>
-        /// <param name="companyId">The company identifier.</param>
-        /// <param name="tenantId">The tenant identifier.</param>
-        /// <param name="searchDocumentKey">The key of the search document.</param>
-        /// <returns>A task that represents the asynchronous operation. The task result contains the API response with the SVG content.</returns>
-        [Get("/api/search/{companyId}/{TenantId}/document/{searchDocumentKey}/file/CompressedEditorSvg.svg")]
-        Task<IApiResponse<string>> GetEditorGraphicAsync(
-            string companyId,
-            string tenantId,
-            string searchDocumentKey);
-
-        /// <summary>
-        /// Gets the search results of the given element type based on the specified search options.
-        /// </summary>
-        /// <typeparam name="TElement">The type of the returned elements.</typeparam>
-        /// <param name="searchOptions">Options for search operation.</param>
-        /// <returns>A task that represents the asynchronous operation. The task result contains the API response with search results.</returns>
-        [Post("/api/search/search")]
-        Task<IApiResponse<EvvitorSearchResults<TElement>>> GetSearchResultAsync<TElement>(
-            EvvitorSearchOptionsBase searchOptions);
-
-        /// <summary>
-        /// Gets the suggestions based on the specified options.
-        /// </summary>
-        /// <param name="searchOptions">Options for suggest operation.</param>
-        /// <returns>A task that represents the asynchronous operation. The task result contains the API response with suggest results.</returns>
-        [Post("/api/search/suggest")]
-        Task<IApiResponse<EvvitorSuggestResults<ElementResult>>> GetSuggestions(
-            EvvitorSuggestOptions searchOptions);
-
         /// <summary>
         /// Gets the evaluation widget search results based on the specified search options.
         /// </summary>

@@ -3,10 +3,10 @@ using Refit;
 using Evvitor.App.Navigator.Models.DataTransferObjects.SubscriptionService;
 using Evvitor.App.Navigator.Models.DataTransferObjects.SubscriptionService.Request;
 using Evvitor.App.Navigator.Models.Subscriptions.Api;
-using Evvitor.App.Navigator.Models.Subscriptions.Api.AddSubscriptionsRequest;
-using Evvitor.App.Navigator.Models.Subscriptions.Api.CreateSubscriptionGroupRequest;
-using Evvitor.App.Navigator.Models.Subscriptions.Api.GetSubscriptionGroupsRequest;
-using Evvitor.App.Navigator.Models.Subscriptions.Api.UpdateSubscriptionGroupRequest;
+using static Evvitor.App.Navigator.Models.Subscriptions.Api.AddSubscriptionsRequest;
+using static Evvitor.App.Navigator.Models.Subscriptions.Api.CreateSubscriptionGroupRequest;
+using static Evvitor.App.Navigator.Models.Subscriptions.Api.GetSubscriptionGroupsRequest;
+using static Evvitor.App.Navigator.Models.Subscriptions.Api.UpdateSubscriptionGroupRequest;
 using Evvitor.App.Navigator.UI.Pages;
 
 using System.Net.Http.Json;

@@ -1,7 +1,5 @@
 using Refit;
 using Evvitor.App.Navigator.UI.Authentication;
-using Evvitor.App.Navigator.UI.EventHandlers;
-using Evvitor.App.Navigator.UI.Events;
 using Evvitor.App.Navigator.UI.Extensions;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Extensions;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
@@ -12,6 +10,9 @@ using System.Collections.Immutable;
 using System.Globalization;
 
 namespace Evvitor.App.Navigator.UI.Services;
+
+// Models.SortBy, Models.Search... below are the Navigator models', not Evvitor.App.Navigator.UI.Models.
+using Models = Evvitor.App.Navigator.Models;
 
 public class JournalService : IJournalService
 {

@@ -12,7 +12,6 @@ using Evvitor.App.Navigator.Models.Graphic;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.GraphicFeature.Models;
-using Evvitor.App.Navigator.UI.Features.GraphicFeature.Models.Search;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
 using Evvitor.App.Navigator.UI.Utils;
 using Evvitor.Service.Search.Models.Search;

@@ -224,7 +224,7 @@ namespace Evvitor.App.Navigator.UI.Services
             NavigateToPageInternal($"editorgraphic/{versionId}", keepDetailModalOpen: keepDetailModalOpen);
         }
 
-        public async Task NavigateToElement(Models.INavigationElement element)
+        public async Task NavigateToElement(Evvitor.App.Navigator.Models.INavigationElement element)
         {
             // When the feature flag is on, the element's own URL opens in a new tab instead of the
             // in-app journal.

@@ -10,6 +10,7 @@ using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Extensions;
 using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Models;
 using Evvitor.App.Navigator.UI.Models;
+using User = Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Models.User;
 
 namespace Evvitor.App.Navigator.UI.Services;
 

@@ -92,7 +92,7 @@ public class FullScreenLayout : FluxorLayout
         builder.OpenComponent<ShareModal>(6);
         builder.AddAttribute(7, "ChildContent", (RenderFragment)(shareModalBuilder =>
         {
-            shareModalBuilder.OpenComponent<ModalDialog>(8);
+            shareModalBuilder.OpenComponent<Ui.ModalDialog>(8);
             shareModalBuilder.AddAttribute(9, "ChildContent", (RenderFragment)BuildApplicationContent);
             shareModalBuilder.CloseComponent();
         }));

@@ -99,7 +99,7 @@ public class MainLayout : FluxorLayout
         builder.OpenComponent<ShareModal>(7);
         builder.AddAttribute(8, "ChildContent", (RenderFragment)(shareModalBuilder =>
         {
-            shareModalBuilder.OpenComponent<ModalDialog>(9);
+            shareModalBuilder.OpenComponent<Ui.ModalDialog>(9);
             shareModalBuilder.AddAttribute(10, "ChildContent", (RenderFragment)BuildApplicationContent);
             shareModalBuilder.CloseComponent();
         }));

@@ -4,8 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
-using Evvitor.App.Navigator.Models.Abstractions.Entities.BaseEntities;
-using Evvitor.App.Navigator.UI.Features.HomeFeature.Actions;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 

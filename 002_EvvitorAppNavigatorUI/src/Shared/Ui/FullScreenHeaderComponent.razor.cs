@@ -14,7 +14,6 @@ using Evvitor.App.Navigator.UI.Features.ActionModalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.GraphicFeature.Models;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
-using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Data;
 using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Models;
 using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Extensions;

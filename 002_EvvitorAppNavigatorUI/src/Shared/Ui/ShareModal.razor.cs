@@ -8,11 +8,9 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Microsoft.JSInterop;
-using Evvitor.App.Navigator.Models.Widget;
 using Evvitor.App.Navigator.UI.Localization;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
-using Evvitor.App.Navigator.UI.Services.OneDrive;
 
 namespace Evvitor.App.Navigator.UI.Shared.Ui
 {

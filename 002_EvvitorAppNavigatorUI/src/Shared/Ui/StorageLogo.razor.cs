@@ -11,6 +11,7 @@ using Evvitor.App.Navigator.UI.Localization;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.Service.Profile.Client.ProfileClient;
+using ErrorEventArgs = Microsoft.AspNetCore.Components.Web.ErrorEventArgs;
 
 namespace Evvitor.App.Navigator.UI.Shared.Ui
 {

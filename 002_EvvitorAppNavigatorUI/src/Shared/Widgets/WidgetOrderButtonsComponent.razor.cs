@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Serilog;
 using Evvitor.App.Navigator.Models.DataTransferObjects.WidgetConfiguration;
-using Evvitor.App.Navigator.UI.Features.HomeWidgetFeature.Actions;
 using Evvitor.App.Navigator.UI.Features.WidgetEditorModalFeature.Components;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;

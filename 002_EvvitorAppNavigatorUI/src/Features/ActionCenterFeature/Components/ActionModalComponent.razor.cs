@@ -11,6 +11,7 @@ using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.Base.Components;
 using Evvitor.Base.Components.ToolTip.Popper;
+using State = Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models.State;
 
 namespace Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Components;
 

@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
+using State = Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models.State;
 
 namespace Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Components;
 

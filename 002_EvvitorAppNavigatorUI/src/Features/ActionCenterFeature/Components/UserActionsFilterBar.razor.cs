@@ -18,6 +18,7 @@ namespace Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Components
     using Evvitor.Base.Components;
 
     using Fluxor;
+    using State = Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models.State;
 
     /// <summary>
     /// The user actions filter bar.

@@ -42,7 +42,7 @@ namespace Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models
         /// <summary>
         /// the way the user action list should be sorted
         /// </summary>
-        public ActionGrouping SortBy { get; set; } = ActionGrouping.Group;
+        public ActionGrouping SortBy { get; set; } = ActionGrouping.Status;
 
         /// <summary>
         /// Each involved user counts separately, as does each set due date bound, e.g. search text,

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Localization;
 using Evvitor.Base.Components.Dropdown.Shared;
 using Evvitor.Base.Components.Lists.Components.ListTable;
 using Evvitor.Base.Components.Lists.Components.ListTable.Shared.ListTableColumn;
-using Evvitor.App.Navigator.UI.Components.Common.Dropdown.DropdownText;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Store;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;

@@ -1,7 +1,5 @@
 using System.Collections.Immutable;
-using Evvitor.App.Navigator.UI.Messages;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
-using Evvitor.App.Navigator.UI.Shared.Ui.Filter.Models;
 using Microsoft.AspNetCore.Authorization;
 using Evvitor.App.Navigator.UI.Shared.Ui;
 using Evvitor.App.Navigator.UI.Shared.Ui.Filter;

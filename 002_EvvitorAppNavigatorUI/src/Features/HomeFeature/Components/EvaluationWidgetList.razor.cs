@@ -12,7 +12,6 @@ using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Extensions;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Extensions;
-using Evvitor.App.Navigator.UI.Features.HomeFeature.Store.State;
 
 namespace Evvitor.App.Navigator.UI.Features.HomeFeature.Components
 {

@@ -14,7 +14,6 @@ using Evvitor.App.Navigator.Models.Search;
 using Evvitor.App.Navigator.Models.Widgets;
 using Evvitor.App.Navigator.UI.Extensions;
 using Evvitor.App.Navigator.UI.Features.HomeFeature.Models;
-using Evvitor.App.Navigator.UI.Features.HomeFeature.State.OverviewWidget;
 using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Extensions;
 using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Models;
 using Evvitor.App.Navigator.UI.Models;

@@ -8,7 +8,6 @@ using Evvitor.App.Navigator.UI.Models;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Shared.Ui;
-using Evvitor.App.Navigator.UI.Shared.Ui.Popup;
 using Fluxor;
 using Microsoft.Extensions.Localization;
 using System.Timers;

@@ -3,7 +3,6 @@ namespace Evvitor.App.Navigator.UI.Features.SearchResultFeature.Components;
 using System.Linq;
 using Extensions;
 using Fluxor;
-using FluxorStore.Actions.Preferences;
 using Localization;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -14,8 +13,6 @@ using Resources;
 using Services;
 using Shared.Ui.Filter;
 using Evvitor.Service.Profile.Models.ScopeFilter;
-using Ui;
-using Ui.Filter;
 using UI.Models;
 
 [Authorize]

@@ -15,11 +15,9 @@ using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Models;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
-using Evvitor.App.Navigator.UI.Services.Actions;
 using Evvitor.App.Navigator.UI.Shared.Ui;
 using Evvitor.App.Navigator.UI.Shared.Ui.Filter;
 using Evvitor.App.Navigator.UI.Utils;
-using Evvitor.App.Navigator.UI.ViewModels;
 using Evvitor.Base.Components;
 
 namespace Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Components;

@@ -16,6 +16,7 @@ using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Shared.Ui;
 using Evvitor.App.Navigator.UI.Shared.Ui.InfiniteScrolling;
 using Evvitor.Base.Components;
+using User = Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Models.User;
 
 namespace Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Components;
 

@@ -9,6 +9,7 @@ using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Models;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using System.Collections.Immutable;
+using UserDto = Evvitor.App.Navigator.Models.DataTransferObjects.UserDto;
 
 namespace Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Components;
 

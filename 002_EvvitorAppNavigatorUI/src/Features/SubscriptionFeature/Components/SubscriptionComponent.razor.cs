@@ -22,6 +22,8 @@ using Evvitor.App.Navigator.UI.Utils;
 using UiElement = Evvitor.App.Navigator.UI.Models.UiElement;
 using SortOrder = Evvitor.App.Navigator.Models.DataTransferObjects.SubscriptionService.SortOrder;
 using GetSubscriptionsRequest = Evvitor.App.Navigator.Models.DataTransferObjects.SubscriptionService.Request.GetSubscriptionsRequest;
+using User = Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Models.User;
+using UserDto = Evvitor.App.Navigator.Models.DataTransferObjects.UserDto;
 
 namespace Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Components;
 

@@ -7,7 +7,6 @@ using Evvitor.App.Navigator.UI.Shared.Ui.Filter;
 using Evvitor.App.Navigator.UI.Models;
 using Evvitor.Service.OpenAI.Responses;
 using Microsoft.JSInterop;
-using Evvitor.App.Navigator.UI.Features.ApiSearchFeature.Actions;
 using Fluxor;
 using Evvitor.Abstractions.Models.Extensions;
 using Evvitor.Abstractions.Models.Views;

@@ -14,7 +14,6 @@ using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Models;
-using Evvitor.App.Navigator.UI.Models.Store;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Shared;

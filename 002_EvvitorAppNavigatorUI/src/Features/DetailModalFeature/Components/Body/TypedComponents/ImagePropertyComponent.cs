@@ -5,10 +5,8 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.Localization;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models.Data;
-using Evvitor.App.Navigator.UI.Logging;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
-using Evvitor.App.Navigator.UI.Shared.Ui.TemporaryIcons;
 using Evvitor.App.Navigator.UI.Utils;
 
 namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Components.Body.TypedComponents;

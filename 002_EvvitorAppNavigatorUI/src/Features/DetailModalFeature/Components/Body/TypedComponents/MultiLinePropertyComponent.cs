@@ -7,7 +7,6 @@ using Microsoft.Extensions.Localization;
 using Evvitor.Abstractions.Models.Views;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models.Data;
-using Evvitor.App.Navigator.UI.Logging;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Shared.Ui;

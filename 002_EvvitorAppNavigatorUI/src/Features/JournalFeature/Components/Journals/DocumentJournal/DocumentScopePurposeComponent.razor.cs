@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using Evvitor.App.Navigator.UI.Helper;
 using Evvitor.App.Navigator.UI.Models;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.AspNetCore.Components;
 using System.Threading.Tasks;
-using Evvitor.App.Navigator.UI.Helper;
 using Evvitor.App.Navigator.UI.Models;
 using Evvitor.App.Navigator.UI.Utils;
 using Microsoft.JSInterop;

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Components;
-using Evvitor.App.Navigator.UI.Helper.ReduxFeatures.Document;
 using Evvitor.App.Navigator.UI.Models;
 using Evvitor.App.Navigator.UI.Services;
 using Markdig.Helpers;
-using Evvitor.App.Navigator.UI.Helper;
 using Evvitor.App.Navigator.Models;
 using Evvitor.App.Navigator.UI.Resources;
 using Microsoft.Extensions.Localization;

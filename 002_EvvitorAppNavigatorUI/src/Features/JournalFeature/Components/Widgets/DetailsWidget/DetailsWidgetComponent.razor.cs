@@ -5,13 +5,10 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
 using Evvitor.App.Navigator.Models;
 using Evvitor.App.Navigator.Models.DataTransferObjects;
-using Evvitor.App.Navigator.UI.Features.JournalFeature.Action;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
 using Evvitor.App.Navigator.UI.Models;
-using Evvitor.App.Navigator.UI.Models.Constants;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
-using Evvitor.App.Navigator.UI.State;
 using Evvitor.App.Navigator.UI.Shared.Ui.Filter;
 
 namespace Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.DetailsWidget;

@@ -13,9 +13,7 @@ using Fluxor;
 using System.Collections.Immutable;
 using Microsoft.AspNetCore.Components.Web;
 using Evvitor.App.Navigator.UI.Extensions;
-using Evvitor.App.Navigator.UI.Helpers;
 using Evvitor.App.Navigator.UI.Models;
-using static Evvitor.App.Navigator.UI.Helpers.JournalDetailHelpers.ValueCheckHelper;
 
 namespace Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.RelationsWidget;
 
