@@ -112,7 +112,7 @@ public partial class ProcessJourneyComponent : ComponentBase
             OrderedGroupsWithData = OrderedGroupsWithData.Take(GroupLimit).OrderBy(_ => 1);
         }
 
-        ViewGroupingOrderService.UpdateGroupingLineInformations(grouping.Keys);
+        ViewGroupingOrderService.UpdateGroupingLineInformations(grouping.Keys, null);
 
         base.OnParametersSet();
     }

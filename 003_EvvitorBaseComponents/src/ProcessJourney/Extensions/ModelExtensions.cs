@@ -82,12 +82,12 @@ internal static class ModelExtensions
     private static IEnumerable<T> OrderBySequenceInternal<T, TId>(
         this IEnumerable<T> source, IEnumerable<TId> order, Func<T, TId> idSelector)
     {
-        // GroupJoin yields each source item once in source order, so the order sequence does not
-        // reorder anything here.
-        return source.GroupJoin(
-            order,
-            x => idSelector(x),
+        // GroupJoin over the order yields the source items in the order's sequence; items whose id
+        // is not in the order are left out.
+        return order.GroupJoin(
+            source,
             y => y,
-            (x, result) => x);
+            x => idSelector(x),
+            (y, result) => result).SelectMany(x => x);
     }
 }

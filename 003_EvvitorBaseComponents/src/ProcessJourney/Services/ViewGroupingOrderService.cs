@@ -5,6 +5,7 @@ using Evvitor.Base.Components.ViewConfiguration.Models.Data;
 using Evvitor.Base.Components.ViewConfiguration.Models.Groups;
 using Evvitor.Base.Components.ViewConfiguration.Models.RenderData;
 using Evvitor.Base.Components.ViewConfiguration.Models.ViewGrouping;
+using Evvitor.Service.Search.Models.Documents;
 
 namespace Evvitor.Base.Components.ProcessJourney.Services;
 /// <summary>

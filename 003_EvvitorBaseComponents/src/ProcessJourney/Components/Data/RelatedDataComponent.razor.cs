@@ -13,6 +13,7 @@ using Evvitor.Base.Components.ViewConfiguration.Models.RenderData;
 using Evvitor.Base.Components.ViewConfiguration.Models.ViewGrouping;
 using Evvitor.Service.Search.Models.Documents;
 using LinkRef = Evvitor.Service.Search.Models.Documents.LinkRef;
+using Attachment = Evvitor.Base.Components.Lists.Attachment;
 
 namespace Evvitor.Base.Components.ProcessJourney.Components.Data;
 

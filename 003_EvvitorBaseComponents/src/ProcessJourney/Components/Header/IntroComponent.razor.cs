@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using Evvitor.Base.Components.Icons;
 using Evvitor.Base.Components.ProcessJourney.Resources;
-using Evvitor.Base.Components.Tag;
 using Evvitor.Base.Components.Text;
 namespace Evvitor.Base.Components.ProcessJourney.Components.Header;
 
@@ -54,7 +53,7 @@ public class IntroComponent : ComponentBase
             builder.AddMarkupContent(8, "\r\n            <div class=\"absolute inset-x-0 h-1/2 bottom-0 bg-gradient-to-t from-black to-transparent\"></div>\r\n            ");
             builder.OpenElement(9, "div");
             builder.AddAttribute(10, "class", "absolute top-4 left-4");
-            builder.OpenComponent<Tag.Tag>(11);
+            builder.OpenComponent<Tag>(11);
             builder.AddComponentParameter(12, "Title", ConsolidatedTypeName);
             builder.AddComponentParameter(13, "HoverTitle", ConsolidatedTypeName);
             builder.AddComponentParameter(14, "EnableStyles", false);
