@@ -1,0 +1,100 @@
+// Part of the backend stand-in (stubs/Evvitor.Backend): the in-memory search index, seeded from Seed/*.json.
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace Evvitor.Backend.Search;
+
+/// <summary>
+/// The seed's company and tenant with their search documents (elements, users, cultures, storage info)
+/// and the view configurations per element type. Documents keep the index's PascalCase field names.
+/// </summary>
+public sealed class SearchIndex
+{
+    private static readonly JsonDocumentOptions _seedOptions = new() { CommentHandling = JsonCommentHandling.Skip };
+
+    private readonly Dictionary<string, JsonObject> _byKey = new(StringComparer.OrdinalIgnoreCase);
+
+    private SearchIndex(JsonObject company, List<JsonObject> documents, List<JsonObject> views)
+    {
+        Company = company;
+        Documents = documents;
+        Views = views;
+        foreach (var document in documents)
+        {
+            _byKey[(string)document["SurrogateKey"]!] = document;
+        }
+    }
+
+    /// <summary>The seed company: Id, ShortName, Name, TenantId and SignedInUserId.</summary>
+    public JsonObject Company { get; }
+
+    /// <summary>Every searchable document.</summary>
+    public List<JsonObject> Documents { get; }
+
+    /// <summary>Property configurations, one per element Type.</summary>
+    public List<JsonObject> Views { get; }
+
+    public string TenantId => (string)Company["TenantId"]!;
+
+    /// <summary>Reads the seed folder and derives the facet fields the index computes from other fields.</summary>
+    public static SearchIndex Load(string seedFolder)
+    {
+        JsonNode Read(string file) => JsonNode.Parse(File.ReadAllText(Path.Combine(seedFolder, file)), documentOptions: _seedOptions)!;
+        List<JsonObject> ReadList(string file) => Read(file).AsArray().Select(x => x!.AsObject()).ToList();
+
+        var documents = ReadList("elements.json").Select(WithFacetFields).Concat(ReadList("users.json")).Concat(ReadList("cultures.json")).ToList();
+        var index = new SearchIndex(Read("company.json").AsObject(), documents, ReadList("views.json"));
+
+        // The storage description is a document by key only (TENANT_storageInfo) whose Data holds the JSON text.
+        var storageKey = index.TenantId.ToUpperInvariant() + "_storageInfo";
+        index._byKey[storageKey] = new JsonObject
+        {
+            ["Id"] = storageKey,
+            ["SurrogateKey"] = storageKey,
+            ["Tenant"] = index.TenantId,
+            ["Data"] = Read("storage.json").ToJsonString(),
+        };
+        return index;
+    }
+
+    /// <summary>True when the company (id or short name) and tenant are the seed's.</summary>
+    public bool IsKnown(string? companyId, string? tenantId)
+        => (string.Equals(companyId, (string)Company["Id"]!, StringComparison.OrdinalIgnoreCase)
+            || string.Equals(companyId, (string)Company["ShortName"]!, StringComparison.OrdinalIgnoreCase))
+           && string.Equals(tenantId, TenantId, StringComparison.OrdinalIgnoreCase);
+
+    public JsonObject? Find(string surrogateKey) => _byKey.GetValueOrDefault(surrogateKey);
+
+    /// <summary>
+    /// Adds the facetable string fields that hold a referenced value as JSON text: ConsolidatedTypeFacet
+    /// from the type fields, ParticipantsFacet from Participants and the ElementRef facets from their lists.
+    /// </summary>
+    private static JsonObject WithFacetFields(JsonObject element)
+    {
+        string? S(string name) => element[name]?.GetValue<string>();
+        var typeFacet = new JsonObject
+        {
+            ["AreaKey"] = element["ConsolidatedType"]?["Area"]?.DeepClone(),
+            ["AreaName"] = S("AreaName"),
+            ["ConsolidatedTypeKey"] = element["ConsolidatedType"]?["Key"]?.DeepClone(),
+            ["ConsolidatedTypeName"] = S("ConsolidatedTypeName"),
+            ["FacetKey"] = S("Facet"),
+            ["FacetName"] = S("FacetName"),
+            ["Lcid"] = element["Lcid"]?.DeepClone(),
+            ["StereoTypeKey"] = S("Stereotype"),
+            ["StereotypeName"] = S("StereotypeName"),
+            ["TypeKey"] = S("Type"),
+            ["TypeName"] = S("TypeName"),
+        };
+        element["ConsolidatedTypeFacet"] = new JsonArray(typeFacet.ToJsonString());
+        foreach (var (source, facet) in new[] { ("Participants", "ParticipantsFacet"), ("Roles", "RolesFacet"), ("Organizations", "OrganizationsFacet"), ("Locations", "LocationsFacet"), ("Tags", "TagsFacet") })
+        {
+            if (element[source] is JsonArray items)
+            {
+                element[facet] = new JsonArray(items.Select(x => (JsonNode?)JsonValue.Create(x!.ToJsonString())).ToArray());
+            }
+        }
+
+        return element;
+    }
+}
