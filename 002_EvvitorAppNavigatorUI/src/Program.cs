@@ -28,7 +28,6 @@ using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Utils;
 using Evvitor.Base.Components;
-using Evvitor.Base.Components.OutsideHandleContainer;
 using Evvitor.Base.Components.ProcessJourney.Extensions;
 using Evvitor.Base.Components.ToolTip;
 using Evvitor.Base.Components.ViewConfiguration;

@@ -14,5 +14,19 @@ public enum SortBy
     ReleasedOn = 2,
     ChangedOn = 3,
     Name = 4,
-    ConsolidatedTypeName = 5
+    ConsolidatedTypeName = 5,
+    /// <summary>
+    /// The Navigator's names: Default is Relevance, Type the consolidated type name, ReleaseDate
+    /// the release date; the members after them have no order string of their own.
+    /// </summary>
+    Default = Relevance,
+    Type = ConsolidatedTypeName,
+    ReleaseDate = ReleasedOn,
+    Title = 6,
+    Text = 7,
+    Date = 8,
+    VersionDate = 9,
+    Publication = 10,
+    Elasticsearch = 11,
+    DocumentTypeSortOrder = 12
 }

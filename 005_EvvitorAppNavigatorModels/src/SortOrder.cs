@@ -10,5 +10,9 @@ public enum SortOrder
     /// enum.
     /// </summary>
     Ascending = 0,
-    Descending = 1
+    Descending = 1,
+    /// <summary>
+    /// The Navigator's default order: ascending.
+    /// </summary>
+    Default = Ascending
 }

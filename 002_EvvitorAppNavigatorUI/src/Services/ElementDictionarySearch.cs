@@ -34,7 +34,7 @@ namespace Evvitor.App.Navigator.UI.Services
         IsCurrentVersion = true,
         OrderBy = "Name",
         SearchText = string.IsNullOrWhiteSpace(searchTerm) ? "*" : searchTerm,
-      }.AppendAnyContainingElementsFilter(containedInElementId.ToLowerInvariant(), LogicalOperator.Filter
+      }.AppendAnyContainingElementsFilter(containedInElementId.ToLowerInvariant(), LogicalOperator.And
             ).AppendFieldFilter("Type", types);
 
       var result = await _searchClient.GetElementWithSelection<TOut, TSelect>(searchOptions);

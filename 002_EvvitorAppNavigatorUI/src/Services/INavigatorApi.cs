@@ -2,7 +2,6 @@
 using Microsoft.Extensions.Logging;
 
 using Refit;
-using Evvitor.App.Canvas.Models.Configuration;
 using Evvitor.App.Navigator.Models.Configuration;
 using Evvitor.App.Navigator.Models.DataTransferObjects;
 using Evvitor.App.Navigator.Models.Insight;

@@ -3,7 +3,6 @@ using Microsoft.Extensions.Logging;
 
 using Refit;
 using Evvitor.App.Canvas.Models;
-using Evvitor.App.Canvas.Models.Diagram;
 using Evvitor.App.Navigator.Models.Configuration;
 using Evvitor.App.Navigator.Models.Graphic;
 using Evvitor.App.Navigator.Models.Search;

@@ -4,7 +4,6 @@ using Evvitor.App.Navigator.Models;
 using Evvitor.App.Navigator.Models.Search;
 using Evvitor.App.Navigator.UI.Features.JourneyFeature.Models;
 using Evvitor.App.Navigator.UI.Utils;
-using Evvitor.Service.Search.Client.Clients.Evvitor;
 
 namespace Evvitor.App.Navigator.UI.Services;
 

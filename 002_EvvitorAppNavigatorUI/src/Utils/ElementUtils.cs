@@ -14,7 +14,7 @@ public static partial class ElementUtils
     /// Depth-first flattening: each chapter is paired with its depth (0 for top level) and is
     /// followed directly by its descendants.
     /// </summary>
-    public static IEnumerable<ValueTuple<int, DocumentChapter>> GetFlattenedChapters(
+    public static IEnumerable<(int, DocumentChapter Chapter)> GetFlattenedChapters(
         IEnumerable<DocumentChapter> chapters)
     {
         return GetChaptersAndIncreaseLevel(chapters);

@@ -55,7 +55,7 @@ public static class SearchUtils
     }
 
     /// <summary>
-    /// Builds "(f eq 'a' or f eq 'b')" from the values. Parenthesis.Open or Closed adds one
+    /// Builds "(f eq 'a' or f eq 'b')" from the values. Parenthesis.Open or Close adds one
     /// unbalanced bracket at the start or end, so that filters from several calls can be grouped;
     /// the caller must balance them.
     /// </summary>
@@ -89,7 +89,7 @@ public static class SearchUtils
         filter.AppendJoin($" {combinationOperator} ".ToLower(), filters);
 
         filter.Append(')');
-        if (useParenthesis == Parenthesis.Closed)
+        if (useParenthesis == Parenthesis.Close)
         {
             filter.Append(')');
         }
@@ -184,7 +184,7 @@ public static class SearchUtils
         // The first bracket closes the any() lambda and the second closes the group opened before
         // subFieldName.
         filter.Append("))");
-        if (useParenthesis == Parenthesis.Closed)
+        if (useParenthesis == Parenthesis.Close)
         {
             filter.Append(')');
         }

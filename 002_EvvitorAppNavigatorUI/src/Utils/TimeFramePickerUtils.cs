@@ -5,7 +5,7 @@ public static class TimeFramePickerUtils
 	/// <summary>
 	/// Both ends are midnight of the local day, so the range covers today plus the previous 7 days.
 	/// </summary>
-	public static (DateTime, DateTime) GetLast7Days()
+	public static (DateTime startDate, DateTime endDate) GetLast7Days()
 	{
 		DateTime endDate = DateTime.Today.ToLocalTime();
 		DateTime startDate = endDate.AddDays(-7);
@@ -13,7 +13,7 @@ public static class TimeFramePickerUtils
 		return (startDate, endDate);
 	}
 
-	public static (DateTime, DateTime) GetLast365Days()
+	public static (DateTime startDate, DateTime endDate) GetLast365Days()
 	{
 		DateTime endDate = DateTime.Today.ToLocalTime();
 		DateTime startDate = endDate.AddDays(-365);
@@ -21,7 +21,7 @@ public static class TimeFramePickerUtils
 		return (startDate, endDate);
 	}
 
-    public static (DateTime, DateTime) GetLast30Days()
+    public static (DateTime startDate, DateTime endDate) GetLast30Days()
     {
         DateTime endDate = DateTime.Today.ToLocalTime();
         DateTime startDate = endDate.AddDays(-30);

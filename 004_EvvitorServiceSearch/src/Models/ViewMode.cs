@@ -8,4 +8,8 @@ public enum ViewMode
     Viewer = 0,
     Editor = 1,
     Any = 2,
+    /// <summary>
+    /// Every released version of an element.
+    /// </summary>
+    ReleaseHistory = 3,
 }

@@ -6,5 +6,11 @@ public enum AreaType
     /// Values are implicit, so Area is zero and the default.
     /// </summary>
     Area,
-    Facet
+    /// <summary>
+    /// The Navigator's name for the area filter.
+    /// </summary>
+    Default = Area,
+    Facet,
+    Unset,
+    RelatedToParentElement
 }

@@ -17,5 +17,9 @@ public enum LogicalOperator
 {
     And,
     Or,
-    Not
+    Not,
+    /// <summary>
+    /// No operator: used where no filter precedes the appended one.
+    /// </summary>
+    None
 }

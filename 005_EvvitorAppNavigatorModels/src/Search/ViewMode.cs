@@ -7,4 +7,12 @@ public enum ViewMode {
     Viewer,
     Editor,
     Any,
+    /// <summary>
+    /// The Navigator's modes: Default is the viewer's; the others search one version or the
+    /// release and version histories.
+    /// </summary>
+    Default = Viewer,
+    Single,
+    ReleaseHistory,
+    VersionHistory,
 }

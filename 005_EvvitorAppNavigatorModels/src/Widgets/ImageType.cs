@@ -9,5 +9,10 @@ public enum ImageType
     /// Image is zero and is the default type for a new image.
     /// </summary>
     Image,
-    EditorSvg
+    EditorSvg,
+    /// <summary>
+    /// The Navigator's names for the editor graphic's SVG.
+    /// </summary>
+    Svg = EditorSvg,
+    Graphic = EditorSvg
 }

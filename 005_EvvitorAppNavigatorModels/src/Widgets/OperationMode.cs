@@ -7,5 +7,17 @@ public enum OperationMode
     /// </summary>
     Viewer,
     User,
-    Base
+    Base,
+    /// <summary>
+    /// The Navigator's names: Default is the viewer's configuration, Editor and Edit the base one
+    /// that an editor changes (WidgetService reads Editor as the base configuration).
+    /// </summary>
+    Default = Viewer,
+    Editor = Base,
+    Edit = Base,
+    Temporary = Base + 1,
+    Admin,
+    EditMode,
+    Split,
+    Startpage
 }

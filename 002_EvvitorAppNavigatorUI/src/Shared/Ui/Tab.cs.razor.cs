@@ -51,7 +51,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            if (TabStyle == TabStyle.Tab)
+            if (TabStyle == TabStyle.Button)
             {
                 builder.OpenElement(5, "button");
                 builder.AddAttribute(6, "disabled", IsLoading);

@@ -10,7 +10,7 @@ using Evvitor.App.Navigator.UI.Shared.Ui;
 
 namespace Evvitor.App.Navigator.UI.Shared.Widgets;
 
-[WidgetEditor(typeof(QuickLinksWidgetEditorComponent), messageKey: "Widget_QuickLinksWidgetEditorComponent_EditorTitle", operationModes: Evvitor.App.Navigator.Models.Widgets.OperationMode.Split)]
+[WidgetEditor(typeof(QuickLinksWidgetEditorComponent), editorTitleResource: "Widget_QuickLinksWidgetEditorComponent_EditorTitle", modes: Evvitor.App.Navigator.Models.Widgets.OperationMode.Split)]
 [Authorize]
 public partial class QuickLinksWidgetComponent : WidgetComponentBase<QuickLinksWidgetConfiguration>
 {

@@ -10,7 +10,6 @@ using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Shared.Ui;
 using Evvitor.Service.Profile.Models.ScopeFilter;
-using Evvitor.Service.Profile.Models.Search.Common;
 using Evvitor.Service.Profile.UI.Components;
 using System.Globalization;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;

@@ -12,4 +12,6 @@ public enum SubscriptionGroupOwnership
     Owned = 1,
     Shared = 2,
     Invited = 3,
+    Subscriber = 4,
+    User = 5,
 }

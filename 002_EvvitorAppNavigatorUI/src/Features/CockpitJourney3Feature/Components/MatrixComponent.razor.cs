@@ -6,11 +6,10 @@ using Evvitor.Base.Components.ToolTip.Popper;
 using Fluxor;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
-using Evvitor.Base.Components.Tag;
+using Evvitor.Base.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using System.Collections.Generic;
 using System.Linq;
-using Evvitor.Base.Components.Dropdown;
 
 namespace Evvitor.App.Navigator.UI.Features.CockpitJourney3Feature.Components
 {

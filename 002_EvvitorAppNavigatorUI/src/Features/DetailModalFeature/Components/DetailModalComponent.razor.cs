@@ -4,18 +4,10 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Localization;
-using Evvitor.Base.Components.Dropdown.Shared;
-using Evvitor.Base.Components.Lists.Components.ListTable;
-using Evvitor.Base.Components.Lists.Components.ListTable.Shared.ListTableColumn;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Store;
 using Evvitor.App.Navigator.UI.Resources;
 using Evvitor.App.Navigator.UI.Services;
-using Evvitor.Base.Components.Dropdown.Models;
 using Evvitor.App.Navigator.UI.Shared.Ui.Filter;
-using Evvitor.Base.Components.Lists.Shared.Enums;
-using Evvitor.Base.Components.Lists.Shared.Interfaces;
-using Evvitor.Base.Components.Lists.Shared.ListTableSettings;
-using Evvitor.Base.Components.ViewConfiguration.Models.ViewComponent.Table;
 using Evvitor.Service.Search.Models.Documents;
 
 namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Components;

@@ -8,6 +8,7 @@ using Evvitor.App.Navigator.UI.Utils;
 using Evvitor.Base.Components.ProcessJourney.Models;
 using Evvitor.Base.Components.ViewConfiguration.Models;
 using Evvitor.Service.Search.Models.Documents;
+using ProcessJourneyContentElement = Evvitor.App.Navigator.UI.Features.JourneyFeature.Models.ProcessJourneyContentElement;
 
 namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Extensions;
 

@@ -5,6 +5,8 @@ using Evvitor.App.Navigator.Models;
 using Evvitor.App.Navigator.UI.Models;
 using Evvitor.App.Navigator.UI.Utils;
 using Evvitor.Service.Search.Models.Documents;
+using RelatedElementRef = Evvitor.Service.Search.Models.Documents.RelatedElementRef;
+using UserRef = Evvitor.Service.Search.Models.Documents.UserRef;
 
 namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models
 {

@@ -8,7 +8,7 @@ namespace Evvitor.App.Navigator.UI.Features.GraphicFeature.Extensions;
 
 public static class GraphicExtensions
 {
-    public static string DecompressBrotliString(string compressedString)
+    public static string DecompressBrotliString(this string compressedString)
     {
         // A base64 text always decodes to fewer bytes than its length, so this buffer is large
         // enough for the validity check.

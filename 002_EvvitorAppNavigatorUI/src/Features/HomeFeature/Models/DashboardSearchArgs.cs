@@ -18,7 +18,7 @@ public sealed record DashboardSearchArgs
     public bool EnableScopeFilters { get; init; } = true;
     public ScopeFilterValueDto ScopeFilters { get; init; } = new([], [], [], [], [], false);
     public SortBy SortBy { get; init; } = SortBy.VersionDate;
-    public SortOrder SortOrder { get; init; } = SortOrder.Desc;
+    public SortOrder SortOrder { get; init; } = SortOrder.Descending;
     public string TenantId { get; init; } = null!;
 
     // The search term.

@@ -19,5 +19,9 @@ public enum JournalGraphicKind
     ProcessJourney3,
     [FeatureFlag("enable-mockup-views", DefaultState = false)]
     ProcessJourneyMock,
-    EditorGraphic
+    EditorGraphic,
+    /// <summary>
+    /// No graphic chosen yet.
+    /// </summary>
+    None
 }

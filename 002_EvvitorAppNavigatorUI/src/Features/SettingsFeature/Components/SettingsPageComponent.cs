@@ -1,4 +1,5 @@
 using Evvitor.Service.Profile.UI.Components;
+using Evvitor.App.Navigator.Models;
 using Evvitor.Service.Profile.UI.Components.Models;
 using Evvitor.Service.Profile.UI.Components.Shared;
 using Fluxor;
@@ -66,7 +67,7 @@ public class SettingsPageComponent : ComponentBase
     /// </summary>
     private void OnFlashMessageDismissed()
     {
-        _flashMessageType = FlashMessageType.Undefined;
+        _flashMessageType = FlashMessageType.NONE;
     }
 
     /// <summary>
@@ -74,7 +75,7 @@ public class SettingsPageComponent : ComponentBase
     /// </summary>
     private void OnStorageSettingsClosed()
     {
-        _flashMessageType = FlashMessageType.Undefined;
+        _flashMessageType = FlashMessageType.NONE;
         NavigationService.NavigateToHome();
     }
 
@@ -85,13 +86,13 @@ public class SettingsPageComponent : ComponentBase
     /// </summary>
     private void OnStorageSettingsError(string message)
     {
-        _flashMessageType = FlashMessageType.Error;
+        _flashMessageType = FlashMessageType.ERROR;
         _flashMessage = message;
     }
 
     private void OnStorageSettingsFailed(string message)
     {
-        _flashMessageType = FlashMessageType.Warning;
+        _flashMessageType = FlashMessageType.WARNING;
         _flashMessage = message;
     }
 
@@ -110,7 +111,7 @@ public class SettingsPageComponent : ComponentBase
             Dispatcher.Dispatch(new SetCurrentStorageNameAction(storageName));
         }
 
-        _flashMessageType = FlashMessageType.Success;
+        _flashMessageType = FlashMessageType.SUCCESS;
         _flashMessage = Localizer["Settings_Save_Success"];
         // Called explicitly so the success message shows right after the dispatches.
         StateHasChanged();
@@ -139,25 +140,25 @@ public class SettingsPageComponent : ComponentBase
         // rather than reusing it.
         switch (_flashMessageType)
         {
-            case FlashMessageType.Success:
+            case FlashMessageType.SUCCESS:
                 __builder.OpenComponent<FlashMessageComponent>(14);
-                __builder.AddComponentParameter(15, "MessageType", FlashMessageType.Success);
+                __builder.AddComponentParameter(15, "MessageType", FlashMessageType.SUCCESS);
                 __builder.AddComponentParameter(16, "Title", _flashMessage);
                 __builder.AddComponentParameter(17, "IsDismissable", true);
                 __builder.AddComponentParameter(18, "OnDismiss", EventCallback.Factory.Create(this, OnFlashMessageDismissed));
                 __builder.CloseComponent();
                 break;
-            case FlashMessageType.Warning:
+            case FlashMessageType.WARNING:
                 __builder.OpenComponent<FlashMessageComponent>(19);
-                __builder.AddComponentParameter(20, "MessageType", FlashMessageType.Warning);
+                __builder.AddComponentParameter(20, "MessageType", FlashMessageType.WARNING);
                 __builder.AddComponentParameter(21, "Title", _flashMessage);
                 __builder.AddComponentParameter(22, "IsDismissable", true);
                 __builder.AddComponentParameter(23, "OnDismiss", EventCallback.Factory.Create(this, OnFlashMessageDismissed));
                 __builder.CloseComponent();
                 break;
-            case FlashMessageType.Error:
+            case FlashMessageType.ERROR:
                 __builder.OpenComponent<FlashMessageComponent>(24);
-                __builder.AddComponentParameter(25, "MessageType", FlashMessageType.Error);
+                __builder.AddComponentParameter(25, "MessageType", FlashMessageType.ERROR);
                 __builder.AddComponentParameter(26, "Title", _flashMessage);
                 __builder.AddComponentParameter(27, "IsDismissable", true);
                 __builder.AddComponentParameter(28, "OnDismiss", EventCallback.Factory.Create(this, OnFlashMessageDismissed));

@@ -115,7 +115,7 @@ public class AddSubscriptionModalComponent : ComponentBase
                 Paging = new Paging { Page = page, PageSize = pageSize },
                 SubscriptionGroupFilter =
                     new SubscriptionGroupFilter(SubscriptionGroupOwnership.Subscriber, SubscriptionGroupType.Static),
-                SubscriptionGroupsSortOrder = SortOrder.Asc
+                SubscriptionGroupsSortOrder = Evvitor.App.Navigator.Models.SortOrder.Ascending
             },
             CompanyId = CompanyId,
             TenantId = TenantId

@@ -433,7 +433,7 @@ public partial class SubscriptionComponent : FluxorComponent
                     Page = page,
                     PageSize = pageSize,
                 },
-                SubscriptionGroupsSortOrder = SortOrder.Title,
+                SubscriptionGroupsSortOrder = Evvitor.App.Navigator.Models.SortOrder.Ascending,
                 SubscriptionGroupFilter = filter ?? CurrentGroupFilter
             }
         };

@@ -1,6 +1,4 @@
 using System.Text.Json;
-using Evvitor.Service.Profile.Models.Common.ProviderType;
-using Evvitor.Service.Profile.UI.Components.PropertyValueViewer.Models.Data;
 
 namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models.Data;
 

@@ -1,5 +1,4 @@
 using System.Text.Json;
-using Evvitor.Service.Profile.UI.Components.PropertyValueViewer.Models.Data;
 
 namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models.Data;
 

@@ -1,3 +1,4 @@
+using Evvitor.Service.Search.Models.Documents;
 using Evvitor.Abstractions.Models.Views;
 using Evvitor.App.Navigator.Models.Configuration;
 using Evvitor.App.Navigator.UI.Services;

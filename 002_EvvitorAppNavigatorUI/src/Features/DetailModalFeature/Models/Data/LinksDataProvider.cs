@@ -1,3 +1,4 @@
+using Evvitor.Service.Search.Models.Documents;
 namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models.Data;
 
 public record LinksDataProvider : BaseEnumerableDataProvider<LinkRef>

@@ -1,3 +1,4 @@
+using Evvitor.Service.Search.Models.Documents;
 using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Models;
 using Evvitor.App.Navigator.UI.Shared.Ui.Filter;
 

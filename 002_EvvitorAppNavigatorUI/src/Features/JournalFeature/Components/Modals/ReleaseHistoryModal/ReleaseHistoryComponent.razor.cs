@@ -276,7 +276,7 @@ public class ReleaseHistoryComponent : ComponentBase
         {
             IsCurrentVersion = false;
             Size = 100;
-            Mode = ViewMode.Releasehistory;
+            Mode = ViewMode.ReleaseHistory;
             OrderBy = "Version desc";
         }
     }
