@@ -1,12 +1,20 @@
 // Part of the backend stand-in (stubs/Evvitor.Backend): hosts the built Navigator and maps the routes its clients call.
+using Evvitor.Backend.Navigator;
+using Evvitor.Backend.Profile;
 using Evvitor.Backend.Search;
 
+var seedFolder = Path.Combine(AppContext.BaseDirectory, "Seed");
 var builder = WebApplication.CreateBuilder(args);
-builder.Services.AddSingleton(_ => SearchIndex.Load(Path.Combine(AppContext.BaseDirectory, "Seed")));
+builder.Services.AddSingleton(_ => SearchIndex.Load(seedFolder));
+builder.Services.AddSingleton(_ => NavigatorSeed.Load(seedFolder));
+builder.Services.AddSingleton(sp => new ProfileStore(
+    (string)sp.GetRequiredService<SearchIndex>().Company["Id"]!, sp.GetRequiredService<NavigatorSeed>().StorageNames));
 
 var app = builder.Build();
 app.UseBlazorFrameworkFiles();
 app.UseStaticFiles();
 app.MapSearchRoutes();
+app.MapNavigatorRoutes(seedFolder);
+app.MapProfileRoutes();
 app.MapFallbackToFile("index.html");
 app.Run();

@@ -11,8 +11,8 @@ public enum ViewMode {
     /// The Navigator's modes: Default is the viewer's; the others search one version or the
     /// release and version histories.
     /// </summary>
-    Default = Viewer,
-    Single,
+    Single = Any + 1,
     ReleaseHistory,
     VersionHistory,
+    Default = Viewer,
 }

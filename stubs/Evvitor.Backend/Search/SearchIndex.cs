@@ -59,9 +59,12 @@ public sealed class SearchIndex
 
     /// <summary>True when the company (id or short name) and tenant are the seed's.</summary>
     public bool IsKnown(string? companyId, string? tenantId)
-        => (string.Equals(companyId, (string)Company["Id"]!, StringComparison.OrdinalIgnoreCase)
-            || string.Equals(companyId, (string)Company["ShortName"]!, StringComparison.OrdinalIgnoreCase))
-           && string.Equals(tenantId, TenantId, StringComparison.OrdinalIgnoreCase);
+        => IsCompany(companyId) && string.Equals(tenantId, TenantId, StringComparison.OrdinalIgnoreCase);
+
+    /// <summary>True when the company id or short name is the seed's.</summary>
+    public bool IsCompany(string? companyId)
+        => string.Equals(companyId, (string)Company["Id"]!, StringComparison.OrdinalIgnoreCase)
+           || string.Equals(companyId, (string)Company["ShortName"]!, StringComparison.OrdinalIgnoreCase);
 
     public JsonObject? Find(string surrogateKey) => _byKey.GetValueOrDefault(surrogateKey);
 

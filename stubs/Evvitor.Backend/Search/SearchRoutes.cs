@@ -23,8 +23,12 @@ public static class SearchRoutes
     {
         var api = app.MapGroup("/api/search");
 
-        api.MapPost("/search", (HttpRequest request, SearchIndex index) =>
-            Answer<EvvitorSearchOptions>(request, index, o => (o.CompanyId, o.Tenant), (o, engine) => engine.Search(o)));
+        // 002's own ISearchApi posts the same search as "Elements" and, for the facet counts, as "Consolidated".
+        foreach (var route in new[] { "/search", "/Elements", "/Consolidated" })
+        {
+            api.MapPost(route, (HttpRequest request, SearchIndex index) =>
+                Answer<EvvitorSearchOptions>(request, index, o => (o.CompanyId, o.Tenant), (o, engine) => engine.Search(o)));
+        }
         api.MapPost("/suggest", (HttpRequest request, SearchIndex index) =>
             Answer<EvvitorSuggestOptions>(request, index, o => (o.CompanyId, o.Tenant), (o, engine) => engine.Suggest(o)));
         api.MapPost("/autocomplete", (HttpRequest request, SearchIndex index) =>
