@@ -78,7 +78,7 @@ public class HeaderVerifiedHandler : AuthorizedHandler
         // via URL
         var companyShortName = _navigationService.GetCompanyShortName();
         // URL values take priority; the scope accessor only fills whichever of the two is blank.
-        var tenantId = _navigationService.GetTenantId(useTemporaryTenantId: false);
+        var tenantId = _navigationService.GetTenantId(forceCheckUri: false);
         if (string.IsNullOrWhiteSpace(companyShortName) || string.IsNullOrWhiteSpace(tenantId))
         {
             // via Scope

@@ -40,7 +40,7 @@ public record UiElement(Guid ContainerId,
     List<UiElement> VersionHistory,
     string BpmnType,
     bool CompressedEditorSvgExists,
-    string SurrogateKey) : INavigationElement
+    string SurrogateKey) : INavigationElement, Evvitor.Base.Components.Lists.IVersionHistoryEntry
 {
     /// <summary>
     /// A single shared instance; its list properties are empty, not null, because of the

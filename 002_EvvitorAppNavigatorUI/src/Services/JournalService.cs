@@ -92,7 +92,7 @@ public class JournalService : IJournalService
         int batchSize)
     {
         var searchArgs = SearchUtils
-            .CreateEvvitorSearchOptions(tenantId, companyId, CultureInfo.CurrentCulture.LCID, batchSize).AppendFieldFilter("VersionId",
+            .CreateEvvitorSearchOptions(tenantId, companyId, CultureInfo.CurrentCulture.LCID, batchSize, 1).AppendFieldFilter("VersionId",
                 relations.Where(x => x.VersionId != Guid.Empty).Select(x => x.VersionId.ToString())).AppendFieldFilter("ContainerId",
                 relations.Where(x => x.VersionId == Guid.Empty).Select(x => x.ContainerId.ToString()), Models.Search.LogicalOperator.Or,
                 Models.Search.LogicalOperator.Or).WithSelectFrom<LinksElement>();

@@ -1,7 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Evvitor.Base.Components.ToolTip.Popper;
-using Evvitor.Service.Search.Models.Documents;
+using Evvitor.Base.Components.Lists;
 
 namespace Evvitor.Base.Components;
 
@@ -11,7 +11,7 @@ namespace Evvitor.Base.Components;
 /// </summary>
 public class HistoryList : ComponentBase
 {
-    [Parameter] public IEnumerable<EvvitorVersion> VersionHistory { get; set; }
+    [Parameter] public IEnumerable<IVersionHistoryEntry> VersionHistory { get; set; }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -34,7 +34,7 @@ public class HistoryList : ComponentBase
             {
                 content.OpenElement(2, "li");
                 content.OpenElement(3, "a");
-                content.AddAttribute(4, "href", version.Permalink);
+                content.AddAttribute(4, "href", version.Url);
                 content.AddAttribute(5, "target", "_blank");
                 content.AddAttribute(6, "class", "flex justify-between gap-4 px-3 py-1.5 hover:bg-trueGray-100");
                 content.OpenElement(7, "span");

@@ -144,7 +144,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
         private async Task NavigateToElement()
         {
             // The link comes from the slide's localized URLs and opens in a new tab.
-            await NavigationService.NavigateToExternal(this.CurrentElement?.LinkUrls.GetByCurrentCultureOrDefault(), isNewTab: true);
+            await NavigationService.NavigateToExternal(this.CurrentElement?.LinkUrls.GetByCurrentCultureOrDefault(), newTab: true);
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)

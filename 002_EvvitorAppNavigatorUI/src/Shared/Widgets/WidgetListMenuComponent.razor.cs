@@ -107,7 +107,7 @@ public class WidgetListMenuComponent : ComponentBase
         // renders of both fragments read the new LCID.
         var initialLcid = System.Globalization.CultureInfo.CurrentCulture.LCID;
 
-        var editorConfig = await WidgetService.GetWidgetConfig<T>(ApplicationContext, WIDGET_VIEW, type: typeof(T).Name, OperationMode.Edit);
+        var editorConfig = await WidgetService.GetWidgetConfig<T>(ApplicationContext, WIDGET_VIEW, widgetType: typeof(T).Name, OperationMode.Edit);
         var editorAttribute = widgetAttribute;
         var cultures = GlobalState.Value.AvailableCultures.ToList();
 
@@ -140,8 +140,8 @@ public class WidgetListMenuComponent : ComponentBase
             // The editor's Save result is what gets persisted. The refresh runs only after the
             // save has finished, so it reads the stored value.
             var editedConfig = await widgetEditDialogRef.Save(OperationMode.Edit);
-            await WidgetService.SaveWidgetConfig<T>(sender, ApplicationContext, WIDGET_VIEW, type: typeof(T).Name, OperationMode.Edit, config: editedConfig);
-            await WidgetService.RefreshWidgetConfig<T>(sender, ApplicationContext, WIDGET_VIEW, type: typeof(T).Name);
+            await WidgetService.SaveWidgetConfig<T>(sender, ApplicationContext, WIDGET_VIEW, widgetType: typeof(T).Name, OperationMode.Edit, configuration: editedConfig);
+            await WidgetService.RefreshWidgetConfig<T>(sender, ApplicationContext, WIDGET_VIEW, widgetType: typeof(T).Name);
 
             // Remove subscription to disable save button of widgets
             WidgetService.OnSaveDisabled -= OnSaveDisabled;
@@ -195,7 +195,7 @@ public class WidgetListMenuComponent : ComponentBase
 
         // With no cascaded dialog nothing is shown, yet the save-disabled handler is still
         // subscribed.
-        ModalDialog?.Show(renderEditorModal, renderEditorHeader, onSave: invokeSave, onCancel: invokeCancel, alignment: Shared.ModalDialog.DialogAlignment.Right);
+        ModalDialog?.Show(renderEditorModal, renderEditorHeader, onSave: invokeSave, onCancel: invokeCancel, dialogAlignment: Shared.ModalDialog.DialogAlignment.Right);
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)

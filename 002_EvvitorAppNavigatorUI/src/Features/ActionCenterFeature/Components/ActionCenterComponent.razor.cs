@@ -47,7 +47,7 @@ public partial class ActionCenterComponent : FluxorComponent
     {
         // The handler reloads the list whenever the selected user changes after the first render;
         // the explicit call below covers the value already present at start.
-        CurrentUser.Select(s => s.UserInfo, onSelected: async user =>
+        CurrentUser.Select(s => s.UserInfo, selectedValueChanged: async user =>
         {
             await LoadActions(user);
         });
@@ -100,9 +100,9 @@ public partial class ActionCenterComponent : FluxorComponent
             TenantId,
             Company,
             CultureInfo.CurrentCulture.LCID,
-            PageSize: 7,
-            Page: 1,
-            SortBy: default
+            pageSize: 7,
+            pageIndex: 1,
+            sortBy: default
         );
         var response = await SearchApi.GetSearchResultAsync(options);
         // A failed or empty search yields an empty people list rather than an error.

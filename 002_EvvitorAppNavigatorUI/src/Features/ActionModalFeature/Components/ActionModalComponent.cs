@@ -220,7 +220,7 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
 
             // The error content is looked up in BuildErrorMessage as a resource key. A key that
             // has no resource entry is displayed as the raw text.
-            this.ErrorMessageKey = apiResponse.Error.Content;
+            this.ErrorMessageKey = (apiResponse.Error as Refit.ApiException)?.Content;
             this.SubmitRequestValidationErrorStyle = string.Empty;
 
             StateHasChanged();

@@ -243,11 +243,11 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
                 searchTerm += "*";
             }
 
-            // pageSize 10 and pageNumber 1 cap the list at the first ten matches. A null facet id
+            // pageSize 10 and pageIndex 1 cap the list at the first ten matches. A null facet id
             // means the search is not narrowed to a category.
             var searchOptions = SearchUtils.CreateEvvitorSearchOptions(CurrentStorageId, CurrentCompanyId,
-                CultureInfo.CurrentCulture.LCID, pageSize: 10, pageNumber: 1, facetId: facet?.FacetId,
-                keyword: searchTerm, areAggregationsEnabled: false, isResultEnveloppeEnabled: false);
+                CultureInfo.CurrentCulture.LCID, pageSize: 10, pageIndex: 1, facetId: facet?.FacetId,
+                searchTerm: searchTerm, enableFacets: false, useNameMatching: false);
 
             var answer = await SearchApi.GetSearchResultAsync(searchOptions);
 

@@ -123,7 +123,7 @@ public partial class EditorGraphicPage
         // The callback looks up the chosen element in the sibling map, so it must be one of the
         // loaded siblings or the indexer throws.
         Dispatcher.Dispatch(new OpenDetailModalAction(elementId, DetailsInformation.SiblingDetailElements,
-            onModalClosedCallback: element =>
+            SetElementAction: element =>
             {
                 // Elements without an editor graphic go to the plain graphic page; the rest stay
                 // on the editor graphic page.
@@ -132,6 +132,6 @@ public partial class EditorGraphicPage
                 else
                     NavigationService.NavigateToEditorGraphic(element.ElementId);
             },
-            settings: new DetailModalSettings(false, false, false)));
+            DetailModalSettings: new DetailModalSettings(false, false, false)));
     }
 }

@@ -22,6 +22,8 @@ public partial class PureEditorGraphicComponent
     private IGraphicService GraphicService { get; init; }
     [Inject]
     private ISearchApi SearchApi { get; init; }
+    [Inject]
+    private INavigationService NavigationService { get; init; }
     private string SvgMarkup { get; set; }
     
     internal async Task OnObjectClickedAsync(string id)

@@ -16,6 +16,7 @@ using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Utils;
 using Evvitor.Service.Search.Client;
 using Evvitor.Service.Search.Models.Search;
+using EvvitorConsolidatedTypesSearchOptions = Evvitor.App.Navigator.Models.Search.EvvitorConsolidatedTypesSearchOptions;
 
 namespace Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
 
@@ -281,7 +282,7 @@ public class GlobalEffects
             // leaving an empty segment.
             _navigationService.NavigateTo(
                 $"{companyShortName}/{tenantId}/i/error",
-                forceReload: false, addEvvitorBase: false);
+                forceLoad: false, replace: false);
         }
     }
 
@@ -309,7 +310,7 @@ public class GlobalEffects
         // replaced.
         if (string.IsNullOrWhiteSpace(_navigationService.GetTenantId(true)))
         {
-            _navigationService.NavigateTo($"{companyShortName}/{tenantId}", forceReload: false, addEvvitorBase: false);
+            _navigationService.NavigateTo($"{companyShortName}/{tenantId}", forceLoad: false, replace: false);
         }
 
         return Task.CompletedTask;

@@ -102,21 +102,21 @@ public partial class EvaluationWidgetComponent : WidgetComponentBase<EvaluationW
         var response = await SearchApi
             .GetEvaluationWidgetSearchResultAsync(
                 SearchUtils.CreateEvaluationWidgetSearchOptions(
-                    tenantId: searchArgs.TenantId,
+                    storageId: searchArgs.TenantId,
                     companyId: searchArgs.CompanyId,
-                    culture: System.Globalization.CultureInfo.CurrentCulture.LCID,
+                    lcid: System.Globalization.CultureInfo.CurrentCulture.LCID,
                     7,
                     1,
-                    queryString: searchArgs.SearchTerm,
+                    searchTerm: searchArgs.SearchTerm,
                     sortBy: searchArgs.SortBy,
                     sortOrder: searchArgs.SortOrder,
                     authors: searchArgs.Assignees.Authors,
                     responsibles: searchArgs.Assignees.Responsibles,
                     useScopeFilters: searchArgs.EnableScopeFilters,
-                    currentScopeFilters: searchArgs.CurrentScopeFilters,
-                    validFromStart: searchArgs.SelectedTimespan.Start,
-                    validFromEnd: searchArgs.SelectedTimespan.End,
-                    infoTypeFilterValues: searchArgs.InfoTypeFilterValues,
+                    scopeFilters: searchArgs.CurrentScopeFilters,
+                    validFromLower: searchArgs.SelectedTimespan.Start,
+                    validFromUpper: searchArgs.SelectedTimespan.End,
+                    typeOfInformationFilters: searchArgs.InfoTypeFilterValues,
                     states: searchArgs.SelectedStates));
 
         // Any failed or empty response resets the list, facets and users to empty rather than
@@ -201,10 +201,12 @@ public partial class EvaluationWidgetComponent : WidgetComponentBase<EvaluationW
         var response = await SearchApi
             .GetEvaluationWidgetSearchResultAsync(
                 SearchUtils.CreateEvaluationWidgetSearchOptions(
-                    tenantId: searchArgs.TenantId,
+                    storageId: searchArgs.TenantId,
                     companyId: searchArgs.CompanyId,
-                    culture: System.Globalization.CultureInfo.CurrentCulture.LCID,
-                    currentScopeFilters: null));
+                    lcid: System.Globalization.CultureInfo.CurrentCulture.LCID,
+                    7,
+                    1,
+                    scopeFilters: null));
 
         var currentCountPerState = response.IsSuccessStatusCode && response.Content != null
             ? response.Content.Facets.State
@@ -268,7 +270,7 @@ public partial class EvaluationWidgetComponent : WidgetComponentBase<EvaluationW
             UseScopeFilters = SearchArgs.CurrentScopeFilters.Count() > 0 && SearchArgs.EnableScopeFilters,
         };
 
-        NavigationService.NavigateToSearch(parameters: searchParameters);
+        NavigationService.NavigateToSearch(searchParams: searchParameters);
 
         // The facet selection is replaced with an empty one before the search is dispatched, so
         // the search page shows these parameters rather than a facet chosen earlier.

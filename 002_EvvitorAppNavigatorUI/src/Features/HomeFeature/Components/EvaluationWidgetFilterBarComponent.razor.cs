@@ -32,7 +32,7 @@ public class EvaluationWidgetFilterBarComponent : ComponentBase, IHandleEvent
     /// <summary>
     /// Scope filters start enabled until the parent supplies its own arguments.
     /// </summary>
-    [Parameter] public EvaluationWidgetSearchArgs SearchArgs { get; init; } = new(SelectedTimespan: null, EnableScopeFilters: true);
+    [Parameter] public EvaluationWidgetSearchArgs SearchArgs { get; init; } = new(selectedTimespan: null, enableScopeFilters: true);
     [Parameter] public Timespan SelectedTimespan { get; init; } = Timespan.Empty;
     [Parameter] public Dictionary<string, int> TotalCountPerState { get; init; } = new();
     [Parameter] public ElementDistribution TotalElementDistribution { get; init; } = new();

@@ -57,7 +57,7 @@ namespace Evvitor.App.Navigator.UI.Features.HomeFeature.Components
         {
             // The release date goes through DateService.ToStorageTime before formatting, and "d"
             // gives the short date of the current culture.
-            string date = DateService.ToStorageTime(element.ReleasedOn).ToString("d");
+            string date = DateService.ToStorageTime(element.ReleasedOn)?.ToString("d");
             // The state tag is always gray; only its text varies.
             return ($"{element.StateName} ({date})", "gray");
         }

@@ -32,6 +32,7 @@ using Evvitor.App.Navigator.UI.Utils;
 using Evvitor.Base.Components;
 using Evvitor.Service.Search.Client;
 using Evvitor.Service.Search.Models.Search;
+using EvvitorSearchOptions = Evvitor.Service.Search.Models.Search.EvvitorSearchOptions;
 
 namespace Evvitor.App.Navigator.UI.Features.HomeFeature.Components;
 

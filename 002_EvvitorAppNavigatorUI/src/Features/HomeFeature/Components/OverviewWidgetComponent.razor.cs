@@ -193,30 +193,30 @@ public partial class OverviewWidgetComponent : WidgetComponentBase<OverviewWidge
             {
 
                 var options = SearchUtils.CreateEvvitorSearchOptions(
-                    tenantId: searchArgs.TenantId,
+                    storageId: searchArgs.TenantId,
                     companyId: searchArgs.CompanyId,
-                    languageId: userLanguageId,
-                    applicationId: 7,
-                    baseCultureLCID: 1,
+                    lcid: userLanguageId,
+                    pageSize: 7,
+                    pageIndex: 1,
                     sortBy: searchArgs.SortBy,
-                    sortOrderAscending: true,
-                    areas: area,
-                    skip: null,
-                    enableScopeFilters: searchArgs.EnableScopeFilters,
+                    enableFacets: true,
+                    facetId: area,
+                    facets: null,
+                    useScopeFilters: searchArgs.EnableScopeFilters,
                     scopeFilters: searchArgs.ScopeFilters,
-                    validFrom: searchArgs.ValidFrom.LowerBound,
-                    validUntil: searchArgs.ValidFrom.UpperBound,
-                    infoTypeFilters: searchArgs.InfoTypeFilterValues.TryGetValue(area, out var i) ? i : null,
-                    aggregatedTags: null,
+                    validFromLower: searchArgs.ValidFrom.LowerBound,
+                    validFromUpper: searchArgs.ValidFrom.UpperBound,
+                    typeOfInformationFilters: searchArgs.InfoTypeFilterValues.TryGetValue(area, out var i) ? i : null,
+                    organizations: null,
                     responsibles: searchArgs.Assignees.Responsibles,
                     authors: searchArgs.Assignees.Authors,
-                    typeNames: null,
+                    selectedStates: null,
                     searchTerm: searchArgs.SearchTerm,
-                    languageFallback: true,
-                    facets: true,
-                    facetsWithZeroCount: true,
-                    typeNameIsExcluded: false,
-                    includeElementsWithConflictResolutionStatusNone: true,
+                    searchForPeople: true,
+                    searchInDescriptions: true,
+                    searchInContent: true,
+                    useNameMatching: false,
+                    isCurrentVersion: true,
                     sortOrder: searchArgs.SortOrder
                 );
 
@@ -231,7 +231,7 @@ public partial class OverviewWidgetComponent : WidgetComponentBase<OverviewWidge
                     : new ElementCollection();
 
                 var facets = response.Content != null
-                    ? response.Content.Facets.ConsolidatedTypeFacet.ToAggregatedFacetInfos(showZeroCountTypes: true)
+                    ? response.Content.Facets.ConsolidatedTypeFacet.ToAggregatedFacetInfos(includeCounts: true)
                         .ConvertAll(x => new EvvitorSearchFacetValue<AggregatedFacetInfo>(x, x.Count ?? 0))
                     : new List<EvvitorSearchFacetValue<AggregatedFacetInfo>>();
 

@@ -85,8 +85,8 @@ public sealed record EvaluationWidgetSearchArgs
   /// Initializes a new instance of the <see cref="EvaluationWidgetSearchArgs"/> class.
   /// </summary>
   public EvaluationWidgetSearchArgs(
-    string companyId,
-    string tenantId,
+    string? companyId = null,
+    string? tenantId = null,
     string? searchTerm = null,
     Assignees? assignees = null,
     IEnumerable<TypeOfInformationFilterModel>? types = null,

@@ -25,6 +25,7 @@ using Evvitor.Base.Components.ProcessJourney.Components;
 using Evvitor.Base.Components.ProcessJourney.Models;
 using Evvitor.Base.Components.ViewConfiguration.Models;
 using System.Globalization;
+using ProcessJourneyContentElement = Evvitor.Base.Components.ViewConfiguration.Models.ProcessJourneyContentElement;
 
 namespace Evvitor.App.Navigator.UI.Features.JourneyFeature.Components;
 
@@ -262,7 +263,7 @@ public partial class JourneyComponent : ComponentBase
         Dispatcher.Dispatch(new OpenDetailModalAction(
             elementId, 
             DetailsInformation.SiblingDetailElements,
-            onNavigateCallback: element => NavigationService.NavigateToProcessJourney(element.ElementId, renderAsComponent: true),
-            settings: new DetailModalSettings(triggerOnNavigate: false, provideManualsLink: false, showGotoProcessJourney: false)));
+            SetElementAction: element => NavigationService.NavigateToProcessJourney(element.ElementId, keepDetailModalOpen: true),
+            DetailModalSettings: new DetailModalSettings(BackdropEnabled: false, DialogCentered: false, FullscreenOptimized: false)));
     }
 }

@@ -323,7 +323,7 @@ public class FilterElementsSheetComponent : ComponentBase
         // that isn't a GUID, so one bad document fails the whole search. A missing Content yields
         // an empty list, not null.
         InternalFilterElements = results.Content?.Values.Select(x => x.Document)
-            .Select(x => new UiElement()
+            .Select(x => UiElement.Empty with
             {
                 ContainerId = Guid.Parse(x.ContainerId),
                 Id = x.ContainerId,

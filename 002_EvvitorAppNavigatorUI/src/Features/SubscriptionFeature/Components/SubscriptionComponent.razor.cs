@@ -573,7 +573,7 @@ public partial class SubscriptionComponent : FluxorComponent
         // a new tab. A failed search or no hits shows the not-found page.
         if (FeatureService.IsActivated("navigator-disablejournal"))
         {
-            var searchOptions = SearchUtils.CreateEvvitorSearchOptions(TenantId: TenantId, CompanyTenantId: CompanyId, cultureId: CultureInfo.CurrentCulture.LCID)
+            var searchOptions = SearchUtils.CreateEvvitorSearchOptions(TenantId, CompanyId, CultureInfo.CurrentCulture.LCID, 1, 1)
             .AppendFieldFilter("VersionId", [versionId]);
             var searchResult = await SearchApi.GetSearchResultAsync<NavigationElement>(searchOptions);
             if (!searchResult.IsSuccessStatusCode || searchResult.Content is null || searchResult.Content.Values.Count == 0)
@@ -583,7 +583,7 @@ public partial class SubscriptionComponent : FluxorComponent
             }
 
             var navigationElem = searchResult?.Content?.Values[0].Document!;
-            await NavigationService.NavigateToExternal(url: navigationElem.Url!, openInNewTab: true);
+            await NavigationService.NavigateToExternal(uri: navigationElem.Url!, newTab: true);
         }
         else
         {

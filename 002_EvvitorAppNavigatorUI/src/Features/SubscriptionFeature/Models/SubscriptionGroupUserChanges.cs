@@ -7,4 +7,10 @@ public record SubscriptionGroupUserChanges
     /// </summary>
     public UserGroupAffiliationChanges OwnerChanges { get; init; } = new();
     public UserGroupAffiliationChanges MemberChanges { get; init; } = new();
+
+    public void Deconstruct(out UserGroupAffiliationChanges ownerChanges, out UserGroupAffiliationChanges memberChanges)
+    {
+        ownerChanges = OwnerChanges;
+        memberChanges = MemberChanges;
+    }
 }

@@ -229,12 +229,14 @@ public class TopBarComponent : FluxorComponent
             GlobalState.Value.UserInfo!.CurrentStorage!.Id,
             GlobalState.Value.CurrentCompany!.Id,
             GlobalState.Value.CurrentCulture.LCID,
-            selectedFacets: GlobalState.Value.Facets.ToList(),
-            includeHitHighlights: false,
-            searchText: currentSearchTerm,
-            highlightEnabled: true,
-            searchInContainer: true,
-            searchInTags: true
+            7,
+            1,
+            facets: GlobalState.Value.Facets.ToList(),
+            useScopeFilters: false,
+            searchTerm: currentSearchTerm,
+            searchForPeople: true,
+            searchInDescriptions: true,
+            searchInContent: true
         );
 
         var autocompleteOptions = new EvvitorAutocompleteOptions(

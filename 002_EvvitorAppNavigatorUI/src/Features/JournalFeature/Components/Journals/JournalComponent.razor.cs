@@ -95,7 +95,7 @@ public partial class JournalComponent : FluxorComponent
         // the callback runs outside Blazor's event handling.
         CurrentUser.Select(
             s => s.UserInfo,
-            onChanged: async x =>
+            selectedValueChanged: async x =>
             {
                 if (x?.CurrentStorage is null)
                 {

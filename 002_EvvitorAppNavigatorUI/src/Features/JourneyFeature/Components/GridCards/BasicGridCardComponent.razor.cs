@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.Extensions.Logging;
+using Evvitor.Base.Components;
 using Evvitor.Base.Components.Lists;
 using Fluxor;
 using Microsoft.Extensions.Localization;

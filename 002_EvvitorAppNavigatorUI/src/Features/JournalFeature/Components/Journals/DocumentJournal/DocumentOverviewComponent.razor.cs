@@ -23,9 +23,9 @@ public partial class DocumentOverviewComponent
     public string? Description {
         get => _description;
         set => _description = Utils.ElementUtils.ReplaceImageCacheUrls(
-            html: value,
-            baseUri: NavigationManager.BaseUri,
-            companyShortName: NavigationService.GetCompanyShortName(),
+            input: value,
+            targetUrl: NavigationManager.BaseUri,
+            companyId: NavigationService.GetCompanyShortName(),
             tenantId: NavigationService.GetTenantId()
         );
     }
