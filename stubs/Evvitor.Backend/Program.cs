@@ -2,6 +2,7 @@
 using Evvitor.Backend.Navigator;
 using Evvitor.Backend.Profile;
 using Evvitor.Backend.Search;
+using Evvitor.Backend.Widgets;
 
 var seedFolder = Path.Combine(AppContext.BaseDirectory, "Seed");
 var builder = WebApplication.CreateBuilder(args);
@@ -16,5 +17,8 @@ app.UseStaticFiles();
 app.MapSearchRoutes();
 app.MapNavigatorRoutes(seedFolder);
 app.MapProfileRoutes();
+app.MapWidgetRoutes();
+// An /api route nobody maps is a plain 404, not the app's index.html.
+app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");
 app.Run();
