@@ -1,5 +1,6 @@
 // Part of the backend stand-in (stubs/Evvitor.Backend): the profile service's routes under /api/profile.
 using Evvitor.Backend.Search;
+using Evvitor.Service.Profile.Models.ScopeFilter;
 
 namespace Evvitor.Backend.Profile;
 
@@ -17,7 +18,7 @@ public static class ProfileRoutes
 
         storage.MapGet("/scopefilter", (string companyId, Guid storageId, SearchIndex index, ProfileStore store) =>
             Find(index, store, companyId, storageId) is { ScopeFilter: { } filter } ? Results.Json(filter) : Results.NotFound());
-        storage.MapPut("/scopefilter", (string companyId, Guid storageId, ScopeFilter request, SearchIndex index, ProfileStore store) =>
+        storage.MapPut("/scopefilter", (string companyId, Guid storageId, ScopeFilterDto request, SearchIndex index, ProfileStore store) =>
         {
             if (Find(index, store, companyId, storageId) is not { } profile)
             {

@@ -1,5 +1,6 @@
 // Part of the backend stand-in (stubs/Evvitor.Backend): what the profile service keeps, in memory.
 using System.Collections.Concurrent;
+using Evvitor.Service.Profile.Models.ScopeFilter;
 
 namespace Evvitor.Backend.Profile;
 
@@ -25,7 +26,7 @@ public sealed class ProfileStore
 /// <summary>One storage's profile: the signed-in user's scope filter, the uploaded logo and the display name.</summary>
 public sealed class StorageProfile
 {
-    public ScopeFilter? ScopeFilter { get; set; }
+    public ScopeFilterDto? ScopeFilter { get; set; }
 
     public StoredLogo? Logo { get; set; }
 
@@ -34,15 +35,3 @@ public sealed class StorageProfile
 
 /// <summary>An uploaded logo: its bytes and the image type read from them.</summary>
 public sealed record StoredLogo(byte[] Content, string ContentType);
-
-/// <summary>The scope filter body, as PUT sends it and GET returns it: { "value": { ... } }.</summary>
-public sealed record ScopeFilter(ScopeFilterValue Value);
-
-/// <summary>The chosen container ids of locations, organizational units, roles and tags, the states, and the valid-only switch.</summary>
-public sealed record ScopeFilterValue(
-    List<Guid> Locations,
-    List<Guid> Organizations,
-    List<Guid> Roles,
-    List<string> States,
-    List<Guid> Tags,
-    bool ShowOnlyValidObjects = false);
