@@ -42,7 +42,9 @@ public sealed class SearchIndex
         JsonNode Read(string file) => JsonNode.Parse(File.ReadAllText(Path.Combine(seedFolder, file)), documentOptions: _seedOptions)!;
         List<JsonObject> ReadList(string file) => Read(file).AsArray().Select(x => x!.AsObject()).ToList();
 
-        var documents = ReadList("elements.json").Select(WithFacetFields).Concat(ReadList("users.json")).Concat(ReadList("cultures.json")).ToList();
+        // Each job's elements sit in a seed file of their own: elements.json, elements.<job>.json.
+        var elementFiles = Directory.GetFiles(seedFolder, "elements*.json").Select(Path.GetFileName).Order();
+        var documents = elementFiles.SelectMany(file => ReadList(file!)).Select(WithFacetFields).Concat(ReadList("users.json")).Concat(ReadList("cultures.json")).ToList();
         var index = new SearchIndex(Read("company.json").AsObject(), documents, ReadList("views.json"));
 
         // The storage description is a document by key only (TENANT_storageInfo) whose Data holds the JSON text.
