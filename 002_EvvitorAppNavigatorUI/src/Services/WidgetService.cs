@@ -227,6 +227,12 @@ public class WidgetService : IWidgetService
       return result.Content;
     }
 
+    // Nothing stored for this widget (404): no configuration, so the widget shows its empty state.
+    if (result.StatusCode == System.Net.HttpStatusCode.NotFound)
+    {
+      return default;
+    }
+
     Log.Error(result.Error, "Error retrieving widget data for {Type}", typeof(T).Name);
     return default;
   }

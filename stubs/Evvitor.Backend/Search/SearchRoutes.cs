@@ -17,7 +17,10 @@ namespace Evvitor.Backend.Search;
 /// </summary>
 public static class SearchRoutes
 {
-    private static readonly JsonSerializerOptions _json = SystemTextJsonContentSerializer.GetDefaultJsonSerializerOptions();
+    // Null members are left out, as the search service does (a value facet has no from/to): 002's Newtonsoft models
+    // read a null from/to into DateTime as an error.
+    private static readonly JsonSerializerOptions _json = new(SystemTextJsonContentSerializer.GetDefaultJsonSerializerOptions())
+        { DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull };
 
     public static IEndpointRouteBuilder MapSearchRoutes(this IEndpointRouteBuilder app)
     {

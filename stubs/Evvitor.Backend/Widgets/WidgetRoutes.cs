@@ -1,6 +1,7 @@
 // Part of the backend stand-in (stubs/Evvitor.Backend): the dashboard widget settings 002's IWidgetsApi saves and reads, in memory.
 using System.Collections.Concurrent;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Evvitor.App.Navigator.Models.Widgets;
 using Evvitor.Backend.Search;
 
@@ -9,18 +10,27 @@ namespace Evvitor.Backend.Widgets;
 /// <summary>
 /// Maps /api/widgets/{viewId}/{widgetType}/{mode} (002's IWidgetsApi): POST stores the posted configuration,
 /// GET answers it as posted (404 while nothing is stored), DELETE removes it. Only the seed's company is served, so
-/// an entry is one per storage (tenantId), view, widget type and mode.
+/// an entry is one per storage (tenantId), view, widget type and mode. A Viewer read with no Viewer entry answers
+/// the Base one, which the editors save (Edit). Seed/widgets.json holds the configurations there at start. Images
+/// are uploaded (PUT .../{imageId}/{mode}/Image, answered with the image's URL in Location and body), served from
+/// that URL and deleted (DELETE .../{imageId}/{mode}/Image).
 /// </summary>
 public static class WidgetRoutes
 {
     private static readonly ConcurrentDictionary<(string TenantId, string ViewId, string WidgetType, OperationMode Mode), string> Configurations = new();
 
+    private static readonly ConcurrentDictionary<(string TenantId, string ViewId, string WidgetType, string ImageId), (byte[] Content, string ContentType)> Images = new();
+
     public static IEndpointRouteBuilder MapWidgetRoutes(this IEndpointRouteBuilder app)
     {
+        Seed(app.ServiceProvider.GetRequiredService<SearchIndex>().TenantId, Path.Combine(AppContext.BaseDirectory, "Seed", "widgets.json"));
+
         const string route = "/api/widgets/{viewId}/{widgetType}/{mode}";
         app.MapGet(route, (string? companyId, string? tenantId, string viewId, string widgetType, string mode, SearchIndex index) =>
             Key(index, companyId, tenantId, viewId, widgetType, mode) is not { } key ? Results.NotFound()
             : Configurations.TryGetValue(key, out var json) ? Results.Content(json, "application/json")
+            : key.Mode == OperationMode.Viewer && Configurations.TryGetValue((key.TenantId, key.ViewId, key.WidgetType, OperationMode.Base), out var baseJson)
+                ? Results.Content(baseJson, "application/json")
             : Results.NotFound());
         app.MapPost(route, async (string? companyId, string? tenantId, string viewId, string widgetType, string mode, SearchIndex index, HttpRequest request) =>
         {
@@ -46,11 +56,52 @@ public static class WidgetRoutes
             Key(index, companyId, tenantId, viewId, widgetType, mode) is { } key && Configurations.TryRemove(key, out _)
                 ? Results.NoContent()
                 : Results.NotFound());
+
+        const string imageRoute = "/api/widgets/{viewId}/{widgetType}/{imageId}/{mode}/Image";
+        app.MapPut(imageRoute, async (string? companyId, string? tenantId, string viewId, string widgetType, string imageId, string mode, SearchIndex index, HttpRequest request) =>
+        {
+            if (Key(index, companyId, tenantId, viewId, widgetType, mode) is not { } key || !request.HasFormContentType)
+            {
+                return Results.BadRequest();
+            }
+
+            var file = (await request.ReadFormAsync()).Files.FirstOrDefault();
+            if (file is null)
+            {
+                return Results.BadRequest();
+            }
+
+            using var content = new MemoryStream();
+            await file.CopyToAsync(content);
+            Images[(key.TenantId, key.ViewId, key.WidgetType, imageId.ToLowerInvariant())] = (content.ToArray(), file.ContentType);
+            var url = $"{request.Scheme}://{request.Host}/api/widgets/images/{key.TenantId}/{key.ViewId}/{key.WidgetType}/{Uri.EscapeDataString(imageId.ToLowerInvariant())}";
+            return Results.Created(url, url);
+        });
+        app.MapDelete(imageRoute, (string? companyId, string? tenantId, string viewId, string widgetType, string imageId, string mode, SearchIndex index) =>
+            Key(index, companyId, tenantId, viewId, widgetType, mode) is { } key && Images.TryRemove((key.TenantId, key.ViewId, key.WidgetType, imageId.ToLowerInvariant()), out _)
+                ? Results.NoContent()
+                : Results.NotFound());
+        app.MapGet("/api/widgets/images/{tenantId}/{viewId}/{widgetType}/{imageId}", (string tenantId, string viewId, string widgetType, string imageId) =>
+            Images.TryGetValue((tenantId.ToLowerInvariant(), viewId.ToLowerInvariant(), widgetType.ToLowerInvariant(), imageId.ToLowerInvariant()), out var image)
+                ? Results.File(image.Content, image.ContentType)
+                : Results.NotFound());
         return app;
     }
 
+    /// <summary>Stores the seed's configurations (viewId, widgetType, mode, configuration) for the seed's storage.</summary>
+    private static void Seed(string tenantId, string seedFile)
+    {
+        var entries = JsonNode.Parse(File.ReadAllText(seedFile), documentOptions: new() { CommentHandling = JsonCommentHandling.Skip })!.AsArray();
+        foreach (var entry in entries.Select(x => x!.AsObject()))
+        {
+            var key = (tenantId.ToLowerInvariant(), ((string)entry["viewId"]!).ToLowerInvariant(), ((string)entry["widgetType"]!).ToLowerInvariant(),
+                Enum.Parse<OperationMode>((string)entry["mode"]!, ignoreCase: true));
+            Configurations[key] = entry["configuration"]!.ToJsonString();
+        }
+    }
+
     /// <summary>The store key, or null when the company and storage are not the seed's or the mode is unknown.</summary>
-    private static (string, string, string, OperationMode)? Key(SearchIndex index, string? companyId, string? tenantId, string viewId, string widgetType, string mode)
+    private static (string TenantId, string ViewId, string WidgetType, OperationMode Mode)? Key(SearchIndex index, string? companyId, string? tenantId, string viewId, string widgetType, string mode)
         => index.IsKnown(companyId, tenantId) && Enum.TryParse<OperationMode>(mode, ignoreCase: true, out var parsed)
             ? (tenantId!.ToLowerInvariant(), viewId.ToLowerInvariant(), widgetType.ToLowerInvariant(), parsed)
             : null;
