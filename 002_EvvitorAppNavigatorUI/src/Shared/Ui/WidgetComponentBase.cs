@@ -65,6 +65,8 @@ public class WidgetComponentBase<T> : ComponentBase, IWidgetComponent, IDisposab
                 // The key must match the one used to subscribe: WidgetView followed by the type
                 // name.
                 WidgetService.UnsubscribeToChange(WidgetView + typeof(T).Name);
+                // The local copies go too, so a local load that ends after disposal runs none of them.
+                _subscribedActions.Clear();
 
                 _disposedValue = true;
             }
