@@ -44,7 +44,8 @@ public sealed class SearchIndex
 
         // Each job's elements sit in a seed file of their own: elements.json, elements.<job>.json.
         var elementFiles = Directory.GetFiles(seedFolder, "elements*.json").Select(Path.GetFileName).Order();
-        var documents = elementFiles.SelectMany(file => ReadList(file!)).Select(WithFacetFields).Concat(ReadList("users.json")).Concat(ReadList("cultures.json")).ToList();
+        var typeFacets = new Dictionary<string, string>();
+        var documents = elementFiles.SelectMany(file => ReadList(file!)).Select(e => WithFacetFields(e, typeFacets)).Concat(ReadList("users.json")).Concat(ReadList("cultures.json")).ToList();
         var index = new SearchIndex(Read("company.json").AsObject(), documents, ReadList("views.json"));
 
         // The storage description is a document by key only (TENANT_storageInfo) whose Data holds the JSON text.
@@ -72,9 +73,11 @@ public sealed class SearchIndex
 
     /// <summary>
     /// Adds the facetable string fields that hold a referenced value as JSON text: ConsolidatedTypeFacet
-    /// from the type fields, ParticipantsFacet from Participants and the ElementRef facets from their lists.
+    /// from the type fields (one value per consolidated type and culture, taken from its first element, so
+    /// elements of one type count together), ParticipantsFacet from Participants and the ElementRef facets
+    /// from their lists.
     /// </summary>
-    private static JsonObject WithFacetFields(JsonObject element)
+    private static JsonObject WithFacetFields(JsonObject element, Dictionary<string, string> typeFacets)
     {
         string? S(string name) => element[name]?.GetValue<string>();
         var typeFacet = new JsonObject
@@ -91,7 +94,13 @@ public sealed class SearchIndex
             ["TypeKey"] = S("Type"),
             ["TypeName"] = S("TypeName"),
         };
-        element["ConsolidatedTypeFacet"] = new JsonArray(typeFacet.ToJsonString());
+        var typeKey = $"{element["ConsolidatedType"]?["Key"]}_{element["Lcid"]}";
+        if (!typeFacets.TryGetValue(typeKey, out var typeFacetText))
+        {
+            typeFacets[typeKey] = typeFacetText = typeFacet.ToJsonString();
+        }
+
+        element["ConsolidatedTypeFacet"] = new JsonArray(typeFacetText);
         foreach (var (source, facet) in new[] { ("Participants", "ParticipantsFacet"), ("Roles", "RolesFacet"), ("Organizations", "OrganizationsFacet"), ("Locations", "LocationsFacet"), ("Tags", "TagsFacet") })
         {
             if (element[source] is JsonArray items)

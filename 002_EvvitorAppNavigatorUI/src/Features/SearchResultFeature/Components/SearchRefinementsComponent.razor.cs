@@ -9,8 +9,7 @@ using Fluxor;
 namespace Evvitor.App.Navigator.UI.Features.SearchResultFeature.Components;
 
 /// <summary>
-/// Renders only the results heading. The search term and reset callback are accepted as parameters
-/// but never rendered here.
+/// Renders the results heading and, while a search term is applied, the term with a button that resets it.
 /// </summary>
 [Authorize]
 public class SearchRefinementsComponent : ComponentBase
@@ -48,6 +47,21 @@ public class SearchRefinementsComponent : ComponentBase
         builder.AddAttribute(3, "class", "text-trueGray-800 font-bold text-lg");
         builder.AddContent(4, Localizer["SearchRefinements_SearchResults"].Value);
         builder.CloseElement();
+
+        if (IsSearchTermApplied)
+        {
+            builder.OpenElement(5, "div");
+            builder.AddAttribute(6, "class", "sy-search-refinement inline-flex items-center mt-2 space-x-1 bg-trueGray-200 rounded px-2 py-1 text-sm text-trueGray-600");
+            builder.OpenElement(7, "span");
+            builder.AddContent(8, CurrentSearchTerm);
+            builder.CloseElement();
+            builder.OpenElement(9, "button");
+            builder.AddAttribute(10, "type", "button");
+            builder.AddAttribute(11, "onclick", OnResetSearch);
+            builder.AddMarkupContent(12, "<i class=\"text-trueGray-400 fas fa-times\"></i>");
+            builder.CloseElement();
+            builder.CloseElement();
+        }
 
         builder.CloseElement();
     }

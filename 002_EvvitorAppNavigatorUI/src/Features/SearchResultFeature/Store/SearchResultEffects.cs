@@ -74,7 +74,7 @@ public class SearchResultEffects(
             true,
             false,
             true,
-            AreaType.Unset,
+            AreaType.Default,
             action.SearchParameters.SortOrder
         );
 

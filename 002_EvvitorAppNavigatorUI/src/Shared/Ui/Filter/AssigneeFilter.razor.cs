@@ -254,13 +254,15 @@ public class AssigneeFilter : ComponentBase
   }
 
   /// <summary>
-  /// Publishes the staged selection. This is the only way dropdown-mode edits reach the parent.
+  /// Publishes the staged selection. This is the only way dropdown-mode edits reach the parent. It is taken
+  /// before the dropdown closes, because closing runs ResetFilterState, which drops the staged selection.
   /// </summary>
   private async Task OnSaveAsync()
   {
+    var selection = SelectedAssigneesIntern;
     DropdownRef?.HideDropdown();
 
-    await OnUsersChanged.InvokeAsync(SelectedAssigneesIntern);
+    await OnUsersChanged.InvokeAsync(selection);
   }
 
   /// <summary>

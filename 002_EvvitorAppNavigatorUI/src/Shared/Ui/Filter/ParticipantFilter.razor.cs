@@ -177,12 +177,14 @@ public class ParticipantFilter : ComponentBase
 
     /// <summary>
     /// Hands the working selection to the parent; in dropdown mode this is the only point where
-    /// adds and tag removals are passed on.
+    /// adds and tag removals are passed on. It is taken before the dropdown closes, because closing
+    /// runs ResetFilterState, which drops the working selection.
     /// </summary>
     private async Task OnSaveAsync()
     {
+        var selection = SelectedUsersIntern;
         DropdownRef?.HideDropdown();
-        await OnUsersChanged.InvokeAsync(SelectedUsersIntern);
+        await OnUsersChanged.InvokeAsync(selection);
     }
 
     /// <summary>

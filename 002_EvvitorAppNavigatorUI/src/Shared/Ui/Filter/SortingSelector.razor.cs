@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Evvitor.Base.Components;
+using Evvitor.App.Navigator.UI.Utils;
 
 namespace Evvitor.App.Navigator.UI.Shared.Ui.Filter;
 
@@ -62,12 +63,14 @@ public partial class SortingSelector : ComponentBase
     /// </summary>
     private IEnumerable<SortBy> GetValues()
     {
+        // Only the orders the search can sort by, once each: SortBy also names aliases and orders of other lists.
+        var values = Enum.GetValues<SortBy>().Distinct().Where(x => x == SortBy.Relevance || x.GetSortByString() != null);
         if (DisableRelevance)
         {
-            return Enum.GetValues<SortBy>().Except(new[] { SortBy.Relevance });
+            return values.Except(new[] { SortBy.Relevance });
         }
 
-        return Enum.GetValues<SortBy>();
+        return values;
     }
 
     private async Task SelectSortOrder(SortOrder sortOrder)
