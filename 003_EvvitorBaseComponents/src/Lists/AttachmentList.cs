@@ -15,9 +15,17 @@ public class AttachmentList : ComponentBase
     [Parameter] public string Id { get; set; }
     [Parameter] public ImmutableList<Attachment> Attachments { get; set; } = ImmutableList<Attachment>.Empty;
     [Parameter] public EventCallback<string> OnClickItem { get; set; }
+    /// <summary>While the attachments are still loading a spinner stands in for the paperclip.</summary>
+    [Parameter] public bool IsLoading { get; set; }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
+        if (IsLoading)
+        {
+            builder.AddMarkupContent(0, "<i class=\"text-trueGray-400 fas fa-fw fa-spin fa-spinner-third\"></i>");
+            return;
+        }
+
         if (Attachments == null || Attachments.IsEmpty)
         {
             return;

@@ -113,13 +113,13 @@ public class RelationsTableComponent : ComponentBase
         }
 
         builder.OpenComponent<BasicDataGrid<IHasFullInformation>>(3);
-        builder.AddComponentParameter(4, "Items", FilteredElements);
-        builder.AddComponentParameter(5, "ColumnWidthRatio", 0.25);
+        builder.AddComponentParameter(4, "Records", FilteredElements);
+        builder.AddComponentParameter(5, "FirstColumnWidthRatio", 0.25);
         builder.AddComponentParameter(6, "ChildContent", (RenderFragment)(columns =>
         {
             columns.OpenComponent<BasicDataGridColumn<IHasFullInformation>>(7);
-            columns.AddComponentParameter(8, "Title", Localizer["Journal_Relations_Column_Name"].Value);
-            columns.AddComponentParameter(9, "Template", (RenderFragment<IHasFullInformation>)(context => cell =>
+            columns.AddComponentParameter(8, "Header", Localizer["Journal_Relations_Column_Name"].Value);
+            columns.AddComponentParameter(9, "CellTemplate", (RenderFragment<IHasFullInformation>)(context => cell =>
             {
                 cell.OpenElement(10, "div");
                 cell.AddAttribute(11, "class", "flex items-center");
@@ -171,8 +171,8 @@ public class RelationsTableComponent : ComponentBase
             columns.AddMarkupContent(35, "\r\n    ");
 
             columns.OpenComponent<BasicDataGridColumn<IHasFullInformation>>(36);
-            columns.AddComponentParameter(37, "Title", Localizer["Journal_Relations_Column_Type"].Value);
-            columns.AddComponentParameter(38, "Template", (RenderFragment<IHasFullInformation>)(context => cell =>
+            columns.AddComponentParameter(37, "Header", Localizer["Journal_Relations_Column_Type"].Value);
+            columns.AddComponentParameter(38, "CellTemplate", (RenderFragment<IHasFullInformation>)(context => cell =>
             {
                 cell.OpenElement(39, "div");
                 cell.OpenComponent<Tag>(40);
@@ -187,8 +187,8 @@ public class RelationsTableComponent : ComponentBase
             columns.AddMarkupContent(45, "\r\n    ");
 
             columns.OpenComponent<BasicDataGridColumn<IHasFullInformation>>(46);
-            columns.AddComponentParameter(47, "Title", Localizer["Journal_Relations_Column_Relation"].Value);
-            columns.AddComponentParameter(48, "Template", (RenderFragment<IHasFullInformation>)(context => cell =>
+            columns.AddComponentParameter(47, "Header", Localizer["Journal_Relations_Column_Relation"].Value);
+            columns.AddComponentParameter(48, "CellTemplate", (RenderFragment<IHasFullInformation>)(context => cell =>
             {
                 cell.OpenElement(49, "div");
                 // Two or more relations render as a hover dropdown showing the first name plus a
@@ -248,17 +248,17 @@ public class RelationsTableComponent : ComponentBase
             columns.AddMarkupContent(77, "\r\n    ");
 
             columns.OpenComponent<BasicDataGridColumn<IHasFullInformation>>(78);
-            columns.AddComponentParameter(79, "Title", Localizer["Journal_Relations_Column_Author"].Value);
+            columns.AddComponentParameter(79, "Header", Localizer["Journal_Relations_Column_Author"].Value);
             // This column is bound to a property path, not a template. A row whose Author is null
             // would fail when the value is read.
-            columns.AddComponentParameter(80, "Property", (Expression<Func<IHasFullInformation, object>>)(x => x.Author.Name));
+            columns.AddComponentParameter(80, "ValueSelector", (Expression<Func<IHasFullInformation, object>>)(x => x.Author.Name));
             columns.CloseComponent();
             columns.AddMarkupContent(81, "\r\n    ");
 
             columns.OpenComponent<BasicDataGridColumn<IHasFullInformation>>(82);
-            columns.AddComponentParameter(83, "Title", Localizer["Journal_Relations_Column_Responsible"].Value);
+            columns.AddComponentParameter(83, "Header", Localizer["Journal_Relations_Column_Responsible"].Value);
             // The same holds for Responsible: the column reads Responsible.Name directly.
-            columns.AddComponentParameter(84, "Property", (Expression<Func<IHasFullInformation, object>>)(x => x.Responsible.Name));
+            columns.AddComponentParameter(84, "ValueSelector", (Expression<Func<IHasFullInformation, object>>)(x => x.Responsible.Name));
             columns.CloseComponent();
 
             // Exactly one date column is shown. ShowReleasedOnInfo picks ReleasedOn; otherwise
@@ -266,26 +266,26 @@ public class RelationsTableComponent : ComponentBase
             if (ShowReleasedOnInfo)
             {
                 columns.OpenComponent<BasicDataGridColumn<IHasFullInformation>>(85);
-                columns.AddComponentParameter(86, "Title", Localizer["Journal_Relations_Column_ReleasedOn"].Value);
+                columns.AddComponentParameter(86, "Header", Localizer["Journal_Relations_Column_ReleasedOn"].Value);
                 // The date is formatted only when ReleasedOn has a value; otherwise the cell holds
                 // an empty string. The value is shifted with DateService.ToStorageTime and printed
                 // with the current culture's long date pattern, so the text depends on the user's
                 // culture.
-                columns.AddComponentParameter(87, "Property", (Expression<Func<IHasFullInformation, object>>)(x => x.ReleasedOn.HasValue ? DateService.ToStorageTime(x.ReleasedOn).Value.ToString(CultureInfo.CurrentCulture.DateTimeFormat.LongDatePattern) : string.Empty));
+                columns.AddComponentParameter(87, "ValueSelector", (Expression<Func<IHasFullInformation, object>>)(x => x.ReleasedOn.HasValue ? DateService.ToStorageTime(x.ReleasedOn).Value.ToString(CultureInfo.CurrentCulture.DateTimeFormat.LongDatePattern) : string.Empty));
                 columns.CloseComponent();
             }
             else
             {
                 columns.OpenComponent<BasicDataGridColumn<IHasFullInformation>>(88);
-                columns.AddComponentParameter(89, "Title", Localizer["Journal_Relations_Column_ValidFrom"].Value);
+                columns.AddComponentParameter(89, "Header", Localizer["Journal_Relations_Column_ValidFrom"].Value);
                 // The same null handling applies here as in the released-on column: a missing
                 // ValidFrom gives an empty cell.
-                columns.AddComponentParameter(90, "Property", (Expression<Func<IHasFullInformation, object>>)(x => x.ValidFrom.HasValue ? DateService.ToStorageTime(x.ValidFrom).Value.ToString(CultureInfo.CurrentCulture.DateTimeFormat.LongDatePattern) : string.Empty));
+                columns.AddComponentParameter(90, "ValueSelector", (Expression<Func<IHasFullInformation, object>>)(x => x.ValidFrom.HasValue ? DateService.ToStorageTime(x.ValidFrom).Value.ToString(CultureInfo.CurrentCulture.DateTimeFormat.LongDatePattern) : string.Empty));
                 columns.CloseComponent();
             }
 
             columns.OpenComponent<BasicDataGridColumn<IHasFullInformation>>(91);
-            columns.AddComponentParameter(92, "Template", (RenderFragment<IHasFullInformation>)(context => cell =>
+            columns.AddComponentParameter(92, "CellTemplate", (RenderFragment<IHasFullInformation>)(context => cell =>
             {
                 cell.OpenElement(93, "div");
                 cell.AddAttribute(94, "class", "flex items-center justify-end space-x-2");
