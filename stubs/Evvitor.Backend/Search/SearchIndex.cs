@@ -45,7 +45,9 @@ public sealed class SearchIndex
         // Each job's elements sit in a seed file of their own: elements.json, elements.<job>.json.
         var elementFiles = Directory.GetFiles(seedFolder, "elements*.json").Select(Path.GetFileName).Order();
         var documents = elementFiles.SelectMany(file => ReadList(file!)).Select(WithFacetFields).Concat(ReadList("users.json")).Concat(ReadList("cultures.json")).ToList();
-        var index = new SearchIndex(Read("company.json").AsObject(), documents, ReadList("views.json"));
+        // View configurations likewise: views.json, views.<job>.json.
+        var views = Directory.GetFiles(seedFolder, "views*.json").Select(Path.GetFileName).Order().SelectMany(file => ReadList(file!)).ToList();
+        var index = new SearchIndex(Read("company.json").AsObject(), documents, views);
 
         // The storage description is a document by key only (TENANT_storageInfo) whose Data holds the JSON text.
         var storageKey = index.TenantId.ToUpperInvariant() + "_storageInfo";

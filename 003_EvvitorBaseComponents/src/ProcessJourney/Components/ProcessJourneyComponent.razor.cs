@@ -97,7 +97,8 @@ public partial class ProcessJourneyComponent : ComponentBase
             ColumnRelatedDataProvider[element.GetElementId()] = groupings.Select(x => x.DataProvider).OfType<RelatedDataProvider>().ToImmutableList();
         }
 
-        var groups = ViewConfiguration.Categories.SelectMany(x => x.Groups).ToList();
+        // The page renders before its view configuration has loaded; until then there are no groups.
+        var groups = ViewConfiguration?.Categories.SelectMany(x => x.Groups).ToList() ?? [];
 
         // Only groups with data in at least one element are kept. Each group appears once, from
         // the first grouping seen for it, and groups follow their order in the view configuration.
