@@ -46,7 +46,9 @@ public sealed class SearchIndex
         var elementFiles = Directory.GetFiles(seedFolder, "elements*.json").Select(Path.GetFileName).Order();
         var typeFacets = new Dictionary<string, string>();
         var documents = elementFiles.SelectMany(file => ReadList(file!)).Select(e => WithFacetFields(e, typeFacets)).Concat(ReadList("users.json")).Concat(ReadList("cultures.json")).ToList();
-        var index = new SearchIndex(Read("company.json").AsObject(), documents, ReadList("views.json"));
+        // View configurations likewise: views.json, views.<job>.json.
+        var views = Directory.GetFiles(seedFolder, "views*.json").Select(Path.GetFileName).Order().SelectMany(file => ReadList(file!)).ToList();
+        var index = new SearchIndex(Read("company.json").AsObject(), documents, views);
 
         // The storage description is a document by key only (TENANT_storageInfo) whose Data holds the JSON text.
         var storageKey = index.TenantId.ToUpperInvariant() + "_storageInfo";
