@@ -50,3 +50,7 @@ window.setDotnetReference = ref => { window.dotnetReference = ref; };
 window.performBatchOperations = operations => {
     for (const { method, args } of operations) window.canvasApp?.[method]?.(...args);
 };
+
+// CanvasComponent: whether the graphic viewer's script (the configuration's CanvasAppUrl, a module the component
+// puts in the page head) has run, i.e. set the functions the component calls next (initializeCanvasApp, disposeCanvasApp).
+window.areCanvasAppFilesLoaded = () => typeof window.initializeCanvasApp === 'function' && typeof window.disposeCanvasApp === 'function';

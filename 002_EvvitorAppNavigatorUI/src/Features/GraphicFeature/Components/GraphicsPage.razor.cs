@@ -174,6 +174,9 @@ public class GraphicsPage : FluxorComponent
         ElementCache.Select(state => state.CachedElements);
         GlobalUserInfo.Select(state => state.UserInfo);
 
+        // The live data searches read the tenant from the store, so it follows the route as on the journal.
+        Dispatcher.Dispatch(new SetTenantIdAction(TenantId));
+
         // Whether an element has live data is cached in local storage per user and element. The
         // count is fetched from the service only when no cached entry exists, and the result is
         // then stored.
