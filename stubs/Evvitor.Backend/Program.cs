@@ -1,5 +1,6 @@
 // Part of the backend stand-in (stubs/Evvitor.Backend): hosts the built Navigator and maps the routes its clients call.
 using Evvitor.Backend.Journal;
+using Evvitor.Backend.Graphics;
 using Evvitor.Backend.Navigator;
 using Evvitor.Backend.Profile;
 using Evvitor.Backend.Search;
@@ -20,6 +21,7 @@ app.MapNavigatorRoutes(seedFolder);
 app.MapProfileRoutes();
 app.MapWidgetRoutes();
 app.MapJournalRoutes(seedFolder);
+app.MapGraphicRoutes();
 // An /api route nobody maps is a plain 404, not the app's index.html.
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");
