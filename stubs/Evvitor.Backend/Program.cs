@@ -1,4 +1,5 @@
 // Part of the backend stand-in (stubs/Evvitor.Backend): hosts the built Navigator and maps the routes its clients call.
+using Evvitor.Backend.Actions;
 using Evvitor.Backend.Navigator;
 using Evvitor.Backend.Profile;
 using Evvitor.Backend.Search;
@@ -10,6 +11,7 @@ builder.Services.AddSingleton(_ => SearchIndex.Load(seedFolder));
 builder.Services.AddSingleton(_ => NavigatorSeed.Load(seedFolder));
 builder.Services.AddSingleton(sp => new ProfileStore(
     (string)sp.GetRequiredService<SearchIndex>().Company["Id"]!, sp.GetRequiredService<NavigatorSeed>().StorageNames));
+builder.Services.AddSingleton(_ => ActionStore.Load(seedFolder));
 
 var app = builder.Build();
 app.UseBlazorFrameworkFiles();
@@ -18,6 +20,7 @@ app.MapSearchRoutes();
 app.MapNavigatorRoutes(seedFolder);
 app.MapProfileRoutes();
 app.MapWidgetRoutes();
+app.MapActionRoutes();
 // An /api route nobody maps is a plain 404, not the app's index.html.
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

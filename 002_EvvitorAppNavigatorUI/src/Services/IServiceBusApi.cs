@@ -1,6 +1,7 @@
 #nullable disable
 using Refit;
 using Evvitor.App.Navigator.Models.DataTransferObjects.ServiceBus;
+using Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models;
 using Evvitor.App.Navigator.UI.Pages;
 
 using System.Net.Http.Json;
@@ -18,4 +19,10 @@ public interface IServiceBusApi
     /// </summary>
     [Post(Urls.ServiceBus)]
     Task<IApiResponse> SendRequest([Body] RequestDto payload, [Query]bool sendMailFromNavigator);
+
+    /// <summary>
+    /// The actions of the storage that the user is assigned to or involved in, the sent requests among them.
+    /// </summary>
+    [Get(Urls.ServiceBus + "/actions")]
+    Task<IApiResponse<List<UserAction>>> GetActions([Query] string companyId, [Query] string tenantId, [Query] Guid userId);
 }

@@ -42,6 +42,7 @@ public partial class ActionCenterComponent : FluxorComponent
     [Inject] private IStringLocalizer<SharedResources> Localizer { get; set; }
     [Inject] private INavigationService NavigationService { get; set; }
     [Inject] private ISearchApi SearchApi { get; init; }
+    [Inject] private IServiceBusApi ServiceBusApi { get; init; }
 
     protected override async Task OnInitializedAsync()
     {
@@ -86,9 +87,15 @@ public partial class ActionCenterComponent : FluxorComponent
         var userId = Guid.TryParse(user?.Id, out var parsedId) ? parsedId : Guid.Empty;
         var userActionsDictionary =
             await LocalStorageService.GetItemAsync<Dictionary<Guid, List<UserAction>>>("CurrentActions");
-        // If the user has no stored entry, AllActions keeps whatever it held before, so switching
-        // to a user without data leaves the previous list in place.
-        if (user != null && userId != Guid.Empty && (userActionsDictionary?.ContainsKey(userId) ?? false))
+        // The backend's actions (the seed's and the sent requests) come first; an action stored in
+        // this browser replaces the one of the same Id, so edits made here are kept.
+        var response = userId == Guid.Empty ? null : await ServiceBusApi.GetActions(Company, TenantId, userId);
+        var stored = userActionsDictionary?.GetValueOrDefault(userId) ?? [];
+        if (response is { IsSuccessStatusCode: true, Content: not null })
+            AllActions = response.Content.Where(a => stored.All(s => s.Id != a.Id)).Concat(stored).ToImmutableList();
+        // Without an answer from the backend, AllActions keeps whatever it held before unless the
+        // user has a stored entry.
+        else if (user != null && userId != Guid.Empty && (userActionsDictionary?.ContainsKey(userId) ?? false))
             AllActions = userActionsDictionary[userId].ToImmutableList() ??
                          ImmutableList.Create<UserAction>();
         // Re-runs the last filter so FilteredActions matches the reloaded list.
