@@ -17,7 +17,9 @@ namespace Evvitor.Backend.Search;
 /// </summary>
 public static class SearchRoutes
 {
-    private static readonly JsonSerializerOptions _json = SystemTextJsonContentSerializer.GetDefaultJsonSerializerOptions();
+    /// <summary>Unset members (a value facet's From and To) are left out, as the search service does: the Navigator reads them into non-nullable types.</summary>
+    private static readonly JsonSerializerOptions _json = new(SystemTextJsonContentSerializer.GetDefaultJsonSerializerOptions())
+        { DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull };
 
     public static IEndpointRouteBuilder MapSearchRoutes(this IEndpointRouteBuilder app)
     {
