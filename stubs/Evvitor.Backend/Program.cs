@@ -2,12 +2,14 @@
 using Evvitor.Backend.Navigator;
 using Evvitor.Backend.Profile;
 using Evvitor.Backend.Search;
+using Evvitor.Backend.Subscriptions;
 using Evvitor.Backend.Widgets;
 
 var seedFolder = Path.Combine(AppContext.BaseDirectory, "Seed");
 var builder = WebApplication.CreateBuilder(args);
 builder.Services.AddSingleton(_ => SearchIndex.Load(seedFolder));
 builder.Services.AddSingleton(_ => NavigatorSeed.Load(seedFolder));
+builder.Services.AddSingleton<SubscriptionStore>();
 builder.Services.AddSingleton(sp => new ProfileStore(
     (string)sp.GetRequiredService<SearchIndex>().Company["Id"]!, sp.GetRequiredService<NavigatorSeed>().StorageNames));
 
@@ -18,6 +20,7 @@ app.MapSearchRoutes();
 app.MapNavigatorRoutes(seedFolder);
 app.MapProfileRoutes();
 app.MapWidgetRoutes();
+app.MapSubscriptionRoutes();
 // An /api route nobody maps is a plain 404, not the app's index.html.
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");

@@ -50,8 +50,8 @@ public partial class SubscriptionComponent : FluxorComponent
     {
         get
         {
-            // Only element groups allow removing individual entries.
-            return SelectedSubscriptionGroup is not null && @SelectedSubscriptionGroup.Type.Equals(SubscriptionGroupType.ElementGroup);
+            // Only static groups, whose elements are added by hand, allow removing individual entries.
+            return SelectedSubscriptionGroup is not null && @SelectedSubscriptionGroup.Type.Equals(SubscriptionGroupType.Static);
         }
     }
 
@@ -278,8 +278,8 @@ public partial class SubscriptionComponent : FluxorComponent
             TenantId = TenantId, 
             CreateSubscriptionGroupRequestDto = new CreateSubscriptionGroupRequest.CreateSubscriptionGroupDto()
             {
-                OwnerIds = ownerIds.Count > 0 ? ownerIds.Select(x => Guid.Parse(x.Id)).ToImmutableList() : null,
-                UserIds = userIds.Count > 0 ? userIds.Select(x => Guid.Parse(x.Id)).ToImmutableList() : null,
+                OwnerIds = ownerIds.Select(x => Guid.Parse(x.Id)).ToImmutableList(),
+                UserIds = userIds.Select(x => Guid.Parse(x.Id)).ToImmutableList(),
                 Subscriptions = group.Subscriptions.Select(x => new SubscriptionDto { Id = x.ContainerId }).ToImmutableList(),
                 Type = group.Type,
                 Titles = group.Titles,
