@@ -5,12 +5,14 @@ using Evvitor.Backend.Actions;
 using Evvitor.Backend.Navigator;
 using Evvitor.Backend.Profile;
 using Evvitor.Backend.Search;
+using Evvitor.Backend.Subscriptions;
 using Evvitor.Backend.Widgets;
 
 var seedFolder = Path.Combine(AppContext.BaseDirectory, "Seed");
 var builder = WebApplication.CreateBuilder(args);
 builder.Services.AddSingleton(_ => SearchIndex.Load(seedFolder));
 builder.Services.AddSingleton(_ => NavigatorSeed.Load(seedFolder));
+builder.Services.AddSingleton<SubscriptionStore>();
 builder.Services.AddSingleton(sp => new ProfileStore(
     (string)sp.GetRequiredService<SearchIndex>().Company["Id"]!, sp.GetRequiredService<NavigatorSeed>().StorageNames));
 builder.Services.AddSingleton(_ => ActionStore.Load(seedFolder));
@@ -25,6 +27,7 @@ app.MapWidgetRoutes();
 app.MapJournalRoutes(seedFolder);
 app.MapGraphicRoutes();
 app.MapActionRoutes();
+app.MapSubscriptionRoutes();
 // An /api route nobody maps is a plain 404, not the app's index.html.
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");
