@@ -1,4 +1,5 @@
 // Part of the backend stand-in (stubs/Evvitor.Backend): hosts the built Navigator and maps the routes its clients call.
+using Evvitor.Backend.Chat;
 using Evvitor.Backend.Navigator;
 using Evvitor.Backend.Profile;
 using Evvitor.Backend.Search;
@@ -18,6 +19,7 @@ app.MapSearchRoutes();
 app.MapNavigatorRoutes(seedFolder);
 app.MapProfileRoutes();
 app.MapWidgetRoutes();
+app.MapChatRoutes();
 // An /api route nobody maps is a plain 404, not the app's index.html.
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");
