@@ -55,6 +55,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui
         private const string DefaultLogoName = "evvitor-logo";
 
         private bool _isDisposed;
+        private string _logoStorageId;
         private bool _isLoading;
 
         private bool LoadLogoFromAssetsFolder { get; set; }
@@ -78,6 +79,13 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui
         /// </summary>
         public async Task SetLogoUrl()
         {
+            // Before the storage is known there is no logo to ask for; OnParametersSetAsync loads
+            // it once the storage id arrives.
+            if (StorageId == null)
+            {
+                return;
+            }
+
             try
             {
                 _isLoading = true;
@@ -153,14 +161,20 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui
 
         /// <summary>
         /// New parameters reset the fallback chain, so a different storage starts again with its
-        /// own logo.
+        /// own logo, which is loaded whenever the storage id arrives or changes.
         /// </summary>
-        protected override void OnParametersSet()
+        protected override async Task OnParametersSetAsync()
         {
             UseDefaultStorageLogo = false;
             LoadLogoFromAssetsFolder = false;
 
-            base.OnParametersSet();
+            if (StorageId != _logoStorageId)
+            {
+                _logoStorageId = StorageId;
+                await SetLogoUrl();
+            }
+
+            await base.OnParametersSetAsync();
         }
 
         private async Task RetryLoadLogo()
