@@ -2,6 +2,7 @@
 using Evvitor.Backend.Journal;
 using Evvitor.Backend.Graphics;
 using Evvitor.Backend.Actions;
+using Evvitor.Backend.Chat;
 using Evvitor.Backend.Navigator;
 using Evvitor.Backend.Profile;
 using Evvitor.Backend.Search;
@@ -28,6 +29,7 @@ app.MapJournalRoutes(seedFolder);
 app.MapGraphicRoutes();
 app.MapActionRoutes();
 app.MapSubscriptionRoutes();
+app.MapChatRoutes();
 // An /api route nobody maps is a plain 404, not the app's index.html.
 app.MapFallback("/api/{**rest}", () => Results.NotFound());
 app.MapFallbackToFile("index.html");
