@@ -17,8 +17,6 @@ namespace Evvitor.Backend.Search;
 /// </summary>
 public static class SearchRoutes
 {
-    // Null members are left out, as the search service does (a value facet has no from/to): 002's Newtonsoft models
-    // read a null from/to into DateTime as an error.
     /// <summary>Unset members (a value facet's From and To) are left out, as the search service does: the Navigator reads them into non-nullable types.</summary>
     private static readonly JsonSerializerOptions _json = new(SystemTextJsonContentSerializer.GetDefaultJsonSerializerOptions())
         { DefaultIgnoreCondition = System.Text.Json.Serialization.JsonIgnoreCondition.WhenWritingNull };
