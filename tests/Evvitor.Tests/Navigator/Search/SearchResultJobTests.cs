@@ -1,0 +1,94 @@
+using System.Net;
+using System.Text;
+using Bunit;
+using Evvitor.App.Navigator.Models;
+using Evvitor.App.Navigator.Models.DataTransferObjects;
+using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
+using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
+using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Components;
+using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Models;
+using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Store;
+using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Store.Actions;
+using Evvitor.App.Navigator.UI.Services;
+using Evvitor.App.Navigator.UI.Shared.Ui;
+using Fluxor;
+using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Serialization;
+using Refit;
+
+namespace Evvitor.Tests.Navigator.Search;
+
+/// <summary>
+/// The search job through SearchResultComponent, its Fluxor store and effects and the real Refit
+/// ISearchApi over a stub handler; the filter bar, cards and paging are stubbed to show what they get.
+/// </summary>
+public class SearchResultJobTests : BunitContext
+{
+    private const string Answer = """
+        {"totalCount":2,
+         "facets":{"consolidatedTypeFacet":[{"count":2,"value":"{\"AreaKey\":\"processes\",\"AreaName\":\"Processes\",\"ConsolidatedTypeKey\":\"process\",\"ConsolidatedTypeName\":\"Process\"}"},
+                                            {"count":1,"value":"{\"AreaKey\":\"processes\",\"AreaName\":\"Processes\",\"ConsolidatedTypeKey\":\"task\",\"ConsolidatedTypeName\":\"Task\"}"}]},
+         "values":[{"document":{"name":"Order Processing"}},{"document":{"name":"Procure to Pay"}}]}
+        """;
+
+    private readonly List<string> _bodies = [];
+
+    public SearchResultJobTests()
+    {
+        var settings = new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() }));
+        var http = new HttpClient(new Handler(_bodies, Answer)) { BaseAddress = new("http://host/") };
+        Services.AddSingleton(RestService.For<ISearchApi>(http, settings));
+        Services.AddFluxor(o => o.ScanTypes(typeof(GlobalState), typeof(GlobalReducers), typeof(SearchResultState), typeof(SearchResultReducers), typeof(SearchResultEffects)));
+        Services.AddLocalization();
+        Services.AddScoped<IDateService, DateService>();
+        Services.AddScoped<IFeatureService, FeatureService>();
+        Services.AddScoped<INavigationService, NavigationService>();
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        ComponentFactories.AddStub<FilterBarComponent>(p => string.Join(";", p.Get(x => x.Facets).Select(f => $"{f.Value.Name} {f.Count}: {string.Join(",", f.Value.ConsolidatedTypes.Select(t => t.Name))}")));
+        ComponentFactories.AddStub<Card>(p => $"<p class=\"card\">{p.Get(x => x.Element).Name}</p>");
+        ComponentFactories.AddStub<PagingComponent>(p => $"<p class=\"count\">{p.Get(x => x.ElementCount)}</p>");
+    }
+
+    [Theory]
+    [InlineData(false, "(VersionId ne '00000000-0000-0000-0000-000000000000')")]
+    // A facet chosen in the top bar narrows by the elements' area, as the top bar's suggestions do.
+    [InlineData(true, "(VersionId ne '00000000-0000-0000-0000-000000000000') and (ConsolidatedType/Area eq 'processes')")]
+    public async Task SearchTerm_ListsTheFoundElementsWithTheirTypeCounts(bool facetSelected, string filter)
+    {
+        var store = Services.GetRequiredService<IStore>();
+        await store.InitializeAsync();
+        var dispatcher = Services.GetRequiredService<IDispatcher>();
+        var storage = new StorageDto { Id = "t" };
+        var facet = new AggregatedFacetInfo { FacetId = "processes", Name = "Processes" };
+        dispatcher.Dispatch(new SetUserInfoAction(new UserDto { IsAuthenticated = true, CurrentStorage = storage, Storages = [storage] }));
+        dispatcher.Dispatch(new SetCompanyAction(new CompanyDto("demo", "Demo")));
+        dispatcher.Dispatch(new SetFacetsAction([facet]));
+        if (facetSelected)
+        {
+            dispatcher.Dispatch(new SelectFacetAction(facet));
+        }
+
+        dispatcher.Dispatch(new SetSearchParametersAction(new SearchParameters { SearchTerm = "proc" }));
+
+        var cut = Render<SearchResultComponent>(p => p.Add(x => x.Company, "demo").Add(x => x.TenantId, "t"));
+
+        cut.WaitForAssertion(() => Assert.Equal(["Order Processing", "Procure to Pay"], cut.FindAll("p.card").Select(e => e.TextContent)));
+        Assert.Equal("2", cut.Find("p.count").TextContent);
+        Assert.Contains("Processes 3: Process (2),Task (1)", cut.Markup);
+        Assert.Contains("proc", cut.Find(".sy-search-refinements").TextContent);
+        var body = Newtonsoft.Json.Linq.JObject.Parse(_bodies[^1]);
+        Assert.Equal("proc", (string?)body["searchText"]);
+        Assert.Equal(filter, (string?)body["filter"]);
+        Assert.Equal(12, (int)body["size"]!);
+    }
+
+    /// <summary>Answers every search call with the same page and records the bodies sent.</summary>
+    private sealed class Handler(List<string> bodies, string answer) : HttpMessageHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            bodies.Add(await request.Content!.ReadAsStringAsync(cancellationToken));
+            return new(HttpStatusCode.OK) { Content = new StringContent(answer, Encoding.UTF8, "application/json") };
+        }
+    }
+}
