@@ -166,7 +166,7 @@ namespace Evvitor.App.Navigator.UI.Services
         {
             return new EvvitorSearchOptions
             {
-                CompanyId = _globalState.Value.CurrentCompany.Id,
+                CompanyId = _globalState.Value.CurrentCompany?.Id,
                 Filter =
                     "LiveDataInfoExists eq true and (ContainingElements/any(element: element/VersionId eq '" +
                     elementId.ToString().ToUpper() +
