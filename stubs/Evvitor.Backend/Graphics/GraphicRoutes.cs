@@ -18,7 +18,8 @@ namespace Evvitor.Backend.Graphics;
 /// layouts as a Brotli-compressed, base64-encoded JSON list of { Key, Value } (Value: the graphic JSON the canvas app
 /// draws) and CompressedLayoutsInfo (Info: the layouts' names and orientations as JSON text). Routes: the editor SVG
 /// of an element (GET /api/search/EditorGraphic), a live data provider's KPI values in a date range (002's
-/// ILiveDataApi: POST /api/graphics/{provider id}/liveData, from Seed/livedata.json) and the canvas app stand-in's files (stubs/CanvasApp, under /canvas-app/).
+/// ILiveDataApi: POST /api/graphics/{provider id}/liveData, from Seed/livedata.json) and the canvas app stand-in's
+/// files (stubs/CanvasApp, under /canvas-app/).
 /// </summary>
 public static class GraphicRoutes
 {
@@ -98,11 +99,12 @@ public static class GraphicRoutes
 
     private static void AddLayouts(SearchIndex index, JsonObject document)
     {
-        (string Name, string Orientation)[] kinds = [("flow", "horizontal"), ("swimlane-roles", "horizontal"), ("swimlane-roles", "vertical")];
+        // The Navigator builds a layout's key as name_orientation in lower case and its display text from the orientation as given.
+        (string Name, string Orientation)[] kinds = [("flow", "Horizontal"), ("swimlane-roles", "Horizontal"), ("swimlane-roles", "Vertical")];
         var layouts = new JsonArray(kinds.Select(k => (JsonNode)new JsonObject
         {
-            ["Key"] = $"{k.Name}_{k.Orientation}",
-            ["Value"] = Layout(index, document, k.Name, k.Orientation),
+            ["Key"] = $"{k.Name}_{k.Orientation}".ToLowerInvariant(),
+            ["Value"] = Layout(index, document, k.Name, k.Orientation.ToLowerInvariant()),
         }).ToArray());
 
         using var compressed = new MemoryStream();

@@ -91,6 +91,27 @@ public class GraphicComponentsTests : BunitContext
         Assert.Equal(Graphic, cut.FindComponent<CanvasComponent>().Instance.GraphicJson);
     }
 
+    [Fact]
+    public async Task PerformanceComponent_ShowsMaturityRiskLevelAndTheCounts()
+    {
+        await Setup();
+        var element = new JournalElement
+        {
+            ProcessMaturityFraction = 0.5f,
+            RiskLevelFraction = 0.25f,
+            AggregatedRelations = [new JournalElementRelation { Relation = "risks" }, new JournalElementRelation { Relation = "risks" }, new JournalElementRelation { Relation = "systems" }],
+        };
+
+        var cut = Render<Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.PerformanceWidget.PerformanceComponent>(p => p
+            .Add(c => c.Element, element)
+            .Add(c => c.Tasks, [new JournalElement { Type = "processInterfacePlaceholder" }, new JournalElement { Type = "task" }]));
+
+        Assert.Contains("width:50%", cut.Markup);
+        Assert.Contains("rotate(calc(0.25turn * 0.5))", cut.Markup);
+        Assert.Equal(["50%", "25%"], cut.FindAll("p.text-3xl, span.text-2xl").Select(e => e.TextContent));
+        Assert.All(["1 Journal_Interfaces", "1 Journal_Systems", "2 Journal_BusinesObjects", "2 Journal_Risks"], text => Assert.Contains(text, cut.Markup));
+    }
+
     private async Task Setup()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;

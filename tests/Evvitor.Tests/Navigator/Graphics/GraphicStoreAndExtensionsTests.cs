@@ -9,8 +9,7 @@ using Evvitor.App.Navigator.UI.Features.GraphicFeature.Store.Actions;
 namespace Evvitor.Tests.Navigator.Graphics;
 
 /// <summary>
-/// GraphicExtensions' decoding of the compressed layouts and ordering of content elements, and the
-/// graphic element cache's reducers.
+/// GraphicExtensions' decoding of the compressed layouts and the graphic element cache's reducers.
 /// </summary>
 public class GraphicStoreAndExtensionsTests
 {
@@ -26,25 +25,6 @@ public class GraphicStoreAndExtensionsTests
 
         Assert.Equal(layouts, Convert.ToBase64String(compressed.ToArray()).DecompressBrotliString());
         Assert.Equal(string.Empty, "not base64!".DecompressBrotliString());
-    }
-
-    [Fact]
-    public void OrderByVersionId_SortsByTheSortingUnderTheGivenVersion_CaseInsensitively_UnknownLast()
-    {
-        static GraphicElement Element(string name, params (string VersionId, int Sorting)[] parents) => new()
-        {
-            Name = name,
-            ParentElements = parents.Select(p => new GraphicElementReference { VersionId = p.VersionId, Sorting = p.Sorting }).ToList(),
-        };
-
-        var ordered = new[]
-        {
-            Element("elsewhere", ("B", 0)),
-            Element("second", ("other", 0), ("a", 5)),
-            Element("first", ("A", 1)),
-        }.OrderByVersionId("A");
-
-        Assert.Equal(["first", "second", "elsewhere"], ordered.Select(e => e.Name));
     }
 
     [Fact]

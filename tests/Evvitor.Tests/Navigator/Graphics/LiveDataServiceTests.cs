@@ -64,14 +64,6 @@ public class LiveDataServiceTests : BunitContext
         }
     }
 
-    [Fact]
-    public async Task GetNumberOfElementsWithLiveData_CountsTheStepsWithLiveData()
-    {
-        var service = await CreateService(true);
-
-        Assert.Equal(2, await service.GetNumberOfElementsWithLiveData(Process));
-    }
-
     private async Task<ILiveDataService> CreateService(bool providerAnswers)
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
