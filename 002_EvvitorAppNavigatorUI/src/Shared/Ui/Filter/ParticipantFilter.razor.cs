@@ -177,12 +177,13 @@ public class ParticipantFilter : ComponentBase
 
     /// <summary>
     /// Hands the working selection to the parent; in dropdown mode this is the only point where
-    /// adds and tag removals are passed on.
+    /// adds and tag removals are passed on. It is handed on before the dropdown closes, since
+    /// closing resets the working selection.
     /// </summary>
     private async Task OnSaveAsync()
     {
-        DropdownRef?.HideDropdown();
         await OnUsersChanged.InvokeAsync(SelectedUsersIntern);
+        DropdownRef?.HideDropdown();
     }
 
     /// <summary>
