@@ -1,0 +1,123 @@
+using AngleSharp.Dom;
+using Bunit;
+using Evvitor.App.Navigator.Models;
+using Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Components;
+using Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models;
+using Evvitor.App.Navigator.UI.Features.ActionModalFeature.Store;
+using Evvitor.App.Navigator.UI.Features.ActionModalFeature.Store.Actions;
+using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
+using Evvitor.App.Navigator.UI.Models;
+using Fluxor;
+using Microsoft.Extensions.DependencyInjection;
+using State = Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models.State;
+using RequestModal = Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components.ActionModalComponent;
+
+namespace Evvitor.Tests.Navigator.ActionCenter;
+
+/// <summary>
+/// The action center's list and filter bar, the request modal's send and its required fields, and the modal's store.
+/// </summary>
+public class ActionCenterTests : ActionCenterFixture
+{
+    private static readonly string Actions = $$"""
+        [{"id":"00000000-0000-0000-0000-000000000001","name":"Check credit","state":0,"type":0,"userId":"{{Anna}}","involvedUserIds":["{{Anna}}"]},
+         {"id":"00000000-0000-0000-0000-000000000002","name":"Review rules","state":1,"type":6,"userId":"{{Ben}}","involvedUserIds":["{{Anna}}","{{Ben}}"]},
+         {"id":"00000000-0000-0000-0000-000000000003","name":"Send invoice","state":1,"type":4,"userId":"{{Anna}}","involvedUserIds":["{{Anna}}"]}]
+        """;
+
+    private static void Pick<T>(IRenderedComponent<T> cut, string toggle, string item) where T : Microsoft.AspNetCore.Components.IComponent
+    {
+        cut.FindAll("button").First(b => b.TextContent.Trim() == toggle).Click();
+        cut.FindAll("li").First(l => l.TextContent.Trim() == item).Click();
+    }
+
+    private static string[] Heads(IRenderedComponent<ActionCenterComponent> cut)
+        => cut.FindAll(".sy-actions-list label").Select(l => string.Join(' ', l.TextContent.Split((char[]?)null, StringSplitOptions.RemoveEmptyEntries))).ToArray();
+
+    [Fact]
+    public async Task ActionCenter_ListsTheUsersActionsFromTheBackend_AndTheStateFilterNarrowsThem()
+    {
+        Answer = r => r.RequestUri!.AbsolutePath switch
+        {
+            "/api/servicebus/actions" => Actions,
+            "/api/search/Elements" => Users((Ben, "Ben Miller"), (Anna, "Anna Schmidt")),
+            _ => null,
+        };
+        await SignIn();
+
+        var cut = Render<ActionCenterComponent>(p => p.Add(x => x.Company, "demo").Add(x => x.TenantId, "t1"));
+
+        cut.WaitForAssertion(() => Assert.Equal(["Not started (1)", "Started (2)", "Finished (0)"], Heads(cut)));
+        Assert.Contains(Requests, r => r.Url == $"/api/servicebus/actions?companyId=demo&tenantId=t1&userId={Anna.ToLowerInvariant()}");
+        cut.WaitForAssertion(() => Assert.Contains("Ben Miller", cut.FindAll(".sy-actions-entry").Single(e => e.TextContent.Contains("Review rules")).TextContent));
+        Pick(cut, "State", "Started");
+        Assert.Equal(["Not started (0)", "Started (2)", "Finished (0)"], Heads(cut));
+    }
+
+    [Theory]
+    [InlineData("Who approves credit limits?")]
+    [InlineData("")]
+    public async Task RequestModal_SendsTheRequestWithElementAndAssignee_OrShowsItsMessageWhenATitleIsMissing(string title)
+    {
+        Answer = r => r.Method == HttpMethod.Post && r.RequestUri!.AbsolutePath == "/api/servicebus" ? "" : null;
+        await SignIn();
+        var element = UiElement.Empty with
+        {
+            ContainerId = Guid.Parse("17FC695A-07A0-4A6E-8822-E8F36C031199"), Name = "Order to Cash",
+            Author = new UserRef { Name = "Ben Miller", UserId = Guid.Parse(Ben) },
+        };
+        var cut = Render<RequestModal>();
+        var dispatcher = Services.GetRequiredService<IDispatcher>();
+        dispatcher.Dispatch(new SetActionModalElementAction(element));
+        dispatcher.Dispatch(new SetActionModalVisibilityAction(true));
+
+        cut.WaitForElement("#title");
+        Pick(cut, "Choose…", "Question");
+        Pick(cut, "Choose…", "High");
+        cut.Find("#title").Input(title);
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Submit").Click();
+
+        if (title.Length > 0)
+        {
+            cut.WaitForAssertion(() => Assert.Empty(cut.Markup.Trim()));
+            var sent = Assert.Single(Requests, r => r.Method == "POST").Body;
+            Assert.Contains($"\"assignedTo\":\"{Ben.ToLowerInvariant()}\"", sent);
+            Assert.Contains("\"relatedTo\":{\"id\":\"17fc695a-07a0-4a6e-8822-e8f36c031199\"", sent);
+            Assert.Contains($"\"title\":\"{title}\"", sent);
+        }
+        else
+        {
+            Assert.Contains("Please fill in all required fields.", cut.Markup);
+            Assert.DoesNotContain(Requests, r => r.Method == "POST");
+        }
+    }
+
+    [Fact]
+    public void ActionModalReducers_SetElementAndVisibility_AndClearAllStatesEmptiesThem()
+    {
+        var element = UiElement.Empty with { Name = "Order to Cash" };
+
+        var state = ActionModalReducers.OnSetActionModalElementAction(new ActionModalState(), new SetActionModalElementAction(element));
+        state = ActionModalReducers.OnSetAddActionModalVisibilityAction(state, new SetActionModalVisibilityAction(true));
+
+        Assert.Equal(new ActionModalState { Element = element, IsVisible = true }, state);
+        Assert.Equal(new ActionModalState(), ActionModalReducers.ResetState(state, new ClearAllStatesAction()));
+    }
+
+    [Fact]
+    public void FilterBar_ChangesOneCriterionAtATime_MarksTheAppliedOnes_AndClearingKeepsTheGrouping()
+    {
+        var args = new UserActionsFilterArgs { SearchText = "credit", State = State.Started, SortBy = ActionGrouping.Priority };
+        UserActionsFilterArgs? sent = null;
+        var cut = Render<UserActionsFilterBar>(p => p.Add(x => x.CurrentFilterArgs, args).Add(x => x.OnFilterChanged, a => sent = a));
+
+        Pick(cut, "Type", "Manual");
+        Assert.Equal(args with { Type = ActionType.Manual }, sent);
+        Pick(cut, "State", "Finished");
+        Assert.Equal(args with { State = State.Finished }, sent);
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "State").Click();
+        Assert.Equal(["Started"], cut.FindAll("li.font-bold").Select(l => l.TextContent.Trim()));
+        cut.FindAll("button").First(b => b.TextContent.Contains("Clear filters")).Click();
+        Assert.Equal(new UserActionsFilterArgs { SortBy = ActionGrouping.Priority }, sent);
+    }
+}
