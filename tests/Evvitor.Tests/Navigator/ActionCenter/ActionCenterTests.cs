@@ -6,6 +6,7 @@ using Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models;
 using Evvitor.App.Navigator.UI.Features.ActionModalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.ActionModalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
+using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
 using Evvitor.App.Navigator.UI.Models;
 using Fluxor;
 using Microsoft.Extensions.DependencyInjection;
@@ -119,5 +120,20 @@ public class ActionCenterTests : ActionCenterFixture
         Assert.Equal(["Started"], cut.FindAll("li.font-bold").Select(l => l.TextContent.Trim()));
         cut.FindAll("button").First(b => b.TextContent.Contains("Clear filters")).Click();
         Assert.Equal(new UserActionsFilterArgs { SortBy = ActionGrouping.Priority }, sent);
+    }
+
+    [Fact]
+    public void RoleAssignmentModal_ListsTheRolesOfTheChosenTasksInItsGrid()
+    {
+        var task = new JournalElement
+        {
+            Name = "Check customer credit",
+            AggregatedRelations = [new JournalElementRelation { Relation = "responsibleRole", Name = "Sales Representative", ContainerId = Guid.NewGuid() }],
+        };
+
+        var cut = Render<RoleAssignmentModalComponent>(p => p.Add(x => x.IsVisible, true).Add(x => x.Elements, [task]));
+
+        cut.WaitForAssertion(() => Assert.Contains("Sales Representative", cut.Markup));
+        Assert.Contains("Enter responsibles", cut.Markup);
     }
 }

@@ -149,14 +149,14 @@ public class RoleAssignmentModalComponent : ComponentBase
         builder.AddAttribute(25, "ChildContent", (RenderFragment)(columns =>
         {
             columns.OpenComponent<BasicDataGridColumn<JournalElementRelation>>(26);
-            columns.AddComponentParameter(27, "Header", (RenderFragment)(header =>
+            columns.AddComponentParameter(27, "HeaderTemplate", (RenderFragment)(header =>
             {
                 header.OpenElement(28, "label");
                 header.AddAttribute(29, "class", "text-left text-sm font-semibold ml-1");
                 header.AddContent(30, Localizer["RoleAssignmentComponent_ColumnHeader_Role"].Value);
                 header.CloseElement();
             }));
-            columns.AddComponentParameter(31, "ChildContent", (RenderFragment<JournalElementRelation>)(context => cell =>
+            columns.AddComponentParameter(31, "CellTemplate", (RenderFragment<JournalElementRelation>)(context => cell =>
             {
                 cell.OpenElement(32, "div");
                 cell.AddAttribute(33, "class", "flex flex-col gap-2 text-sm text-trueGray-500");
@@ -171,14 +171,14 @@ public class RoleAssignmentModalComponent : ComponentBase
             columns.CloseComponent();
 
             columns.OpenComponent<BasicDataGridColumn<JournalElementRelation>>(39);
-            columns.AddComponentParameter(40, "Header", (RenderFragment)(header =>
+            columns.AddComponentParameter(40, "HeaderTemplate", (RenderFragment)(header =>
             {
                 header.OpenElement(41, "label");
                 header.AddAttribute(42, "class", "text-left text-sm font-semibold ml-1");
                 header.AddContent(43, Localizer["RoleAssignmentComponent_ColumnHeader_Responsible"].Value);
                 header.CloseElement();
             }));
-            columns.AddComponentParameter(44, "ChildContent", (RenderFragment<JournalElementRelation>)(context => cell =>
+            columns.AddComponentParameter(44, "CellTemplate", (RenderFragment<JournalElementRelation>)(context => cell =>
             {
                 cell.OpenComponent<RoleMappingComponent>(45);
                 cell.AddComponentParameter(46, "ExecutiveRoleId", context.ElementId);
