@@ -193,9 +193,9 @@ public partial class JournalComponent : FluxorComponent
         // Both failure and an empty result end here alike.
         if (!response.IsSuccessStatusCode || response.Content is null || response.Content.Values.Count == 0)
         {
-            // On a failed or empty search the element is reset, but IsLoading stays true, so the
-            // skeleton remains visible.
+            // On a failed or empty search the element is reset and the not-found page is shown.
             Element = new JournalElement();
+            NavigationService.NavigateToNotFound();
             return;
         }
 
