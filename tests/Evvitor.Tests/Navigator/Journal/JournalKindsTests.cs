@@ -2,6 +2,7 @@ using Blazored.LocalStorage;
 using Bunit;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
+using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.ArchitectureElementJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.BasicJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.DocumentJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
@@ -18,7 +19,7 @@ using Refit;
 namespace Evvitor.Tests.Navigator.Journal;
 
 /// <summary>
-/// The basic and document journals rendered with their widgets over the real JournalService and Refit search API
+/// The basic, document and architecture element journals rendered with their widgets over the real JournalService and Refit search API
 /// (stub HTTP answering every search with the element's related documents).
 /// </summary>
 public class JournalKindsTests : BunitContext
@@ -40,6 +41,7 @@ public class JournalKindsTests : BunitContext
     [Theory]
     [InlineData(typeof(BasicJournalComponent), "document")]
     [InlineData(typeof(DocumentJournalComponent), "knowledgeStructureDocument")]
+    [InlineData(typeof(ArchitectureElementJournalComponent), "itArchitecture")]
     public async Task AJournalKind_ShowsItsElementAndItsRelations(Type kind, string type)
     {
         await SetUp();
@@ -67,6 +69,8 @@ public class JournalKindsTests : BunitContext
     private async Task SetUp()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        // The graphic widget is the graphics job's; it stands aside here.
+        ComponentFactories.AddStub<Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.GraphicWidget.GraphicComponent>();
         var handler = new StubHandler(_ => StubHandler.Json(Related));
         var settings = new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() }));
         Services.AddSingleton(RestService.For<ISearchApi>(new HttpClient(handler) { BaseAddress = new("http://host/") }, settings));
@@ -75,6 +79,7 @@ public class JournalKindsTests : BunitContext
         Services.AddBlazoredLocalStorage();
         Services.AddIntersectionObserver();
         Services.AddScoped<IJournalService, JournalService>();
+        Services.AddScoped<IGraphicService, GraphicService>();
         Services.AddScoped<IDateService, DateService>();
         Services.AddScoped<IFeatureService, FeatureService>();
         Services.AddScoped<IFavoriteService, FavoriteService>();
