@@ -60,13 +60,15 @@ public static class WidgetRoutes
         const string imageRoute = "/api/widgets/{viewId}/{widgetType}/{imageId}/{mode}/Image";
         app.MapPut(imageRoute, async (string? companyId, string? tenantId, string viewId, string widgetType, string imageId, string mode, SearchIndex index, HttpRequest request) =>
         {
-            if (Key(index, companyId, tenantId, viewId, widgetType, mode) is not { } key || !request.HasFormContentType)
+            if (!request.HasFormContentType)
             {
                 return Results.BadRequest();
             }
 
-            var file = (await request.ReadFormAsync()).Files.FirstOrDefault();
-            if (file is null)
+            // A Refit [Multipart] call sends its other arguments (companyId, tenantId) as form parts, not in the query.
+            var form = await request.ReadFormAsync();
+            if (Key(index, companyId ?? form["companyId"], tenantId ?? form["tenantId"], viewId, widgetType, mode) is not { } key
+                || form.Files.FirstOrDefault() is not { } file)
             {
                 return Results.BadRequest();
             }
@@ -77,10 +79,17 @@ public static class WidgetRoutes
             var url = $"{request.Scheme}://{request.Host}/api/widgets/images/{key.TenantId}/{key.ViewId}/{key.WidgetType}/{Uri.EscapeDataString(imageId.ToLowerInvariant())}";
             return Results.Created(url, url);
         });
+        // An image the editor never uploaded (e.g. a seed image) is already gone: deleting it is no error.
         app.MapDelete(imageRoute, (string? companyId, string? tenantId, string viewId, string widgetType, string imageId, string mode, SearchIndex index) =>
-            Key(index, companyId, tenantId, viewId, widgetType, mode) is { } key && Images.TryRemove((key.TenantId, key.ViewId, key.WidgetType, imageId.ToLowerInvariant()), out _)
-                ? Results.NoContent()
-                : Results.NotFound());
+        {
+            if (Key(index, companyId, tenantId, viewId, widgetType, mode) is not { } key)
+            {
+                return Results.NotFound();
+            }
+
+            Images.TryRemove((key.TenantId, key.ViewId, key.WidgetType, imageId.ToLowerInvariant()), out _);
+            return Results.NoContent();
+        });
         app.MapGet("/api/widgets/images/{tenantId}/{viewId}/{widgetType}/{imageId}", (string tenantId, string viewId, string widgetType, string imageId) =>
             Images.TryGetValue((tenantId.ToLowerInvariant(), viewId.ToLowerInvariant(), widgetType.ToLowerInvariant(), imageId.ToLowerInvariant()), out var image)
                 ? Results.File(image.Content, image.ContentType)
