@@ -63,116 +63,7 @@ public static class Program
       // tags.
       builder.RootComponents.Add<HeadOutlet>("head::after");
 
-      builder.Services.AddOptions();
-
-      builder.Services.AddAuthorizationCore();
-
-      builder.Services.AddBlazorApplicationInsights();
-      builder.Services.TryAddScoped<AuthenticationStateProvider, BackendAuthenticationStateProvider>();
-      // Registered a second time as the concrete type, resolved through the abstraction, so both
-      // names give the same instance within a scope rather than two separate providers.
-      builder.Services.TryAddScoped(sp => (BackendAuthenticationStateProvider)sp.GetRequiredService<AuthenticationStateProvider>());
-      builder.Services.AddTransient<AuthorizedHandler>();
-      builder.Services.AddTransient<HeaderVerifiedHandler>();
-      builder.Services.AddTransient<AuthorizedSearchClientHandler>();
-      builder.Services.AddIntersectionObserver();
-      builder.Services.ConfigureToolTipComponents();
-      builder.Services.AddSingleton<ICustomScopeHolder, CustomScopeHolder>();
-
-      builder.Services.AddHttpClient<AuthorizedHttpClient>(client =>
-      {
-         client.BaseAddress = new(builder.HostEnvironment.BaseAddress);
-         // The header value is read once, when each client is created, so a culture change only
-         // reaches clients created after it.
-         client.DefaultRequestHeaders.Add("Navigator-Localization", $"{CultureInfo.CurrentCulture.LCID}");
-      }).AddHttpMessageHandler<AuthorizedHandler>();
-      builder.Services.AddHttpClient<OrchestrationGraphicHttpClientFactory>(client =>
-      {
-         client.BaseAddress = new(builder.HostEnvironment.BaseAddress);
-      });
-
-      // One settings instance is shared by every Refit client, so all of them read and write
-      // camelCase property names. A deserialisation error is logged as a warning instead of
-      // failing the whole call.
-      RefitSettings refitSettings = new(new NewtonsoftJsonContentSerializer(new()
-      {
-         Error = (s, e) => Log.Warning(e.ErrorContext.Error.Message),
-         ContractResolver = new CamelCasePropertyNamesContractResolver()
-      }));
-
-      builder.Services.AddRefitClient<IAuthServiceApi>(refitSettings)
-         .ConfigureHttpClient(client => { client.BaseAddress = new(builder.HostEnvironment.BaseAddress); })
-         .AddHttpMessageHandler<AuthorizedHandler>();
-
-      // Search, live data and subscriptions go through HeaderVerifiedHandler, while the other APIs
-      // use AuthorizedHandler; keep each client's handler when adding or moving one.
-      builder.Services.AddRefitClient<ISearchApi>(refitSettings)
-         .ConfigureHttpClient(client => { client.BaseAddress = new(builder.HostEnvironment.BaseAddress); })
-         .AddHttpMessageHandler<HeaderVerifiedHandler>();
-
-      builder.Services.AddRefitClient<INavigatorApi>(refitSettings)
-         .ConfigureHttpClient(client => { client.BaseAddress = new(builder.HostEnvironment.BaseAddress); })
-         .AddHttpMessageHandler<AuthorizedHandler>();
-
-      builder.Services.AddRefitClient<IServiceBusApi>(refitSettings)
-         .ConfigureHttpClient(client => { client.BaseAddress = new(builder.HostEnvironment.BaseAddress); })
-         .AddHttpMessageHandler<AuthorizedHandler>();
-
-      builder.Services.AddRefitClient<IWidgetsApi>(refitSettings)
-         .ConfigureHttpClient(client => { client.BaseAddress = new(builder.HostEnvironment.BaseAddress); })
-         .AddHttpMessageHandler<AuthorizedHandler>();
-
-      builder.Services.AddRefitClient<ILiveDataApi>(refitSettings)
-         .ConfigureHttpClient(client => { client.BaseAddress = new(builder.HostEnvironment.BaseAddress); })
-         .AddHttpMessageHandler<HeaderVerifiedHandler>();
-
-      builder.Services.AddRefitClient<ISubscriptionApi>(refitSettings)
-         .ConfigureHttpClient(client => { client.BaseAddress = new(builder.HostEnvironment.BaseAddress); })
-         .AddHttpMessageHandler<HeaderVerifiedHandler>();
-      // Scans only this assembly, so features, reducers and effects in other assemblies are not
-      // registered here.
-      builder.Services.AddFluxor(options => options.ScanAssemblies(typeof(Program).Assembly).UseReduxDevTools());
-      builder.Services.AddViewConfigurationFallback();
-
-      builder.Services.AddScoped<IElementDictionarySearch, ElementDictionarySearch>();
-      builder.Services.AddScoped<IDateService, DateService>();
-      builder.Services.AddScoped<IFeatureService, FeatureService>();
-      builder.Services.AddScoped<IFavoriteService, FavoriteService>();
-      builder.Services.AddScoped<ILiveDataService, LiveDataService>();
-      builder.Services.AddScoped<IGraphicService, GraphicService>();
-      builder.Services.AddScoped<IJourneyService, JourneyService>();
-      builder.Services.AddScoped<ISubscriptionService, SubscriptionService>();
-      builder.Services.AddScoped<IWidgetService, WidgetService>();
-      builder.Services.AddScoped<ICultureService, CultureService>();
-      builder.Services.AddScoped<IJournalService, JournalService>();
-      builder.Services.AddScoped<IDetailsService, DetailsService>();
-      builder.Services.AddScoped<IJSService, JSService>();
-      builder.Services.AddScoped<ILocalStorageServiceForSpecificRange, LocalStorageServiceForSpecificRange>();
-      builder.Services.AddScoped<IDetailDataProviderFactory, DetailDataProviderFactory>();
-      builder.Services.AddScoped<ISearchService, SearchService>();
-
-      // A second, named fallback next to the unnamed one registered above.
-      builder.Services.AddViewConfigurationFallback("ViewManagerFallback");
-      builder.Services.ConfigureProcessJourneyComponents();
-
-      builder.Services.AddLocalization();
-      builder.Services.AddScoped<INavigationService, NavigationService>();
-
-      builder.Services.AddSyncfusionBlazor();
-
-      builder.Services.AddBlazoredLocalStorage();
-      builder.Services.AddScoped<Evvitor.Base.Components.ToolTip.Services.IJSService, Evvitor.Base.Components.ToolTip.Services.JSService>();
-      builder.Services.AddScoped<Evvitor.Base.Components.ToolTip.Services.IPopperService, Evvitor.Base.Components.ToolTip.Services.PopperService>();
-
-      builder.Services.AddScoped<IStringLocalizer, StringLocalizerService>();
-
-      // TrimEnd stops a trailing slash on the base address from producing a double slash before
-      // the path.
-      builder.Services.AddTransientSearchClient<HeaderVerifiedHandler>(builder.HostEnvironment.BaseAddress.TrimEnd('/') + "/api/search");
-      builder.Services.AddOpenAIChatClientV2(builder.HostEnvironment.BaseAddress.TrimEnd('/') + "/api/openai");
-      builder.Services.ConfigurePowerBIComponents();
-      builder.Services.AddTransientProfileClient<HeaderVerifiedHandler>(builder.HostEnvironment.BaseAddress.TrimEnd('/') + "/api/profile");
-      builder.Services.AddSingleton<ITenantAccessor, TenantAccessor>();
+      ConfigureServices(builder.Services, builder.HostEnvironment.BaseAddress);
 
       WebAssemblyHost host = builder.Build();
 
@@ -184,6 +75,123 @@ public static class Program
       host.Services.GetRequiredService<ICultureService>().InitializeDefaultCulture();
 
       await host.RunAsync();
+   }
+
+   /// <summary>
+   /// Registers the app's services, clients and store; every HTTP client calls the host page's base address.
+   /// </summary>
+   public static void ConfigureServices(IServiceCollection services, string baseAddress)
+   {
+      services.AddOptions();
+
+      services.AddAuthorizationCore();
+
+      services.AddBlazorApplicationInsights();
+      services.TryAddScoped<AuthenticationStateProvider, BackendAuthenticationStateProvider>();
+      // Registered a second time as the concrete type, resolved through the abstraction, so both
+      // names give the same instance within a scope rather than two separate providers.
+      services.TryAddScoped(sp => (BackendAuthenticationStateProvider)sp.GetRequiredService<AuthenticationStateProvider>());
+      services.AddTransient<AuthorizedHandler>();
+      services.AddTransient<HeaderVerifiedHandler>();
+      services.AddTransient<AuthorizedSearchClientHandler>();
+      services.AddIntersectionObserver();
+      services.ConfigureToolTipComponents();
+      services.AddSingleton<ICustomScopeHolder, CustomScopeHolder>();
+
+      services.AddHttpClient<AuthorizedHttpClient>(client =>
+      {
+         client.BaseAddress = new(baseAddress);
+         // The header value is read once, when each client is created, so a culture change only
+         // reaches clients created after it.
+         client.DefaultRequestHeaders.Add("Navigator-Localization", $"{CultureInfo.CurrentCulture.LCID}");
+      }).AddHttpMessageHandler<AuthorizedHandler>();
+      services.AddHttpClient<OrchestrationGraphicHttpClientFactory>(client =>
+      {
+         client.BaseAddress = new(baseAddress);
+      });
+
+      // One settings instance is shared by every Refit client, so all of them read and write
+      // camelCase property names. A deserialisation error is logged as a warning instead of
+      // failing the whole call.
+      RefitSettings refitSettings = new(new NewtonsoftJsonContentSerializer(new()
+      {
+         Error = (s, e) => Log.Warning(e.ErrorContext.Error.Message),
+         ContractResolver = new CamelCasePropertyNamesContractResolver()
+      }));
+
+      services.AddRefitClient<IAuthServiceApi>(refitSettings)
+         .ConfigureHttpClient(client => { client.BaseAddress = new(baseAddress); })
+         .AddHttpMessageHandler<AuthorizedHandler>();
+
+      // Search, live data and subscriptions go through HeaderVerifiedHandler, while the other APIs
+      // use AuthorizedHandler; keep each client's handler when adding or moving one.
+      services.AddRefitClient<ISearchApi>(refitSettings)
+         .ConfigureHttpClient(client => { client.BaseAddress = new(baseAddress); })
+         .AddHttpMessageHandler<HeaderVerifiedHandler>();
+
+      services.AddRefitClient<INavigatorApi>(refitSettings)
+         .ConfigureHttpClient(client => { client.BaseAddress = new(baseAddress); })
+         .AddHttpMessageHandler<AuthorizedHandler>();
+
+      services.AddRefitClient<IServiceBusApi>(refitSettings)
+         .ConfigureHttpClient(client => { client.BaseAddress = new(baseAddress); })
+         .AddHttpMessageHandler<AuthorizedHandler>();
+
+      services.AddRefitClient<IWidgetsApi>(refitSettings)
+         .ConfigureHttpClient(client => { client.BaseAddress = new(baseAddress); })
+         .AddHttpMessageHandler<AuthorizedHandler>();
+
+      services.AddRefitClient<ILiveDataApi>(refitSettings)
+         .ConfigureHttpClient(client => { client.BaseAddress = new(baseAddress); })
+         .AddHttpMessageHandler<HeaderVerifiedHandler>();
+
+      services.AddRefitClient<ISubscriptionApi>(refitSettings)
+         .ConfigureHttpClient(client => { client.BaseAddress = new(baseAddress); })
+         .AddHttpMessageHandler<HeaderVerifiedHandler>();
+      // Scans only this assembly, so features, reducers and effects in other assemblies are not
+      // registered here.
+      services.AddFluxor(options => options.ScanAssemblies(typeof(Program).Assembly).UseReduxDevTools());
+      services.AddViewConfigurationFallback();
+
+      services.AddScoped<IElementDictionarySearch, ElementDictionarySearch>();
+      services.AddScoped<IDateService, DateService>();
+      services.AddScoped<IFeatureService, FeatureService>();
+      services.AddScoped<IFavoriteService, FavoriteService>();
+      services.AddScoped<ILiveDataService, LiveDataService>();
+      services.AddScoped<IGraphicService, GraphicService>();
+      services.AddScoped<IJourneyService, JourneyService>();
+      services.AddScoped<ISubscriptionService, SubscriptionService>();
+      services.AddScoped<IWidgetService, WidgetService>();
+      services.AddScoped<ICultureService, CultureService>();
+      services.AddScoped<IJournalService, JournalService>();
+      services.AddScoped<IDetailsService, DetailsService>();
+      services.AddScoped<IJSService, JSService>();
+      services.AddScoped<ILocalStorageServiceForSpecificRange, LocalStorageServiceForSpecificRange>();
+      services.AddScoped<IDetailDataProviderFactory, DetailDataProviderFactory>();
+      services.AddScoped<ISearchService, SearchService>();
+
+      // A second, named fallback next to the unnamed one registered above.
+      services.AddViewConfigurationFallback("ViewManagerFallback");
+      services.ConfigureProcessJourneyComponents();
+
+      services.AddLocalization();
+      services.AddScoped<INavigationService, NavigationService>();
+
+      services.AddSyncfusionBlazor();
+
+      services.AddBlazoredLocalStorage();
+      services.AddScoped<Evvitor.Base.Components.ToolTip.Services.IJSService, Evvitor.Base.Components.ToolTip.Services.JSService>();
+      services.AddScoped<Evvitor.Base.Components.ToolTip.Services.IPopperService, Evvitor.Base.Components.ToolTip.Services.PopperService>();
+
+      services.AddScoped<IStringLocalizer, StringLocalizerService>();
+
+      // TrimEnd stops a trailing slash on the base address from producing a double slash before
+      // the path.
+      services.AddTransientSearchClient<HeaderVerifiedHandler>(baseAddress.TrimEnd('/') + "/api/search");
+      services.AddOpenAIChatClientV2(baseAddress.TrimEnd('/') + "/api/openai");
+      services.ConfigurePowerBIComponents();
+      services.AddTransientProfileClient<HeaderVerifiedHandler>(baseAddress.TrimEnd('/') + "/api/profile");
+      services.AddSingleton<ITenantAccessor, TenantAccessor>();
    }
 
    private static void ConfigureLogging(WebAssemblyHostBuilder builder)

@@ -43,7 +43,7 @@ public class HomeWidgetsTests : HomeFixture
     {
         var widget = RenderQuickLinks();
 
-        widget.WaitForAssertion(() => Assert.Single(Sent));
+        Eventually(widget, () => Assert.Single(Sent));
         Assert.Empty(widget.Markup.Trim());
     }
 

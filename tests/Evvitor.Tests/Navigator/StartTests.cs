@@ -1,0 +1,87 @@
+using System.Net;
+using System.Text;
+using Bunit;
+using Evvitor.App.Navigator.UI;
+using Evvitor.App.Navigator.UI.Services;
+using Evvitor.App.Navigator.UI.Authentication;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using Microsoft.Extensions.Http;
+
+namespace Evvitor.Tests.Navigator;
+
+/// <summary>
+/// The start: the services as Program wires them, the root component and MainLayout, against a test backend that
+/// answers the sign-in and company routes and nothing else.
+/// </summary>
+public class StartTests : BunitContext, IAsyncLifetime
+{
+    private const string Storage = "3f9c2b71-5d0e-4a8b-9c64-1e7f2a9d4b30";
+
+    private sealed class Backend(bool signedIn) : HttpMessageHandler
+    {
+        private static readonly string User = $$"""
+            {"isAuthenticated":true,"nameClaimType":"name","roleClaimType":"role","claims":[{"type":"name","value":"Anna Schmidt"}],
+             "id":"u1","fullName":"Anna Schmidt","givenName":"Anna","familyName":"Schmidt","role":2,
+             "storages":[{"id":"{{Storage}}","name":"Demo portal","featureFlags":[]}]}
+            """;
+
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            var json = request.RequestUri!.AbsolutePath switch
+            {
+                "/api/user" or "/api/user/profileInfo" => signedIn ? User : """{"isAuthenticated":false}""",
+                "/api/settings" or "/api/configuration" => "{}",
+                "/api/company/CompanyInfo" => """{"id":"demo","companyShortName":"demo","name":"Demo Industries"}""",
+                "/api/company/EvvitorStorages" => $$"""[{"id":"{{Storage}}","name":"Demo portal","featureFlags":[]}]""",
+                _ => null,
+            };
+            return Task.FromResult(json == null
+                ? new HttpResponseMessage(HttpStatusCode.NotFound) { RequestMessage = request }
+                : new HttpResponseMessage(HttpStatusCode.OK) { RequestMessage = request, Content = new StringContent(json, Encoding.UTF8, "application/json") });
+        }
+    }
+
+    private IRenderedComponent<Evvitor.App.Navigator.UI.App> Start(bool signedIn)
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        // bUnit's placeholders for HTTP, sign-in and authorisation give way to the app's own.
+        Services.RemoveAll<HttpClient>();
+        Services.RemoveAll<AuthenticationStateProvider>();
+        Services.RemoveAll<IAuthorizationService>();
+        Services.RemoveAll<IAuthorizationPolicyProvider>();
+        Program.ConfigureServices(Services, "http://localhost/");
+        Services.ConfigureAll<HttpClientFactoryOptions>(options =>
+            options.HttpMessageHandlerBuilderActions.Add(handlers => handlers.PrimaryHandler = new Backend(signedIn)));
+        // The page is open before the app starts, as in the browser.
+        Services.GetRequiredService<NavigationManager>().NavigateTo($"/demo/{Storage}");
+        Services.GetRequiredService<ICustomScopeHolder>().CreateScope();
+        Services.GetRequiredService<ICultureService>().InitializeDefaultCulture();
+        return Render<Evvitor.App.Navigator.UI.App>();
+    }
+
+    Task IAsyncLifetime.InitializeAsync() => Task.CompletedTask;
+
+    // Some of the app's services dispose only asynchronously.
+    Task IAsyncLifetime.DisposeAsync() => DisposeAsync().AsTask();
+
+    [Fact]
+    public void SignedInUser_GetsMainLayoutWithTheUserMenu()
+    {
+        var app = Start(signedIn: true);
+
+        app.WaitForAssertion(() => Assert.Contains("Anna Schmidt", app.Find("div.page").TextContent), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public void SignedOutUser_IsSentToTheLogin()
+    {
+        var app = Start(signedIn: false);
+        var navigation = Services.GetRequiredService<NavigationManager>();
+
+        app.WaitForAssertion(() => Assert.Contains("api/account/login", navigation.Uri), TimeSpan.FromSeconds(10));
+    }
+}
