@@ -6,7 +6,7 @@ namespace Evvitor.Backend.Profile;
 
 /// <summary>
 /// Maps the routes of 001's profile client (ProfileServiceClient) over the <see cref="ProfileStore"/>, for the
-/// seed's company (id or short name) and its storage only: scope filter GET/PUT, logo and name GET (404 while
+/// seed's company (id or short name) and its storage only: scope filter GET/PUT, logo and name GET (204 while
 /// nothing is stored), settings PUT (multipart, optional parts "logo" and "storageName"; 204), plus the URL
 /// the logo answer points to. JSON in System.Text.Json's web shape (camelCase), as the client reads and writes it.
 /// </summary>
@@ -17,7 +17,7 @@ public static class ProfileRoutes
         var storage = app.MapGroup("/api/profile/companies/{companyId}/storages/{storageId:guid}");
 
         storage.MapGet("/scopefilter", (string companyId, Guid storageId, SearchIndex index, ProfileStore store) =>
-            Find(index, store, companyId, storageId) is { ScopeFilter: { } filter } ? Results.Json(filter) : Results.NotFound());
+            Find(index, store, companyId, storageId) is { } profile ? (profile.ScopeFilter is null ? Results.NoContent() : Results.Json(profile.ScopeFilter)) : Results.NotFound());
         storage.MapPut("/scopefilter", (string companyId, Guid storageId, ScopeFilterDto request, SearchIndex index, ProfileStore store) =>
         {
             if (Find(index, store, companyId, storageId) is not { } profile)
@@ -35,11 +35,11 @@ public static class ProfileRoutes
         });
 
         storage.MapGet("/logo", (string companyId, Guid storageId, HttpRequest request, SearchIndex index, ProfileStore store) =>
-            Find(index, store, companyId, storageId) is { Logo: not null } ? Results.Json(new { logoUrl = $"{request.PathBase}{request.Path}/image" }) : Results.NotFound());
+            Find(index, store, companyId, storageId) is { } profile ? (profile.Logo is null ? Results.NoContent() : Results.Json(new { logoUrl = $"{request.PathBase}{request.Path}/image" })) : Results.NotFound());
         storage.MapGet("/logo/image", (string companyId, Guid storageId, SearchIndex index, ProfileStore store) =>
             Find(index, store, companyId, storageId) is { Logo: { } logo } ? Results.File(logo.Content, logo.ContentType) : Results.NotFound());
         storage.MapGet("/name", (string companyId, Guid storageId, SearchIndex index, ProfileStore store) =>
-            Find(index, store, companyId, storageId) is { StorageName: { } name } ? Results.Json(new { storageName = name }) : Results.NotFound());
+            Find(index, store, companyId, storageId) is { } profile ? (profile.StorageName is null ? Results.NoContent() : Results.Json(new { storageName = profile.StorageName })) : Results.NotFound());
 
         storage.MapPut("/settings", async (string companyId, Guid storageId, HttpRequest request, SearchIndex index, ProfileStore store) =>
         {

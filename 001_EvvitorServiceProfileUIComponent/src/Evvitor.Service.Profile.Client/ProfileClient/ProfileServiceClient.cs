@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Evvitor.Service.Profile.Models;
@@ -11,10 +12,10 @@ namespace Evvitor.Service.Profile.Client.ProfileClient;
 /// <see cref="IProfileClient"/> over HTTP with JSON bodies (web defaults, camelCase). The routes,
 /// relative to the base address the client is registered with (the app's "/api/profile"):
 /// <list type="bullet">
-/// <item>GET companies/{companyId}/storages/{storageId}/scopefilter: 200 with a <see cref="ScopeFilterDto"/>, 404 when none is kept.</item>
+/// <item>GET companies/{companyId}/storages/{storageId}/scopefilter: 200 with a <see cref="ScopeFilterDto"/>, 204 when none is kept.</item>
 /// <item>PUT companies/{companyId}/storages/{storageId}/scopefilter with a <see cref="CreateOrReplaceScopeFilterRequestDto"/>: 204.</item>
-/// <item>GET companies/{companyId}/storages/{storageId}/logo: 200 with a <see cref="CompanyLogoDto"/>, 404 when none was uploaded.</item>
-/// <item>GET companies/{companyId}/storages/{storageId}/name: 200 with a <see cref="StorageNameDto"/>, 404 when none was given.</item>
+/// <item>GET companies/{companyId}/storages/{storageId}/logo: 200 with a <see cref="CompanyLogoDto"/>, 204 when none was uploaded.</item>
+/// <item>GET companies/{companyId}/storages/{storageId}/name: 200 with a <see cref="StorageNameDto"/>, 204 when none was given.</item>
 /// <item>PUT companies/{companyId}/storages/{storageId}/settings as multipart/form-data with an optional file part "logo"
 /// and an optional text part "storageName": 204.</item>
 /// </list>
@@ -88,7 +89,7 @@ internal sealed class ProfileServiceClient : IProfileClient
         }
         return new Result<T>
         {
-            Content = await response.Content.ReadFromJsonAsync<T>(_json),
+            Content = response.StatusCode == HttpStatusCode.NoContent ? default : await response.Content.ReadFromJsonAsync<T>(_json),
             StatusCode = response.StatusCode,
             Success = true,
         };
