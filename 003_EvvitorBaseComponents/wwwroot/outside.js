@@ -2,6 +2,8 @@
 const handlers = new WeakMap();
 
 export function addEvent(element, dotNetRef) {
+    // A container removed before the module loaded comes as null: there is nothing to watch.
+    if (!element) return;
     const handler = e => {
         if (element.isConnected && !element.contains(e.target)) {
             dotNetRef.invokeMethodAsync('InvokeClickOutside');
