@@ -65,13 +65,15 @@ public static class SearchRoutes
     /// <summary>The seed's property configuration of the element type, stamped with the asked culture and mode.</summary>
     private static IResult ViewConfiguration(string companyId, string tenantId, string viewKey, string elementType, int lcid, bool isViewer, SearchIndex index)
     {
-        var view = index.Views.FirstOrDefault(v => string.Equals((string?)v["Type"], elementType, StringComparison.OrdinalIgnoreCase));
-        if (!index.IsKnown(companyId, tenantId) || view is null || !viewKey.Equals("Default", StringComparison.OrdinalIgnoreCase))
+        // A type's view may stand in several seed files (one a job): its categories are joined.
+        var views = index.Views.Where(v => string.Equals((string?)v["Type"], elementType, StringComparison.OrdinalIgnoreCase)).ToList();
+        if (!index.IsKnown(companyId, tenantId) || views.Count == 0 || !viewKey.Equals("Default", StringComparison.OrdinalIgnoreCase))
         {
             return Results.NotFound();
         }
 
-        var answer = view.DeepClone().AsObject();
+        var answer = views[0].DeepClone().AsObject();
+        answer["Categories"] = new JsonArray(views.SelectMany(v => v["Categories"]!.AsArray()).Select(c => c!.DeepClone()).ToArray());
         answer["Lcid"] = lcid;
         answer["IsViewer"] = isViewer;
         return Results.Json(answer, _json);
