@@ -5,9 +5,12 @@ using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.ArchitectureElementJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.BasicJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.DocumentJournal;
+using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.ProcessJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Store;
 using Evvitor.App.Navigator.UI.Services;
+using Evvitor.App.Navigator.UI.Utils;
+using Evvitor.Service.Search.Client;
 using Evvitor.Tests.Search;
 using Fluxor;
 using Ljbc1994.Blazor.IntersectionObserver;
@@ -19,7 +22,7 @@ using Refit;
 namespace Evvitor.Tests.Navigator.Journal;
 
 /// <summary>
-/// The basic, document and architecture element journals rendered with their widgets over the real JournalService and Refit search API
+/// The basic, document, architecture element and process journals rendered with their widgets over the real JournalService and Refit search API
 /// (stub HTTP answering every search with the element's related documents).
 /// </summary>
 public class JournalKindsTests : BunitContext
@@ -66,12 +69,28 @@ public class JournalKindsTests : BunitContext
         }
     }
 
-    private async Task SetUp()
+    [Fact]
+    public async Task TheProcessJournal_ShowsTheProcessItsProfileAndItsFlow()
+    {
+        // Every search answers with one task of the process; the live data search too.
+        await SetUp(Related.Replace("Complaint Manager", "Check the order").Replace("\"role\",\"TypeName\":\"Role\"", "\"task\",\"TypeName\":\"Task\""));
+
+        var journal = Render<ProcessJournalComponent>(p => p.Add(c => c.Element, Element("mainProcess"))
+            .Add(c => c.CompanyId, "demo").Add(c => c.TenantId, "tenant").Add(c => c.CurrentUser, new() { Id = "u1" }));
+
+        // The flow lists the process's task under its title; the profile shows the responsible.
+        journal.WaitForAssertion(() => Assert.Contains("Check the order", journal.Find("[data-id=FlowContainer]").TextContent));
+        Assert.StartsWith("Flow", journal.Find("[data-id=FlowHeaderContainer]").TextContent.Trim());
+        Assert.Contains("Quality Management Handbook", journal.Markup);
+        Assert.Equal("Anna Schmidt", journal.Find("[data-id=user-name]").TextContent);
+    }
+
+    private async Task SetUp(string answer = Related)
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
         // The graphic widget is the graphics job's; it stands aside here.
         ComponentFactories.AddStub<Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.GraphicWidget.GraphicComponent>();
-        var handler = new StubHandler(_ => StubHandler.Json(Related));
+        var handler = new StubHandler(_ => StubHandler.Json(answer));
         var settings = new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() }));
         Services.AddSingleton(RestService.For<ISearchApi>(new HttpClient(handler) { BaseAddress = new("http://host/") }, settings));
         Services.AddFluxor(o => o.ScanTypes(typeof(GlobalState), typeof(JournalState), typeof(JournalReducers), typeof(DetailModalState), typeof(DetailModalReducers)));
@@ -84,6 +103,11 @@ public class JournalKindsTests : BunitContext
         Services.AddScoped<IFeatureService, FeatureService>();
         Services.AddScoped<IFavoriteService, FavoriteService>();
         Services.AddScoped<INavigationService, NavigationService>();
+        Services.AddSingleton<ISearchService>(new SearchService(StubHandler.Register(_ => StubHandler.Json(answer)).Services.GetRequiredService<ISearchClient>()));
+        Services.AddSingleton(RestService.For<ILiveDataApi>(new HttpClient(handler) { BaseAddress = new("http://host/") }, settings));
+        Services.AddScoped<ILocalStorageServiceForSpecificRange, LocalStorageServiceForSpecificRange>();
+        Services.AddScoped<ILiveDataService, LiveDataService>();
+        Services.AddSingleton(new OrchestrationGraphicHttpClientFactory(new HttpClient(handler)));
         // Instances, so the container doesn't dispose these async-only disposables synchronously.
         Services.AddSingleton<Evvitor.Base.Components.ToolTip.Services.IJSService>(new Evvitor.Base.Components.ToolTip.Services.JSService(JSInterop.JSRuntime));
         Services.AddSingleton<Evvitor.Base.Components.ToolTip.Services.IPopperService>(new Evvitor.Base.Components.ToolTip.Services.PopperService(JSInterop.JSRuntime));
