@@ -1,8 +1,8 @@
 using System.Net;
-using System.Text;
 using Blazored.LocalStorage;
 using Bunit;
 using Evvitor.App.Navigator.UI.Authentication;
+using Evvitor.Tests.Search;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -14,21 +14,7 @@ namespace Evvitor.Tests.Navigator;
 /// </summary>
 public class BackendAuthenticationStateProviderTests : BunitContext
 {
-    private sealed class UserRoute(Func<HttpResponseMessage> respond) : HttpMessageHandler
-    {
-        public List<string> Requests { get; } = [];
-
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-        {
-            Requests.Add(request.RequestUri!.ToString());
-            return Task.FromResult(respond());
-        }
-    }
-
-    private static HttpResponseMessage Json(string json, HttpStatusCode status = HttpStatusCode.OK)
-        => new(status) { Content = new StringContent(json, Encoding.UTF8, "application/json") };
-
-    private BackendAuthenticationStateProvider Create(UserRoute route)
+    private BackendAuthenticationStateProvider Create(StubHandler route)
     {
         Services.AddBlazoredLocalStorage();
         return new BackendAuthenticationStateProvider(new HttpClient(route), Services.GetRequiredService<NavigationManager>(),
@@ -38,7 +24,7 @@ public class BackendAuthenticationStateProviderTests : BunitContext
     [Fact]
     public async Task SignedInUser_TakesClaimsFromTheUserRoute_AndIsCached()
     {
-        var route = new UserRoute(() => Json("""
+        var route = new StubHandler(_ => StubHandler.Json("""
             {"isAuthenticated":true,"nameClaimType":"name","roleClaimType":"role",
              "claims":[{"type":"name","value":"Ann Smith"},{"type":"role","value":"admin"},{"type":"sub","value":"u1"}]}
             """));
@@ -52,7 +38,7 @@ public class BackendAuthenticationStateProviderTests : BunitContext
         Assert.True(first.IsInRole("admin"));
         Assert.Equal("u1", first.FindFirst("sub")!.Value);
         Assert.Same(first, second);
-        Assert.Equal(["http://localhost/api/user"], route.Requests);
+        Assert.Equal(["http://localhost/api/user"], route.Requests.Select(r => r.Url));
     }
 
     [Theory]
@@ -61,7 +47,7 @@ public class BackendAuthenticationStateProviderTests : BunitContext
     [InlineData(HttpStatusCode.OK, "not json")]
     public async Task AnonymousOrFailedAnswer_IsUnauthenticated_AndAskedAgainNextTime(HttpStatusCode status, string body)
     {
-        var route = new UserRoute(() => Json(body, status));
+        var route = new StubHandler(_ => StubHandler.Json(body, status));
         var provider = Create(route);
 
         var first = (await provider.GetAuthenticationStateAsync()).User;

@@ -1,8 +1,8 @@
 using System.Net;
-using System.Text;
 using Bunit;
 using Evvitor.App.Navigator.UI;
 using Evvitor.App.Navigator.UI.Services;
+using Evvitor.Tests.Search;
 using Evvitor.App.Navigator.UI.Authentication;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -21,29 +21,20 @@ public class StartTests : BunitContext, IAsyncLifetime
 {
     private const string Storage = "3f9c2b71-5d0e-4a8b-9c64-1e7f2a9d4b30";
 
-    private sealed class Backend(bool signedIn) : HttpMessageHandler
-    {
-        private static readonly string User = $$"""
-            {"isAuthenticated":true,"nameClaimType":"name","roleClaimType":"role","claims":[{"type":"name","value":"Anna Schmidt"}],
-             "id":"u1","fullName":"Anna Schmidt","givenName":"Anna","familyName":"Schmidt","role":2,
-             "storages":[{"id":"{{Storage}}","name":"Demo portal","featureFlags":[]}]}
-            """;
+    private static readonly string User = $$"""
+        {"isAuthenticated":true,"nameClaimType":"name","roleClaimType":"role","claims":[{"type":"name","value":"Anna Schmidt"}],
+         "id":"u1","fullName":"Anna Schmidt","givenName":"Anna","familyName":"Schmidt","role":2,
+         "storages":[{"id":"{{Storage}}","name":"Demo portal","featureFlags":[]}]}
+        """;
 
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-        {
-            var json = request.RequestUri!.AbsolutePath switch
-            {
-                "/api/user" or "/api/user/profileInfo" => signedIn ? User : """{"isAuthenticated":false}""",
-                "/api/settings" or "/api/configuration" => "{}",
-                "/api/company/CompanyInfo" => """{"id":"demo","companyShortName":"demo","name":"Demo Industries"}""",
-                "/api/company/EvvitorStorages" => $$"""[{"id":"{{Storage}}","name":"Demo portal","featureFlags":[]}]""",
-                _ => null,
-            };
-            return Task.FromResult(json == null
-                ? new HttpResponseMessage(HttpStatusCode.NotFound) { RequestMessage = request }
-                : new HttpResponseMessage(HttpStatusCode.OK) { RequestMessage = request, Content = new StringContent(json, Encoding.UTF8, "application/json") });
-        }
-    }
+    private static HttpResponseMessage Backend(HttpRequestMessage request, bool signedIn) => request.RequestUri!.AbsolutePath switch
+    {
+        "/api/user" or "/api/user/profileInfo" => StubHandler.Json(signedIn ? User : """{"isAuthenticated":false}"""),
+        "/api/settings" or "/api/configuration" => StubHandler.Json("{}"),
+        "/api/company/CompanyInfo" => StubHandler.Json("""{"id":"demo","companyShortName":"demo","name":"Demo Industries"}"""),
+        "/api/company/EvvitorStorages" => StubHandler.Json($$"""[{"id":"{{Storage}}","name":"Demo portal","featureFlags":[]}]"""),
+        _ => new HttpResponseMessage(HttpStatusCode.NotFound),
+    };
 
     private IRenderedComponent<Evvitor.App.Navigator.UI.App> Start(bool signedIn)
     {
@@ -55,7 +46,7 @@ public class StartTests : BunitContext, IAsyncLifetime
         Services.RemoveAll<IAuthorizationPolicyProvider>();
         Program.ConfigureServices(Services, "http://localhost/");
         Services.ConfigureAll<HttpClientFactoryOptions>(options =>
-            options.HttpMessageHandlerBuilderActions.Add(handlers => handlers.PrimaryHandler = new Backend(signedIn)));
+            options.HttpMessageHandlerBuilderActions.Add(handlers => handlers.PrimaryHandler = new StubHandler(request => Backend(request, signedIn))));
         // The page is open before the app starts, as in the browser.
         Services.GetRequiredService<NavigationManager>().NavigateTo($"/demo/{Storage}");
         Services.GetRequiredService<ICustomScopeHolder>().CreateScope();

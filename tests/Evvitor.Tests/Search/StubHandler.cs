@@ -34,7 +34,10 @@ public sealed class StubHandler(Func<HttpRequestMessage, HttpResponseMessage> re
     protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
     {
         var body = request.Content is null ? null : await request.Content.ReadAsStringAsync(cancellationToken);
-        Requests.Add((request.Method, request.RequestUri!.ToString(), body));
+        lock (Requests)
+        {
+            Requests.Add((request.Method, request.RequestUri!.ToString(), body));
+        }
         var response = respond(request);
         response.RequestMessage = request;
         return response;

@@ -1,5 +1,3 @@
-using System.Net;
-using System.Text;
 using Bunit;
 using Evvitor.App.Navigator.Models;
 using Evvitor.App.Navigator.Models.DataTransferObjects;
@@ -11,6 +9,7 @@ using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Store;
 using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.UI.Shared.Ui;
+using Evvitor.Tests.Search;
 using Fluxor;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Serialization;
@@ -31,12 +30,12 @@ public class SearchResultJobTests : BunitContext
          "values":[{"document":{"name":"Order Processing"}},{"document":{"name":"Procure to Pay"}}]}
         """;
 
-    private readonly List<string> _bodies = [];
+    private readonly StubHandler _search = new(_ => StubHandler.Json(Answer));
 
     public SearchResultJobTests()
     {
         var settings = new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() }));
-        var http = new HttpClient(new Handler(_bodies, Answer)) { BaseAddress = new("http://host/") };
+        var http = new HttpClient(_search) { BaseAddress = new("http://host/") };
         Services.AddSingleton(RestService.For<ISearchApi>(http, settings));
         Services.AddFluxor(o => o.ScanTypes(typeof(GlobalState), typeof(GlobalReducers), typeof(SearchResultState), typeof(SearchResultReducers), typeof(SearchResultEffects)));
         Services.AddLocalization();
@@ -76,19 +75,9 @@ public class SearchResultJobTests : BunitContext
         Assert.Equal("2", cut.Find("p.count").TextContent);
         Assert.Contains("Processes 3: Process (2),Task (1)", cut.Markup);
         Assert.Contains("proc", cut.Find(".sy-search-refinements").TextContent);
-        var body = Newtonsoft.Json.Linq.JObject.Parse(_bodies[^1]);
+        var body = Newtonsoft.Json.Linq.JObject.Parse(_search.Requests[^1].Body);
         Assert.Equal("proc", (string?)body["searchText"]);
         Assert.Equal(filter, (string?)body["filter"]);
         Assert.Equal(12, (int)body["size"]!);
-    }
-
-    /// <summary>Answers every search call with the same page and records the bodies sent.</summary>
-    private sealed class Handler(List<string> bodies, string answer) : HttpMessageHandler
-    {
-        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-        {
-            bodies.Add(await request.Content!.ReadAsStringAsync(cancellationToken));
-            return new(HttpStatusCode.OK) { Content = new StringContent(answer, Encoding.UTF8, "application/json") };
-        }
     }
 }

@@ -9,6 +9,7 @@ using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Models;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.App.Navigator.Models;
+using Evvitor.Tests.Search;
 using Fluxor;
 using Newtonsoft.Json.Serialization;
 using Refit;
@@ -26,7 +27,7 @@ public class SubscriptionRulesTests
     [Fact]
     public async Task CreateSubscriptionGroup_AnswersTheLocationsLastSegment_AndRefusesNamedGroupsWithoutTheAdvancedFeature()
     {
-        var handler = new Handler();
+        var handler = Backend();
         var service = new SubscriptionService(new FixedState<GlobalState>(new GlobalState()), Api(handler), new FeatureService(new FixedState<GlobalState>(new GlobalState())));
         CreateSubscriptionGroupRequest Request(SubscriptionGroupType type) => new()
         {
@@ -37,13 +38,13 @@ public class SubscriptionRulesTests
 
         Assert.Equal("abc123", await service.CreateSubscriptionGroup(Request(SubscriptionGroupType.Static)));
         Assert.Null(await service.CreateSubscriptionGroup(Request(SubscriptionGroupType.Named)));
-        Assert.Single(handler.Bodies);
+        Assert.Single(handler.Requests);
     }
 
     [Fact]
     public async Task GetSubscriptionGroups_DefaultsAnEmptyOwnershipListToTheUsersGroups_AndSendsNoFilterAsNone()
     {
-        var handler = new Handler();
+        var handler = Backend();
         var service = new SubscriptionService(new FixedState<GlobalState>(new GlobalState()), Api(handler), null!);
         GetSubscriptionGroupsRequest Request(SubscriptionGroupFilter? filter) => new()
         {
@@ -55,8 +56,8 @@ public class SubscriptionRulesTests
         var groups = await service.GetSubscriptionGroups(Request(new SubscriptionGroupFilter()));
         await service.GetSubscriptionGroups(Request(null));
 
-        Assert.Contains("\"ownerships\":[5]", handler.Bodies[0]);
-        Assert.Contains("\"subscriptionGroupFilter\":null", handler.Bodies[1]);
+        Assert.Contains("\"ownerships\":[5]", handler.Requests[0].Body);
+        Assert.Contains("\"subscriptionGroupFilter\":null", handler.Requests[1].Body);
         Assert.Equal(Guid.Parse("6ac92aca-00af-48f9-88dd-a1de9b74e7f0"), Assert.Single(groups!.Values).Id);
     }
 
@@ -109,24 +110,13 @@ public class SubscriptionRulesTests
         Assert.Null(cleared.SelectedSubscriptionGroupId);
     }
 
-    private static ISubscriptionApi Api(Handler handler) => RestService.For<ISubscriptionApi>(new HttpClient(handler) { BaseAddress = new("http://localhost") },
+    private static ISubscriptionApi Api(StubHandler handler) => RestService.For<ISubscriptionApi>(new HttpClient(handler) { BaseAddress = new("http://localhost") },
         new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() })));
 
     /// <summary>Answers a group creation with a Location and a group query with one group; records the bodies sent.</summary>
-    private sealed class Handler : HttpMessageHandler
-    {
-        public List<string> Bodies { get; } = [];
-
-        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-        {
-            Bodies.Add(await request.Content!.ReadAsStringAsync(cancellationToken));
-            var response = request.RequestUri!.AbsolutePath.EndsWith("/query")
-                ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("""{"totalCount":1,"values":[{"id":"6ac92aca-00af-48f9-88dd-a1de9b74e7f0"}]}""") }
-                : new HttpResponseMessage(HttpStatusCode.Created) { Headers = { Location = new("/api/subscription/subscriptiongroups/abc123", UriKind.Relative) } };
-            response.RequestMessage = request;
-            return response;
-        }
-    }
+    private static StubHandler Backend() => new(request => request.RequestUri!.AbsolutePath.EndsWith("/query")
+        ? StubHandler.Json("""{"totalCount":1,"values":[{"id":"6ac92aca-00af-48f9-88dd-a1de9b74e7f0"}]}""")
+        : new HttpResponseMessage(HttpStatusCode.Created) { Headers = { Location = new("/api/subscription/subscriptiongroups/abc123", UriKind.Relative) } });
 
     private sealed class FixedState<T>(T value) : IState<T>
     {
