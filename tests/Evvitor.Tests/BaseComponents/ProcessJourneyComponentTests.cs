@@ -12,7 +12,7 @@ namespace Evvitor.Tests.BaseComponents;
 public class ProcessJourneyComponentTests
 {
     [Fact]
-    public async Task ShowsTwoTaskGroupsWithTheirTasksAndTheRoles()
+    public async Task ShowsTwoTaskGroupsWithTheirTasksAndTheRolesAndATaskGroupFiltersItsTasks()
     {
         await using var context = Context();
         var review = Related("Review order", "bestPracticeTask", "intent");
@@ -39,5 +39,11 @@ public class ProcessJourneyComponentTests
         Assert.DoesNotContain("Ship goods", cut.Find("[data-id='divGroup-intents']").ParentElement.TextContent);
         Assert.Equal("Clerk", cut.Find($"[data-id='rolename-{clerk.VersionId}']").TextContent);
         Assert.Equal("R", cut.Find($"[data-id='roleshortkey-{clerk.VersionId}']").TextContent);
+
+        // A task group's filter box hides the tasks whose names don't hold its text, in any case.
+        cut.Find("[data-id='divGroup-intents'] + div input").Input("REV");
+        Assert.Contains("Review order", cut.Find("[data-id='divGroup-intents']").ParentElement.TextContent);
+        cut.Find("[data-id='divGroup-intents'] + div input").Input("ship");
+        Assert.DoesNotContain("Review order", cut.Find("[data-id='divGroup-intents']").ParentElement.TextContent);
     }
 }

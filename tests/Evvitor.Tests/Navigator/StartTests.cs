@@ -14,8 +14,8 @@ using Microsoft.Extensions.Http;
 namespace Evvitor.Tests.Navigator;
 
 /// <summary>
-/// The start: the services as Program wires them, the root component and MainLayout, against a test backend that
-/// answers the sign-in and company routes and nothing else.
+/// The start: the services as Program wires them, the root component and its layouts, against a test backend that
+/// answers the sign-in and company routes and the search for one process, and nothing else.
 /// </summary>
 public class StartTests : BunitContext, IAsyncLifetime
 {
@@ -27,8 +27,12 @@ public class StartTests : BunitContext, IAsyncLifetime
          "storages":[{"id":"{{Storage}}","name":"Demo portal","featureFlags":[]}]}
         """;
 
+    private static readonly Guid Process = Guid.Parse("B3C12F40-667F-551F-92EA-2121CF868DE0");
+
     private static HttpResponseMessage Backend(HttpRequestMessage request, bool signedIn) => request.RequestUri!.AbsolutePath switch
     {
+        "/api/search/Elements" when request.Content!.ReadAsStringAsync().Result.Contains(Process.ToString()) =>
+            StubHandler.Json($$$"""{"totalCount":1,"values":[{"document":{"name":"Incident Management","type":"mainProcess","versionId":"{{{Process}}}"}}]}"""),
         "/api/user" or "/api/user/profileInfo" => StubHandler.Json(signedIn ? User : """{"isAuthenticated":false}"""),
         "/api/settings" or "/api/configuration" => StubHandler.Json("{}"),
         "/api/company/CompanyInfo" => StubHandler.Json("""{"id":"demo","companyShortName":"demo","name":"Demo Industries"}"""),
@@ -36,7 +40,7 @@ public class StartTests : BunitContext, IAsyncLifetime
         _ => new HttpResponseMessage(HttpStatusCode.NotFound),
     };
 
-    private IRenderedComponent<Evvitor.App.Navigator.UI.App> Start(bool signedIn)
+    private IRenderedComponent<Evvitor.App.Navigator.UI.App> Start(bool signedIn, string page = "")
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
         // bUnit's placeholders for HTTP, sign-in and authorisation give way to the app's own.
@@ -48,7 +52,7 @@ public class StartTests : BunitContext, IAsyncLifetime
         Services.ConfigureAll<HttpClientFactoryOptions>(options =>
             options.HttpMessageHandlerBuilderActions.Add(handlers => handlers.PrimaryHandler = new StubHandler(request => Backend(request, signedIn))));
         // The page is open before the app starts, as in the browser.
-        Services.GetRequiredService<NavigationManager>().NavigateTo($"/demo/{Storage}");
+        Services.GetRequiredService<NavigationManager>().NavigateTo($"/demo/{Storage}{page}");
         Services.GetRequiredService<ICustomScopeHolder>().CreateScope();
         Services.GetRequiredService<ICultureService>().InitializeDefaultCulture();
         return Render<Evvitor.App.Navigator.UI.App>();
@@ -74,5 +78,21 @@ public class StartTests : BunitContext, IAsyncLifetime
         var navigation = Services.GetRequiredService<NavigationManager>();
 
         app.WaitForAssertion(() => Assert.Contains("api/account/login", navigation.Uri), TimeSpan.FromSeconds(10));
+    }
+
+    [Theory]
+    [InlineData("cockpitJourney")]
+    [InlineData("cockpitJourney2")]
+    [InlineData("cockpitJourney3")]
+    [InlineData("orchestration")]
+    public void JourneyRoute_ShowsItsProcessAndLeadsBackToTheJournal(string route)
+    {
+        var app = Start(signedIn: true, $"/{route}/{Process}");
+        var navigation = Services.GetRequiredService<NavigationManager>();
+
+        app.WaitForAssertion(() => Assert.Contains("Incident Management", app.Find("header").TextContent), TimeSpan.FromSeconds(10));
+        app.FindAll("button").Last(b => b.TextContent.Contains("Back to journal")).Click();
+
+        app.WaitForAssertion(() => Assert.EndsWith($"/demo/{Storage}/journal/{Process}", navigation.Uri, StringComparison.OrdinalIgnoreCase));
     }
 }
