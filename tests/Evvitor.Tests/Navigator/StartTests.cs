@@ -4,6 +4,8 @@ using Evvitor.App.Navigator.UI;
 using Evvitor.App.Navigator.UI.Services;
 using Evvitor.Tests.Search;
 using Evvitor.App.Navigator.UI.Authentication;
+using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
+using Fluxor;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -17,6 +19,7 @@ namespace Evvitor.Tests.Navigator;
 /// The start: the services as Program wires them, the root component and its layouts, against a test backend that
 /// answers the sign-in and company routes and the search for one process, and nothing else.
 /// </summary>
+[Collection(nameof(StartTests))]
 public class StartTests : BunitContext, IAsyncLifetime
 {
     private const string Storage = "3f9c2b71-5d0e-4a8b-9c64-1e7f2a9d4b30";
@@ -80,6 +83,17 @@ public class StartTests : BunitContext, IAsyncLifetime
         app.WaitForAssertion(() => Assert.Contains("api/account/login", navigation.Uri), TimeSpan.FromSeconds(10));
     }
 
+    [Fact]
+    public void KeptUserEqualToTheServers_StillGetsItsStorageChosen()
+    {
+        // A full-screen page keeps the user as the server sent it, so the next start finds nothing new to store.
+        var kept = Newtonsoft.Json.JsonConvert.DeserializeObject<Evvitor.App.Navigator.Models.DataTransferObjects.UserDto>(User);
+        JSInterop.Setup<string>("localStorage.getItem", "navigator-globalsettings.demo.user").SetResult(System.Text.Json.JsonSerializer.Serialize(kept));
+        var app = Start(signedIn: true);
+
+        app.WaitForAssertion(() => Assert.Equal(Storage, Services.GetRequiredService<IState<GlobalState>>().Value.UserInfo?.CurrentStorage?.Id), TimeSpan.FromSeconds(10));
+    }
+
     [Theory]
     [InlineData("cockpitJourney")]
     [InlineData("cockpitJourney2")]
@@ -96,3 +110,7 @@ public class StartTests : BunitContext, IAsyncLifetime
         app.WaitForAssertion(() => Assert.EndsWith($"/demo/{Storage}/journal/{Process}", navigation.Uri, StringComparison.OrdinalIgnoreCase));
     }
 }
+
+/// <summary>The start sets the process's default culture, so no other test runs beside it.</summary>
+[CollectionDefinition(nameof(StartTests), DisableParallelization = true)]
+public class StartCollection;

@@ -5,6 +5,7 @@ using Evvitor.App.Navigator.Models.Widgets;
 using Evvitor.App.Navigator.UI.Services;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog;
+using Serilog.Context;
 using Serilog.Core;
 using Serilog.Events;
 
@@ -54,10 +55,16 @@ public class WidgetServiceTests : HomeFixture
     {
         Answer = (_, _) => Task.FromResult((status, ""));
         var sink = new Sink();
-        Log.Logger = new LoggerConfiguration().WriteTo.Sink(sink).CreateLogger();
+        // Other tests log at the same time: the sink takes only what this call logs.
+        Log.Logger = new LoggerConfiguration().Enrich.FromLogContext()
+            .Filter.ByIncludingOnly(e => e.Properties.ContainsKey(nameof(WidgetServiceTests))).WriteTo.Sink(sink).CreateLogger();
 
-        var config = await Services.GetRequiredService<IWidgetService>()
-            .GetWidgetConfig<SliderWidgetConfiguration>(Context, "home", "SliderWidgetConfiguration", OperationMode.Edit);
+        SliderWidgetConfiguration config;
+        using (LogContext.PushProperty(nameof(WidgetServiceTests), status))
+        {
+            config = await Services.GetRequiredService<IWidgetService>()
+                .GetWidgetConfig<SliderWidgetConfiguration>(Context, "home", "SliderWidgetConfiguration", OperationMode.Edit);
+        }
 
         Assert.Null(config);
         Assert.Equal(logged, sink.Events.Any(e => e.Level == LogEventLevel.Error && e.Properties["Type"].ToString() == "\"SliderWidgetConfiguration\""));

@@ -71,9 +71,9 @@ public static class GlobalReducers
 
     [ReducerMethod]
     public static GlobalState OnSetCurrentStorageAction(GlobalState state, SetCurrentStorageAction action) =>
-        state.UserInfo?.Storages.Contains(action.Storage) != true
+        state.UserInfo?.Storages.Find(storage => storage.Id == action.Storage?.Id) is not { } storage
             ? state
-            : state with { UserInfo = state.UserInfo with { CurrentStorage = action.Storage } };
+            : state with { UserInfo = state.UserInfo with { CurrentStorage = storage } };
 
     [ReducerMethod]
     public static GlobalState OnSetFacetsAction(GlobalState state, SetFacetsAction action) =>

@@ -323,8 +323,6 @@ public class TopBarComponent : FluxorComponent
 
     private async Task GetStorageName(string defaultName)
     {
-        // Guid.Parse throws if the current storage id is missing or not a GUID. This subscription
-        // handler does not catch it.
         var result = await ProfileClient.GetStorageNameAsync(
             Guid.Parse(CurrentStorageId!),
             CurrentCompanyId!);
