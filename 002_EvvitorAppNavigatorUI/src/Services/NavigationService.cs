@@ -316,7 +316,7 @@ namespace Evvitor.App.Navigator.UI.Services
 
         public void NavigateToNotFound()
         {
-            NavigateToPageInternal("notfound");
+            NavigateToPageInternal("i/notfound");
         }
 
         public void NavigateToOrchestration(Guid versionId)

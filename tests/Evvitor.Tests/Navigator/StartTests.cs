@@ -2,6 +2,7 @@ using System.Net;
 using Bunit;
 using Evvitor.App.Navigator.UI;
 using Evvitor.App.Navigator.UI.Services;
+using Evvitor.App.Navigator.UI.Shared;
 using Evvitor.Tests.Search;
 using Evvitor.App.Navigator.UI.Authentication;
 using Microsoft.AspNetCore.Authorization;
@@ -94,5 +95,14 @@ public class StartTests : BunitContext, IAsyncLifetime
         app.FindAll("button").Last(b => b.TextContent.Contains("Back to journal")).Click();
 
         app.WaitForAssertion(() => Assert.EndsWith($"/demo/{Storage}/journal/{Process}", navigation.Uri, StringComparison.OrdinalIgnoreCase));
+    }
+
+    [Fact]
+    public void UnknownJournal_ShowsTheNotFoundPageOfItsTenant()
+    {
+        var app = Start(signedIn: true, "/journal/00000000-1111-2222-3333-444444444444");
+
+        // The not-found route keeps the tenant, so the page and the state stay in the storage.
+        app.WaitForAssertion(() => Assert.Equal(Storage, app.FindComponent<Error>().Instance.TenantId), TimeSpan.FromSeconds(10));
     }
 }

@@ -6,6 +6,7 @@ using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.Archi
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.BasicJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.DocumentJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.ProcessJournal;
+using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.TrainingsWidget;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Store;
 using Evvitor.App.Navigator.UI.Services;
@@ -83,6 +84,19 @@ public class JournalKindsTests : BunitContext
         Assert.StartsWith("Flow", journal.Find("[data-id=FlowHeaderContainer]").TextContent.Trim());
         Assert.Contains("Quality Management Handbook", journal.Markup);
         Assert.Equal("Anna Schmidt", journal.Find("[data-id=user-name]").TextContent);
+    }
+
+    [Fact]
+    public async Task ATrainingVideo_PlaysInTheVideoSitesEmbedPlayer()
+    {
+        await SetUp();
+        var training = new JournalElement { VersionId = Guid.NewGuid(), Type = "training", Name = "De-escalation in Customer Talks",
+            AggregatedLinks = [new() { Property = "viewerLinks", Url = "https://www.youtube.com/watch?v=Dm0Tr41n1ng" }] };
+
+        var trainings = Render<TrainingsComponent>(p => p.Add(c => c.Trainings, [training]));
+        trainings.Find("[data-id=card-footer]").Click();
+
+        Assert.Equal("https://www.youtube.com/embed/Dm0Tr41n1ng", trainings.Find("iframe").GetAttribute("src"));
     }
 
     private async Task SetUp(string answer = Related)
