@@ -4,8 +4,8 @@ using System.ComponentModel.DataAnnotations;
 namespace Evvitor.App.Navigator.Models.Graphic
 {
     /// <summary>
-    /// Live data for one KPI with its child KPIs and warnings. Unit is untyped, unlike a child's
-    /// integer unit.
+    /// Live data for one KPI with its child KPIs and warnings. Unit is the provider's text (kept as
+    /// text through the local storage cache), unlike a child's integer unit.
     /// </summary>
     public class LiveDataDto
     {
@@ -17,7 +17,7 @@ namespace Evvitor.App.Navigator.Models.Graphic
         [Required]
         public string Id { get; set; }
         public string TypeId { get; set; }
-        public object Unit { get; set; }
+        public string Unit { get; set; }
         public double? Value { get; set; }
         public List<Warning> Warnings { get; set; } = new();
     }

@@ -2,6 +2,7 @@ using Blazored.LocalStorage;
 using Bunit;
 using Evvitor.App.Navigator.Models.Configuration;
 using Evvitor.App.Navigator.Models.DataTransferObjects;
+using Evvitor.App.Navigator.Models.Graphic;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.GraphicFeature.Models;
@@ -62,6 +63,25 @@ public class LiveDataServiceTests : BunitContext
         {
             Assert.Equal(string.Empty, json);
         }
+    }
+
+    [Fact]
+    public async Task LoadLiveData_FromTheRangeKeptInLocalStorage_HandsOnTheUnitAsText()
+    {
+        var service = await CreateService(true);
+        // The range is kept as the journal header keeps it, and LoadLiveData reads it back for any key.
+        await Services.GetRequiredService<ILocalStorageServiceForSpecificRange>().SetItemAsync("range",
+            new List<LiveDataDto> { new() { Id = StepA.ToString(), Unit = "pcs", Value = 157 } }, DateTime.UtcNow.AddMinutes(15));
+        JSInterop.Setup<string>("localStorage.getItem", _ => true).SetResult((string)JSInterop.Invocations["localStorage.setItem"].Single().Arguments[1]!);
+        var user = Services.GetRequiredService<IStateSelection<GlobalState, UserDto>>();
+        user.Select(s => s.UserInfo);
+        var range = Services.GetRequiredService<IStateSelection<GlobalState, LiveDataInfo>>();
+        range.Select(s => s.LiveDataInfo);
+
+        var json = await service.LoadLiveData(Process, new LiveDataInfoForElement(), user, range);
+
+        Assert.Equal("pcs", (string)JArray.Parse(json).Single()["unit"]!);
+        Assert.Empty(_liveData.Requests);
     }
 
     private async Task<ILiveDataService> CreateService(bool providerAnswers)

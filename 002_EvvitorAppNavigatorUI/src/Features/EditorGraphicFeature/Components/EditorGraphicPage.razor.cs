@@ -6,6 +6,7 @@ using Serilog;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Extensions;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Store.Actions;
+using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.GraphicFeature.Extensions;
 using Evvitor.App.Navigator.UI.Features.GraphicFeature.Models;
 using Evvitor.App.Navigator.UI.Features.GraphicFeature.Store;
@@ -50,6 +51,9 @@ public partial class EditorGraphicPage
 
     protected override async Task OnParametersSetAsync()
     {
+        // The live data searches read the tenant from the store, so it follows the route as on the journal.
+        Dispatcher.Dispatch(new SetTenantIdAction(TenantId));
+
         // Siblings depend on the loaded element's parent container, so the element must be loaded
         // first.
         await LoadEditorGraphicElement();

@@ -41,8 +41,8 @@ public partial class PureEditorGraphicComponent
 
     protected override async Task OnParametersSetAsync()
     {
-        // Nothing is requested until the parent passes an element.
-        if (Element == null)
+        // Nothing is requested until the parent passes a loaded element (its empty placeholder has no key).
+        if (Element?.SearchDocumentKey == null)
         {
             return;
         }
