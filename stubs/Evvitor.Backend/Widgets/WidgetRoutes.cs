@@ -9,8 +9,9 @@ namespace Evvitor.Backend.Widgets;
 
 /// <summary>
 /// Maps /api/widgets/{viewId}/{widgetType}/{mode} (002's IWidgetsApi): POST stores the posted configuration,
-/// GET answers it as posted (404 while nothing is stored), DELETE removes it. Only the seed's company is served, so
-/// an entry is one per storage (tenantId), view, widget type and mode. A Viewer read with no Viewer entry answers
+/// GET answers it as posted with relative link and target URLs made absolute (404 while nothing is stored),
+/// DELETE removes it. Only the seed's company is served, so an entry is one per storage (tenantId), view, widget
+/// type and mode. A Viewer read with no Viewer entry answers
 /// the Base one, which the editors save (Edit). Seed/widgets.json holds the configurations there at start. Images
 /// are uploaded (PUT .../{imageId}/{mode}/Image, answered with the image's URL in Location and body), served from
 /// that URL and deleted (DELETE .../{imageId}/{mode}/Image).
@@ -26,11 +27,11 @@ public static class WidgetRoutes
         Seed(app.ServiceProvider.GetRequiredService<SearchIndex>().TenantId, Path.Combine(AppContext.BaseDirectory, "Seed", "widgets.json"));
 
         const string route = "/api/widgets/{viewId}/{widgetType}/{mode}";
-        app.MapGet(route, (string? companyId, string? tenantId, string viewId, string widgetType, string mode, SearchIndex index) =>
+        app.MapGet(route, (string? companyId, string? tenantId, string viewId, string widgetType, string mode, SearchIndex index, HttpRequest request) =>
             Key(index, companyId, tenantId, viewId, widgetType, mode) is not { } key ? Results.NotFound()
-            : Configurations.TryGetValue(key, out var json) ? Results.Content(json, "application/json")
+            : Configurations.TryGetValue(key, out var json) ? Results.Content(Absolute(json, request), "application/json")
             : key.Mode == OperationMode.Viewer && Configurations.TryGetValue((key.TenantId, key.ViewId, key.WidgetType, OperationMode.Base), out var baseJson)
-                ? Results.Content(baseJson, "application/json")
+                ? Results.Content(Absolute(baseJson, request), "application/json")
             : Results.NotFound());
         app.MapPost(route, async (string? companyId, string? tenantId, string viewId, string widgetType, string mode, SearchIndex index, HttpRequest request) =>
         {
@@ -106,6 +107,41 @@ public static class WidgetRoutes
             var key = (tenantId.ToLowerInvariant(), ((string)entry["viewId"]!).ToLowerInvariant(), ((string)entry["widgetType"]!).ToLowerInvariant(),
                 Enum.Parse<OperationMode>((string)entry["mode"]!, ignoreCase: true));
             Configurations[key] = entry["configuration"]!.ToJsonString();
+        }
+    }
+
+    /// <summary>
+    /// The configuration with its relative link and target URLs (the seed's pages of this Navigator, e.g. "/demo/.../search")
+    /// made absolute on the address the request came to, as the widgets follow absolute http(s) URLs only.
+    /// </summary>
+    private static string Absolute(string json, HttpRequest request)
+    {
+        var configuration = JsonNode.Parse(json);
+        Absolute(configuration, $"{request.Scheme}://{request.Host}{request.PathBase}");
+        return configuration?.ToJsonString() ?? json;
+    }
+
+    /// <summary>Makes the relative URLs of every linkUrls and targetUrls map in the node absolute on the address.</summary>
+    private static void Absolute(JsonNode? node, string address)
+    {
+        if (node is JsonArray array)
+        {
+            array.ToList().ForEach(item => Absolute(item, address));
+            return;
+        }
+
+        foreach (var (name, value) in (node as JsonObject)?.ToList() ?? [])
+        {
+            if (name is not ("linkUrls" or "targetUrls") || value is not JsonObject urls)
+            {
+                Absolute(value, address);
+                continue;
+            }
+
+            foreach (var (lcid, url) in urls.ToList().Where(u => u.Value?.GetValueKind() == JsonValueKind.String && u.Value.GetValue<string>().StartsWith('/')))
+            {
+                urls[lcid] = address + url!.GetValue<string>();
+            }
         }
     }
 

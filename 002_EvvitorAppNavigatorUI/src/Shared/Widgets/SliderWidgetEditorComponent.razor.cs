@@ -195,8 +195,9 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
             if (response.IsSuccessStatusCode && string.IsNullOrWhiteSpace(response.Content) is false)
             {
                 // GetLeftPart(UriPartial.Path) drops the query string and fragment. For example,
-                // ".../img.png?v=2" becomes ".../img.png".
-                UpdateImageUrl(element, response.Headers.Location!.GetLeftPart(UriPartial.Path));
+                // ".../img.png?v=2" becomes ".../img.png". The element is the one kept when the file
+                // was chosen; edits since (a title) replaced it in Elements, so it is found by Id.
+                UpdateImageUrl(EditedConfiguration.Elements.First(e => e.Id == element.Id), response.Headers.Location!.GetLeftPart(UriPartial.Path));
             }
         }
 

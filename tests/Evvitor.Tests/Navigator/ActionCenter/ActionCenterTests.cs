@@ -1,11 +1,14 @@
+using System.Text.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Evvitor.App.Navigator.Models;
+using Evvitor.App.Navigator.Models.DataTransferObjects;
 using Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Components;
 using Evvitor.App.Navigator.UI.Features.ActionCenterFeature.Models;
 using Evvitor.App.Navigator.UI.Features.ActionModalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.ActionModalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
+using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.DetailsWidget;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
 using Evvitor.App.Navigator.UI.Models;
 using Fluxor;
@@ -16,7 +19,8 @@ using RequestModal = Evvitor.App.Navigator.UI.Features.ActionModalFeature.Compon
 namespace Evvitor.Tests.Navigator.ActionCenter;
 
 /// <summary>
-/// The action center's list and filter bar, the request modal's send and its required fields, and the modal's store.
+/// The action center's list, new actions and filter bar, the actions a started process keeps in the browser, the request
+/// modal's send and its required fields, and the modal's store.
 /// </summary>
 public class ActionCenterTests : ActionCenterFixture
 {
@@ -53,6 +57,40 @@ public class ActionCenterTests : ActionCenterFixture
         cut.WaitForAssertion(() => Assert.Contains("Ben Miller", cut.FindAll(".sy-actions-entry").Single(e => e.TextContent.Contains("Review rules")).TextContent));
         Pick(cut, "State", "Started");
         Assert.Equal(["Not started (0)", "Started (2)", "Finished (0)"], Heads(cut));
+    }
+
+    [Fact]
+    public async Task ActionCenter_NewAndSaveTwice_KeepsBothNewActions()
+    {
+        Answer = r => r.RequestUri!.AbsolutePath == "/api/servicebus/actions" ? "[]" : Users();
+        await SignIn();
+        var cut = Render<ActionCenterComponent>(p => p.Add(x => x.Company, "demo").Add(x => x.TenantId, "t1"));
+        cut.WaitForAssertion(() => Assert.Equal("Not started (0)", Heads(cut)[0]));
+
+        for (var i = 0; i < 2; i++)
+        {
+            cut.FindAll("button").First(b => b.TextContent.Trim() == "New").Click();
+            cut.FindAll("button").First(b => b.TextContent.Trim() == "Save action").Click();
+        }
+
+        Assert.Equal("Not started (2)", Heads(cut)[0]);
+    }
+
+    [Fact]
+    public async Task StartingAProcess_KeepsTheEarlierAndOtherUsersActionsInTheBrowser()
+    {
+        await SignIn();
+        UserAction Action(string name, string user) => new() { Id = Guid.NewGuid(), Name = name, UserId = Guid.Parse(user) };
+        var stored = new Dictionary<Guid, List<UserAction>> { [Guid.Parse(Anna)] = [Action("Invoicing", Anna)], [Guid.Parse(Ben)] = [Action("Review rules", Ben)] };
+        JSInterop.Setup<string>("localStorage.getItem", "CurrentActions").SetResult(JsonSerializer.Serialize(stored));
+        ComponentFactories.AddStub<DetailsNavigationComponent>().AddStub<DetailsAttachmentsComponent>().AddStub<DetailsResourceComponent>();
+        var cut = Render<DetailsSelectorComponent>(p => p.Add(x => x.CurrentUser, new UserDto { Id = Anna }));
+
+        await cut.InvokeAsync(() => cut.FindComponent<RoleAssignmentModalComponent>().Instance.OnModalConfirmed.InvokeAsync([Action("Purchase Requisition", Anna)]));
+
+        stored = JsonSerializer.Deserialize<Dictionary<Guid, List<UserAction>>>((string)JSInterop.Invocations["localStorage.setItem"].Single().Arguments[1]!)!;
+        Assert.Equal(["Invoicing", "Purchase Requisition"], stored[Guid.Parse(Anna)].Select(a => a.Name));
+        Assert.Equal(["Review rules"], stored[Guid.Parse(Ben)].Select(a => a.Name));
     }
 
     [Theory]

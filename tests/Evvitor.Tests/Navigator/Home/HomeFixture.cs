@@ -63,7 +63,14 @@ public abstract class HomeFixture : BunitContext
             }
 
             var (status, json) = await fixture.Answer(request, body);
-            return new HttpResponseMessage(status) { Content = new StringContent(json, Encoding.UTF8, "application/json"), RequestMessage = request };
+            var response = new HttpResponseMessage(status) { Content = new StringContent(json, Encoding.UTF8, "application/json"), RequestMessage = request };
+            // A created resource (an uploaded image) is named in Location too, as the backend does.
+            if (status == HttpStatusCode.Created)
+            {
+                response.Headers.Location = new Uri(json.Trim('"'));
+            }
+
+            return response;
         }
     }
 }

@@ -4,6 +4,7 @@ using Bunit;
 using Evvitor.App.Navigator.Models;
 using Evvitor.App.Navigator.Models.DataTransferObjects;
 using Evvitor.App.Navigator.Models.DataTransferObjects.WidgetConfiguration;
+using Evvitor.App.Navigator.Models.Widgets;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.HomeFeature.Components;
 using Evvitor.App.Navigator.UI.Features.HomeFeature.Models;
@@ -12,12 +13,13 @@ using Evvitor.App.Navigator.UI.Features.HomeFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Shared.Ui.Filter;
 using Evvitor.App.Navigator.UI.Shared.Widgets;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 
 namespace Evvitor.Tests.Navigator.Home;
 
 /// <summary>
 /// The home widgets as the page renders them, over the real widget service and Refit clients: the quick links
-/// widget's read order and empty state, the overview's counts per facet, and HomePageReducers.
+/// widget's read order and empty state, the overview's counts per facet, the slider editor's save, and HomePageReducers.
 /// </summary>
 public class HomeWidgetsTests : HomeFixture
 {
@@ -85,6 +87,24 @@ public class HomeWidgetsTests : HomeFixture
 
         state = HomePageReducers.ResetState(state, new ClearAllStatesAction());
         Assert.Equal(("demo", "u1", null, 0), (state.CompanyId, state.CurrentUserId, state.TenantId, state.Elements.Count));
+    }
+
+    [Fact]
+    public async Task SliderEditor_SavesANewSlideWhoseImageWasChosenBeforeItsTitle()
+    {
+        Answer = (request, _) => Task.FromResult(request.Method == HttpMethod.Put
+            ? (HttpStatusCode.Created, "\"http://localhost/api/widgets/images/t1/home/sliderwidgetconfiguration/s1\"")
+            : (HttpStatusCode.NotFound, ""));
+        var editor = Render<SliderWidgetEditorComponent>(p => p
+            .Add(x => x.Configuration, new SliderWidgetConfiguration()).Add(x => x.ApplicationContext, Context).Add(x => x.ViewId, "home").Add(x => x.LCID, 1033));
+
+        editor.FindAll("button").First(b => b.TextContent == "Add new").Click();
+        editor.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "slide.png", contentType: "image/png"));
+        editor.Find("input[name=title]").Change("Chosen image first");
+        var saved = await editor.InvokeAsync(() => editor.Instance.Save(OperationMode.Edit));
+
+        var slide = Assert.Single(saved.Elements);
+        Assert.Equal(("Chosen image first", "http://localhost/api/widgets/images/t1/home/sliderwidgetconfiguration/s1"), (slide.Titles[1033], slide.ImageUrls[1033]));
     }
 
     private IRenderedComponent<QuickLinksWidgetComponent> RenderQuickLinks()

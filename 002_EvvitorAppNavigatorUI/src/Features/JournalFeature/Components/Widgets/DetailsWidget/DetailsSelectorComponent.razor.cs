@@ -244,16 +244,16 @@ public class DetailsSelectorComponent : ComponentBase
             return;
         }
 
-        // The whole "CurrentActions" entry is replaced on each confirm, keyed by user id. Actions
-        // from an earlier confirm that are not part of this batch are not kept.
-        var actionsByUserId = userActions.GroupBy(x => x.UserId);
-        await LocalStorageService.SetItemAsync(
-            "CurrentActions",
-            actionsByUserId.ToDictionary(
-                key => key.Key,
-                elements => elements.ToList()
-            )
-        );
+        // The "CurrentActions" entry is keyed by user id. It is read first, as the action center's
+        // StoreChanges does, so other users' and earlier actions are kept beside this batch.
+        var userActionsDictionary =
+            await LocalStorageService.GetItemAsync<Dictionary<Guid, List<UserAction>>>("CurrentActions") ?? new();
+        foreach (var actionsOfUser in userActions.GroupBy(x => x.UserId))
+        {
+            userActionsDictionary[actionsOfUser.Key] = [.. userActionsDictionary.GetValueOrDefault(actionsOfUser.Key) ?? [], .. actionsOfUser];
+        }
+
+        await LocalStorageService.SetItemAsync("CurrentActions", userActionsDictionary);
     }
 
     private void OnRoleAssignmentModalVisibilityChangedHandler(bool isVisible)
