@@ -638,7 +638,7 @@ namespace Evvitor.Service.Profile.UI.Components {
                     }
 
                     // States.
-                    States.AddRange(value.States);
+                    States = value.States.ToList();
 
                     // Only valid objects.
                     ShowOnlyValidObjects = value.ShowOnlyValidObjects;
@@ -655,6 +655,7 @@ namespace Evvitor.Service.Profile.UI.Components {
                 }
             } finally {
                 _isLoading = false;
+                await InvokeAsync(StateHasChanged);
             }
         }
 
@@ -753,7 +754,7 @@ namespace Evvitor.Service.Profile.UI.Components {
             var isValid = !DisableValidStateFilter ? ShowOnlyValidObjectsCopy : ShowOnlyValidObjects;
 
             // Create the data.
-            var values = new ScopeFilterValueDto(locations, orgUnits, roles, StatesCopy, tags, isValid);
+            var values = new ScopeFilterValueDto(locations, orgUnits, roles, States, tags, isValid);
             var request = new CreateOrReplaceScopeFilterRequestDto(values);
 
             // Invoke the service.
