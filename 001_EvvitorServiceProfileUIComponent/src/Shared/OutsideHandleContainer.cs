@@ -12,8 +12,9 @@ namespace Evvitor.Service.Profile.UI.Components.Shared;
 /// Wraps content in a div with a random id and calls OnClickOutside when the script reports a click
 /// outside that div.
 /// </summary>
-public class OutsideHandleContainer : ComponentBase
+public class OutsideHandleContainer : ComponentBase, IDisposable
 {
+    private DotNetObjectReference<OutsideHandleContainer>? _objRef;
     [Parameter]
     public RenderFragment? ChildContent { get; set; }
     /// <summary>
@@ -41,8 +42,15 @@ public class OutsideHandleContainer : ComponentBase
         // The returned task is not awaited, so a script failure goes unseen. Registration runs
         // before the div exists in the DOM, so the script has to look the id up when a click
         // happens.
-        JSRuntime.InvokeAsync<object>("outsideClickHandler.addEvent", Id, DotNetObjectReference.Create(this)).AsTask();
+        _objRef = DotNetObjectReference.Create(this);
+        JSRuntime.InvokeAsync<object>("outsideClickHandler.addEvent", Id, _objRef).AsTask();
         return base.OnInitializedAsync();
+    }
+
+    public void Dispose()
+    {
+        _objRef?.Dispose();
+        _objRef = null;
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
