@@ -132,8 +132,8 @@ public class ScopeFilterValueComponent : ComponentBase
 
   private void OnInput(ChangeEventArgs args)
   {
-    // Both values come from the same event; FilterValue decides whether to search by wildcard and
-    // InputValue supplies the text.
+    // Both values come from the same event; InputValue decides whether to search by wildcard and
+    // supplies the text.
     InputValue = (string)args.Value!;
     FilterValue = (string)args.Value!;
     // Stop then Start resets the delay, so typing "abc" quickly yields one search for "abc".
@@ -148,9 +148,12 @@ public class ScopeFilterValueComponent : ComponentBase
   {
     // Results are cleared and the spinner shown before the await so stale entries vanish while the
     // search runs.
-    SearchedElements.Clear();
-    IsLoading = true;
-    await InvokeAsync(StateHasChanged);
+    await InvokeAsync(() =>
+    {
+      SearchedElements.Clear();
+      IsLoading = true;
+      StateHasChanged();
+    });
 
     // Maps the filter type to the type name the storage search expects; an unmapped enum value
     // throws here.
@@ -165,27 +168,40 @@ public class ScopeFilterValueComponent : ComponentBase
 
     // Blank or whitespace input searches with "*", so focusing an empty box lists all entries of
     // the type.
-    string name = string.IsNullOrWhiteSpace(FilterValue) ? "*" : InputValue;
+    string name = string.IsNullOrWhiteSpace(InputValue) ? "*" : InputValue;
     var list = await ElementSearch.SearchAsync(CompanyId, StorageId, CultureInfo.GetCultureInfo(Lcid), name, new[] { type });
 
     if (list.Any())
     {
-      // Already chosen entries are excluded by ContainerId; if every hit is chosen, the list stays
-      // hidden.
-      var result = list
-        .Where(r => !Elements.Exists(fe => fe.ContainerId == r.ContainerId))
-        .Select(s => new ScopeFilterElement(s));
-
-      if (result.Any())
+      await InvokeAsync(() =>
       {
-        SearchedElements.AddRange(result);
-        ShowElements = true;
-      }
+        // An older search that answers after a newer one is dropped.
+        if (name != (string.IsNullOrWhiteSpace(InputValue) ? "*" : InputValue))
+        {
+          return;
+        }
+
+        // Already chosen entries are excluded by ContainerId; if every hit is chosen, the list stays
+        // hidden.
+        var result = list
+          .Where(r => !Elements.Exists(fe => fe.ContainerId == r.ContainerId))
+          .Select(s => new ScopeFilterElement(s))
+          .ToList();
+
+        if (result.Any())
+        {
+          SearchedElements.AddRange(result);
+          ShowElements = true;
+        }
+      });
     }
 
     // The spinner is only cleared on this path; an exception above leaves IsLoading set.
-    IsLoading = false;
-    await InvokeAsync(StateHasChanged);
+    await InvokeAsync(() =>
+    {
+      IsLoading = false;
+      StateHasChanged();
+    });
   }
 
   /// <summary>
