@@ -139,9 +139,14 @@ public class StorageSettingsComponent : ComponentBase
             else
             {
                 // A failed result goes to the parent as a localized text. An exception from the
-                // client is not caught here; the finally only resets the flag.
+                // client or the stream goes the same way through the catch; the finally resets the flag.
                 await OnError.InvokeAsync(Localizer["UI_Save_Exception"]);
             }
+        }
+        catch (Exception ex)
+        {
+            Logger.LogError(ex, "Message: {message}", ex.Message);
+            await OnError.InvokeAsync(Localizer["UI_Save_Exception"]);
         }
         finally
         {
