@@ -76,7 +76,7 @@ public class RoleAssignmentModalComponent : ComponentBase
         {
             var executeRoleOfTask = GetAllAggregatedRoles(element).FirstOrDefault()?.ElementId;
 
-            var user = _executiveRoleMapping.Find(erm => erm.AssignedRole == executeRoleOfTask!)?.User;
+            var user = _executiveRoleMapping.FindLast(erm => erm.AssignedRole == executeRoleOfTask!)?.User;
 
             if (user is not null)
             {
