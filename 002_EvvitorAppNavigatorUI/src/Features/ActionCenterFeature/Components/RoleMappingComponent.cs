@@ -92,6 +92,7 @@ public class RoleMappingComponent : ComponentBase
                                                FilterValue,
                                                out var options))
         {
+            var searchTerm = FilterValue;
             var response = await SearchApi.GetUsersSearchResultAsync(options);
 
             // A failed call or a missing result list leaves the suggestions empty and is only
@@ -105,16 +106,24 @@ public class RoleMappingComponent : ComponentBase
                 return;
             }
 
-            // Cleared again because typing during the await may have changed the list.
-            AssignedToPossibleUsers.Clear();
-
             var users = response.Content.Values.ConvertAll(x => new UserRef() { UserId = x.Document.Id,
                                                                                 Name   = x.Document.Name ?? $"{x.Document.FirstName} {x.Document.LastName}".Trim(),
                                                                                 Email  = x.Document.Email, });
 
-            AssignedToPossibleUsers.AddRange(users);
-            // Requested from the timer thread, outside the normal event cycle.
-            StateHasChanged();
+            // Marshalled to the renderer's dispatcher before touching the list and rendering.
+            await InvokeAsync(() =>
+            {
+                // An older search that answers after a newer one is dropped.
+                if (searchTerm != FilterValue)
+                {
+                    return;
+                }
+
+                // Cleared again because typing during the await may have changed the list.
+                AssignedToPossibleUsers.Clear();
+                AssignedToPossibleUsers.AddRange(users);
+                StateHasChanged();
+            });
         }
     }
 
