@@ -122,8 +122,8 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
             {
                 Evvitor.App.Navigator.Models.Configuration.Contact userConfiguration = null;
 
-                if (GlobalState.Value?.Configuration?.Contact.Name != null &&
-                    GlobalState.Value?.Configuration?.Contact.Email != null)
+                if (GlobalState.Value?.Configuration?.Contact?.Name != null &&
+                    GlobalState.Value?.Configuration?.Contact?.Email != null)
                 {
                     userConfiguration = GlobalState.Value.Configuration.Contact;
                 }
@@ -169,19 +169,16 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
         {
             // Clearing first means a short or blank filter leaves no stale suggestions from an
             // earlier search.
-            AssignedToPossibleUsers.Clear();
+            await InvokeAsync(() => AssignedToPossibleUsers.Clear());
+            var searchTerm = InputValue;
 
             if (!string.IsNullOrWhiteSpace(FilterValue) && FilterValue.Length >= MIN_SEARCH_CHARS)
             {
-                if (InputValue != string.Empty && EvvitorUsersSearchOptions.TryCreate(GlobalState.Value.CurrentCompany.Id, GlobalState.Value.UserInfo.CurrentStorage.Id, GlobalState.Value.CurrentCulture.LCID, InputValue, out var options))
+                if (searchTerm != string.Empty && EvvitorUsersSearchOptions.TryCreate(GlobalState.Value.CurrentCompany.Id, GlobalState.Value.UserInfo.CurrentStorage.Id, GlobalState.Value.CurrentCulture.LCID, searchTerm, out var options))
                 {
                     var response = await SearchApi.GetUsersSearchResultAsync(options);
                     if (response.IsSuccessStatusCode && response.Content?.Values != null)
                     {
-                        // Cleared again after the await, since another timer run may have filled
-                        // the list while this request was pending.
-                        AssignedToPossibleUsers.Clear();
-
                         List<UserRef> users = response.Content.Values
                             .ConvertAll(x => new UserRef
                             {
@@ -190,10 +187,8 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
                                 UserId = x.Document.Id
                             });
 
-                        AssignedToPossibleUsers.AddRange(users);
-
                         // Also offer the support team entry when it matches the search term
-                        if ("Support Team".Contains(InputValue, StringComparison.CurrentCultureIgnoreCase))
+                        if ("Support Team".Contains(searchTerm, StringComparison.CurrentCultureIgnoreCase))
                         {
                             // The support team entry has no email and reports the empty Guid, like
                             // the contact placeholders.
@@ -202,10 +197,22 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
                                 Name = "Support Team",
                                 UserId = Guid.Empty
                             };
-                            AssignedToPossibleUsers.Add(supportUser);
+                            users.Add(supportUser);
                         }
 
-                        StateHasChanged();
+                        // Applied on the renderer's dispatcher, and only while the input still
+                        // holds the term this request searched for, so an older response is dropped.
+                        await InvokeAsync(() =>
+                        {
+                            if (searchTerm != InputValue)
+                            {
+                                return;
+                            }
+
+                            AssignedToPossibleUsers.Clear();
+                            AssignedToPossibleUsers.AddRange(users);
+                            StateHasChanged();
+                        });
                     }
                     else
                     {
