@@ -48,6 +48,8 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
 
         private Timer? InputTimer { get; set; }
 
+        private int SearchVersion { get; set; }
+
         private bool IsSelectionEmpty => SelectedFacet is null;
 
         [Inject]
@@ -212,6 +214,8 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
         /// </summary>
         private async Task ResetSearchResults()
         {
+            SearchVersion++;
+            IsLoading = false;
             ElementSearchResults.Clear();
             await InvokeAsync(StateHasChanged);
         }
@@ -226,9 +230,15 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
             // Results are cleared before the guard, so a blank term or missing company or storage
             // id leaves an empty list and no request is sent.
             ElementSearchResults.Clear();
+            var version = ++SearchVersion;
             if (string.IsNullOrWhiteSpace(CurrentCompanyId) ||
                 string.IsNullOrWhiteSpace(CurrentStorageId) ||
-                string.IsNullOrWhiteSpace(searchTerm)) return;
+                string.IsNullOrWhiteSpace(searchTerm))
+            {
+                IsLoading = false;
+                await InvokeAsync(StateHasChanged);
+                return;
+            }
 
             // The spinner replaces the clear/search button while IsLoading is true; the render is
             // pushed before the request so it shows at once.
@@ -250,6 +260,7 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
                 searchTerm: searchTerm, enableFacets: false, useNameMatching: false);
 
             var answer = await SearchApi.GetSearchResultAsync(searchOptions);
+            if (version != SearchVersion) return;
 
             // On a failed response the list stays empty and the query options are logged, so the
             // user simply sees no matches.
@@ -273,13 +284,13 @@ namespace Evvitor.App.Navigator.UI.Features.ActionModalFeature.Components
         }
 
         /// <summary>
-        /// Runs on a timer thread, not the render thread, so SearchElement marshals its re-renders
-        /// through InvokeAsync. The search reads SearchTerm and SelectedFacet as they are when the
+        /// Runs on a timer thread, not the render thread, so the search is marshalled onto the
+        /// renderer through InvokeAsync. The search reads SearchTerm and SelectedFacet as they are when the
         /// timer fires.
         /// </summary>
         private async void TimerElapsed(object? source, System.Timers.ElapsedEventArgs e)
         {
-            await SearchElement(SearchTerm, SelectedFacet);
+            await InvokeAsync(() => SearchElement(SearchTerm, SelectedFacet));
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
