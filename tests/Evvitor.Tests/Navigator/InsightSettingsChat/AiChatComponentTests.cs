@@ -23,9 +23,9 @@ public class AiChatComponentTests
         chat.Find("textarea").Input("What is Order to Cash?");
         chat.Find("textarea").KeyUp("Enter");
 
-        chat.WaitForAssertion(() => Assert.Equal("Order to Cash (Process): End-to-end order handling",
-            chat.Find($"a[href$='/journal/{VersionId}']").TextContent), TimeSpan.FromSeconds(10));
-        Assert.Equal(["What is Order to Cash?", "Tell me about Invoicing"], chat.FindAll(".sy-ai-chat--messageflow.items-end").Select(m => m.TextContent.Trim()));
+        chat.WaitForAssertion(() => Assert.Equal(["What is Order to Cash?", "Tell me about Invoicing"],
+            chat.FindAll(".sy-ai-chat--messageflow.items-end").Select(m => m.TextContent.Trim())), TimeSpan.FromSeconds(10));
+        Assert.Equal("Order to Cash (Process): End-to-end order handling", chat.Find($"a[href$='/journal/{VersionId}']").TextContent);
         Assert.Equal("1. Order to Cash", chat.Find(".sy-tag").TextContent);
         var (request, body) = Assert.Single(context.Sent);
         Assert.Equal(HttpMethod.Post, request.Method);

@@ -386,15 +386,15 @@ public sealed class AiChatComponent : ComponentBase, IAsyncDisposable
             return;
         }
 
-        // Keys are 1-based here so they match the raw "[docN]" numbers used during streaming.
-        // Stored messages use 0-based keys instead.
-        _citations = e.Select((x, i) => (x, i)).ToDictionary(x => x.i + 1, x => x.x);
+        // Keys are 0-based here, like stored messages, so the minus one in GetHtml matches the raw
+        // "[docN]" numbers used during streaming.
+        _citations = e.Select((x, i) => (x, i)).ToDictionary(x => x.i, x => x.x);
         _usedCitations = new List<int>();
     }
 
     /// <summary>
     /// Rewrites "[docN]" to the order of first use so the saved text agrees with the renumbered
-    /// citation list. Markers that were never displayed stay as they are.
+    /// citation list. Markers that cannot be parsed stay as they are.
     /// </summary>
     private void OnChatMessageFinishedReceived(object sender, ChatResponseV2 e)
     {
@@ -406,7 +406,7 @@ public sealed class AiChatComponent : ComponentBase, IAsyncDisposable
                 // Unlike the streaming path, the saved marker is one more than the 0-based index.
                 // Together with the minus one in GetHtml, this gives keys that start at 0.
                 int index = int.TryParse(m.Groups["number"].Value, out int number)
-                    ? _usedCitations.IndexOf(number)
+                    ? GetOrAddUsedCitation(number) - 1
                     : -1;
                 return index >= 0 ? $"[doc{index + 1}]" : m.Value;
             });
@@ -418,7 +418,8 @@ public sealed class AiChatComponent : ComponentBase, IAsyncDisposable
             Role = ChatRole.Assistant
         };
         Dictionary<int, ChatElementRef>
-            citations = _usedCitations.Select((k, i) => (k, i)).ToDictionary(x => x.i, x => _citations[x.k]);
+            citations = _usedCitations.Select((k, i) => (k, i)).Where(x => _citations.ContainsKey(x.k - 1))
+                .ToDictionary(x => x.i, x => _citations[x.k - 1]);
         ChatMessages.Add(new AiChatMessage(chatMessage, citations, e.Intents));
         // Fire-and-forget, so a storage failure is neither awaited nor reported here.
         _ = LocalStorageUtils.SetAiChatMessagesAsync(LocalStorageService, GlobalState.Value.UserInfo.Id, ChatMessages);
