@@ -65,6 +65,7 @@ public partial class CockpitJourney2Component : ComponentBase
             Tenant = TenantId
         };
         var result = await SearchApi.GetJournalElement(options);
+        AvailableLayouts.Clear();
         // A failed status, an empty body or zero hits all reset Element to an empty instance, so
         // the markup never reads a null Element or the previous element.
         if (!result.IsSuccessStatusCode || result.Content == null || result.Content.Values.Count == 0)
@@ -74,8 +75,8 @@ public partial class CockpitJourney2Component : ComponentBase
         }
 
         Element = result.Content.Values[0].Document;
-        // Element and the layout info may be null in the returned document; AvailableLayouts is
-        // then left as it was.
+        // Element and the layout info may be null in the returned document; AvailableLayouts then
+        // stays empty.
         if (Element?.CompressedLayoutsInfo?.LayoutTypes != null)
         {
             // Cleared before refilling so repeated loads do not append duplicates to the same list
