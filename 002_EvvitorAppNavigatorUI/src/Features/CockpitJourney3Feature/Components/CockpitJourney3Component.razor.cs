@@ -63,20 +63,21 @@ public class CockpitJourney3Component : ComponentBase
 
         /* Search */
         var element = await SearchApi.GetJournalElement(searchOptions);
+        AvailableLayouts.Clear();
         // A failed call, empty content or zero hits all reset Element to an empty instance, so the
         // render code can keep reading its members without null checks.
         if (!element.IsSuccessStatusCode || element.Content == null || element.Content.Values.Count == 0)
         {
             Element = new JournalElement();
-            // Returns early without clearing AvailableLayouts, so layouts from a previous element
-            // stay in place when a later load fails.
+            // Returns early with AvailableLayouts already cleared, so layouts from a previous element
+            // do not stay in place when a later load fails.
             return;
         }
 
         Element = element.Content.Values[0].Document;
 
-        // The list is only replaced when the element carries layout types; an element without them
-        // leaves the list unchanged.
+        // The list is only filled when the element carries layout types; an element without them
+        // leaves the list empty.
         if (Element?.CompressedLayoutsInfo?.LayoutTypes != null)
         {
             AvailableLayouts.Clear();
