@@ -61,6 +61,7 @@ public class CockpitJourneyComponent : ComponentBase
         };
 
         IApiResponse<EvvitorSearchResults<JournalElement>> response = await SearchApi.GetJournalElement(brandSearchOptions);
+        AvailableLayouts.Clear();
         // On a failed call or no hits, Element becomes an empty instance rather than null. The
         // render code reads Element's members without null checks.
         if (!response.IsSuccessStatusCode || response.Content == null || response.Content.Values.Count == 0)
@@ -73,7 +74,7 @@ public class CockpitJourneyComponent : ComponentBase
         if (Element?.CompressedLayoutsInfo?.LayoutTypes != null)
         {
             // The list instance is the one handed to the header, so it is refilled in place. It is
-            // left untouched when the element has no layout types.
+            // left empty when the element has no layout types.
             AvailableLayouts.Clear();
             // "flow" is excluded and the rest are sorted by name, descending: "b" before "a".
             AvailableLayouts.AddRange(Element.CompressedLayoutsInfo.LayoutTypes.Where(x => x.Name != "flow").OrderByDescending(order => order.Name));
