@@ -45,7 +45,7 @@ public class ViewToggle : ComponentBase
         __builder.AddAttribute(10, "type", "button");
         __builder.AddAttribute(11, "class", (IsEnabled ? "bg-blue-600" : "bg-trueGray-200") + " relative inline-flex flex-shrink-0 h-5 w-8 border-2 border-transparent rounded-full cursor-pointer transition-colors ease-in-out duration-200 focus:outline-none focus:ring-2 focus:ring-offset-2 focus:ring-blue-600 disabled:cursor-not-allowed disabled:opacity-50");
         __builder.AddAttribute(12, "role", "switch");
-        __builder.AddAttribute(13, "aria-checked", "false");
+        __builder.AddAttribute(13, "aria-checked", IsEnabled ? "true" : "false");
         __builder.OpenElement(14, "span");
         __builder.AddAttribute(15, "aria-hidden", "true");
         // The knob is 16px wide (h-4 w-4). The track is 32px wide (w-8) with 2px borders on each
