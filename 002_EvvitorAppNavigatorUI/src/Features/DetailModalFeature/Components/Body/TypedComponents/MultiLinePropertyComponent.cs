@@ -56,8 +56,8 @@ public partial class MultiLinePropertyComponent
 		{
 			var value = DataProvider.GetValue(SelectedFilters);
 			if (SelectedFilters?.IsDefault ?? false)
-				return value;
-			return value?.ReturnHighlightedText(SelectedFilters?.SearchText, false, false);
+				return WebUtility.HtmlEncode(value);
+			return WebUtility.HtmlEncode(value)?.ReturnHighlightedText(WebUtility.HtmlEncode(SelectedFilters?.SearchText), false, false);
 		}
 	}
 }
