@@ -79,7 +79,7 @@ public partial class RelatedPropertyComponent
 			NavigationService.NavigateToJournal(versionId);
 		}
 
-		if (Guid.TryParse(element.ContainerId, out var containerId))
+		else if (Guid.TryParse(element.ContainerId, out var containerId))
 		{
 			NavigationService.NavigateToJournal(containerId);
 		}
