@@ -192,11 +192,18 @@ namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models
             // picks one entry by case-insensitive name, and no match gives null.
             if (key.Equals("CustomProperties", StringComparison.OrdinalIgnoreCase))
             {
-                var customProperties = JsonSerializer.Deserialize<CustomPropertyValue[]>((string)value, JSON_SERIALIZER_OPTIONS);
-                value = Array.Find(customProperties, x => x.Name?.Equals(dataPropertyName,
-                                                              StringComparison.OrdinalIgnoreCase) ??
-                                                          false)
-                    ?.Value;
+                try
+                {
+                    var customProperties = JsonSerializer.Deserialize<CustomPropertyValue[]>((string)value, JSON_SERIALIZER_OPTIONS);
+                    value = Array.Find(customProperties, x => x.Name?.Equals(dataPropertyName,
+                                                                  StringComparison.OrdinalIgnoreCase) ??
+                                                              false)
+                        ?.Value;
+                }
+                catch
+                {
+                    return default;
+                }
             }
 
             if (value == null)
