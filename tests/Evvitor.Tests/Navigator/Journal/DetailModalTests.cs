@@ -65,7 +65,8 @@ public class DetailModalTests
 
         await effects.OnLoadReleaseHistoryElementsAction(new LoadReleaseHistoryElementsAction(selected.Element.ContainerId), dispatcher);
 
-        Assert.Equal(["2.0", "1.0"], Assert.Single(dispatcher.Actions.OfType<SetReleaseHistoryElementsAction>()).Elements.Select(e => e.Version));
+        Assert.Collection(dispatcher.Actions.OfType<SetReleaseHistoryElementsAction>(), cleared => Assert.Empty(cleared.Elements),
+            loaded => Assert.Equal(["2.0", "1.0"], loaded.Elements.Select(e => e.Version)));
         Assert.Contains(handler.Requests, r => r.Body?.Contains("\"mode\":\"releaseHistory\"") == true && r.Body.Contains("ContainerId eq \\u0027a8e379a4-4098-5118-a6dc-06a1dc7317ef"));
     }
 

@@ -86,6 +86,7 @@ public class DetailModalEffects
     IDispatcher dispatcher)
   {
     IFullDetailElement? element;
+    dispatcher.Dispatch(new SetReleaseHistoryElementsAction([]));
     // The loading flag is cleared when the scope ends, including on the early return.
     using (new LoadingScope(dispatcher, new SetIsLoadingAction(true)))
     {
