@@ -55,8 +55,8 @@ public static class GlobalReducers
         => state with { CurrentScopeFilters = action.ScopeFilters };
 
     /// <summary>
-    /// Changes the storage name on the existing object and returns the same state instance, so
-    /// subscribers comparing by reference see no change.
+    /// Changes the storage name on the existing object and returns a new state instance, so
+    /// subscribers comparing by reference see the change.
     /// </summary>
     [ReducerMethod]
     public static GlobalState OnSetCurrentStorageAction(GlobalState state, SetCurrentStorageNameAction action)
@@ -66,7 +66,7 @@ public static class GlobalReducers
             state.UserInfo.CurrentStorage.Name = action.Name;
         }
 
-        return state;
+        return state with { };
     }
 
     [ReducerMethod]
