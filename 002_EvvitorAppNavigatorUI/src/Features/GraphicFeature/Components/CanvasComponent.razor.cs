@@ -31,6 +31,7 @@ public class CanvasComponent : ComponentBase, IAsyncDisposable
     private string _previousGraphicJson;
     private string _previousLiveDataJson;
     private string _previousSelectedShapeId;
+    private DotNetObjectReference<CanvasComponent> _thisRef;
     private CounterpartsDto _previousNavigationItems = new CounterpartsDto();
 
     [Inject] private IActionSubscriber ActionSubscriber { get; init; }
@@ -241,6 +242,7 @@ public class CanvasComponent : ComponentBase, IAsyncDisposable
         if (disposing)
         {
             ActionSubscriber.UnsubscribeFromAllActions(this);
+            _thisRef?.Dispose();
 
             if (_canvasAppInitialized)
             {
@@ -262,8 +264,8 @@ public class CanvasComponent : ComponentBase, IAsyncDisposable
 
         // The viewer calls the [JSInvokable] methods through this reference, so it has to be
         // registered before the viewer starts.
-        var thisRef = DotNetObjectReference.Create(this);
-        await JSRuntime.InvokeVoidAsync("setDotnetReference", thisRef);
+        _thisRef = DotNetObjectReference.Create(this);
+        await JSRuntime.InvokeVoidAsync("setDotnetReference", _thisRef);
 
         // A valid, non-empty "select" query parameter preselects an element when the page opens.
         var queryParameters = QueryHelpers.ParseQuery(NavigationService.ToAbsoluteUri(NavigationService.Uri).Query);
@@ -278,6 +280,8 @@ public class CanvasComponent : ComponentBase, IAsyncDisposable
         // again.
         ActionSubscriber.SubscribeToAction<SetConfigurationAction>(this, async _ =>
         {
+            await LoadConfigurationAsync();
+            await InvokeAsync(StateHasChanged);
             _canvasAppInitialized = await LoadCanvasApp();
             await LoadDataOfCanvasApp();
         });
