@@ -553,7 +553,7 @@ public class GraphicsPage : FluxorComponent
                 builder.AddComponentParameter(41, "ShowDetailContent", ShowDetailContent);
                 builder.AddComponentParameter(42, "OnDetailContentToggled",
                     EventCallback.Factory.Create<GraphicElement>(this, ToggleDetailContent));
-                builder.AddComponentParameter(43, "Tasks", AvailableContentElements);
+                builder.AddComponentParameter(43, "Tasks", Tasks);
                 builder.CloseComponent();
             }
 
