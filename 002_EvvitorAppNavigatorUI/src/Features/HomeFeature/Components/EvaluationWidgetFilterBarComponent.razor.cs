@@ -118,9 +118,9 @@ public class EvaluationWidgetFilterBarComponent : ComponentBase, IHandleEvent
 
         // The counters are updated only after the parent has handled the change. Only the filters
         // passed in this call are touched; all other counts stay as they were.
-        if (!string.IsNullOrEmpty(searchTerm))
+        if (searchTerm != null)
         {
-            EvaluationFilters.TextFilterCount = 1;
+            EvaluationFilters.TextFilterCount = string.IsNullOrEmpty(searchTerm) ? 0 : 1;
         }
 
         if (assignees != null)
