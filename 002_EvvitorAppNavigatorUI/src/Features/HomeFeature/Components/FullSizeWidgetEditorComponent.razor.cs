@@ -131,10 +131,16 @@ public class FullSizeWidgetEditorComponent : WidgetEditDialogBase<FullSizeWidget
     /// </summary>
     public override async Task<FullSizeWidgetConfiguration> Save(OperationMode mode)
     {
-        // Each entry holds the element as it was when the file was picked; UploadImage builds the
-        // new image URL on that element.
+        // Each entry holds only the picked language and its data URL; a pick that was deleted or
+        // replaced since is skipped, and UploadImage sets the new image URL on the current element.
         foreach ((ImageButtonElement buttonElement, IBrowserFile file) in _filesToAdd)
         {
+            KeyValuePair<int, string> picked = buttonElement.ImageUrls.Single();
+            if (EditedConfiguration.Element?.ImageUrls?.GetByCultureOrDefault(picked.Key) != picked.Value)
+            {
+                continue;
+            }
+
             await UploadImage(buttonElement, file);
         }
 
@@ -242,9 +248,9 @@ public class FullSizeWidgetEditorComponent : WidgetEditDialogBase<FullSizeWidget
     /// </summary>
     private async Task ChangeImage(IBrowserFile file)
     {
+        string imageSrc = await ConvertImageToBase64(file);
         SetImageToBeRemoved();
 
-        string imageSrc = await ConvertImageToBase64(file);
         ImageButtonElement element = string.IsNullOrWhiteSpace(imageSrc)
             ? EditedConfiguration.Element with { ImageUrls = EditedConfiguration.Element.ImageUrls.Remove(LCID) }
             : EditedConfiguration.Element with { ImageUrls = EditedConfiguration.Element.ImageUrls.SetItem(LCID, imageSrc) };
@@ -255,9 +261,9 @@ public class FullSizeWidgetEditorComponent : WidgetEditDialogBase<FullSizeWidget
             ImageType = ImageType.Image
         };
 
-        // Recorded after the replacement, so the stored element already carries the data URL for
-        // this language.
-        _filesToAdd.Add((EditedConfiguration.Element, file));
+        // Recorded with only this language's data URL, so Save knows which language the upload
+        // belongs to.
+        _filesToAdd.Add((EditedConfiguration.Element with { ImageUrls = ImmutableDictionary<int, string>.Empty.SetItem(LCID, imageSrc) }, file));
 
         StateHasChanged();
     }
@@ -367,6 +373,11 @@ public class FullSizeWidgetEditorComponent : WidgetEditDialogBase<FullSizeWidget
         };
 
         var element = await SearchClient.GetSearchResultAsync<UiElement>(searchOptions);
+
+        if (!element.Content.Values.Any())
+        {
+            return;
+        }
 
         // The first hit is taken; the query leaves no other match expected. Keeps the stored
         // ImageType so the graphic or picture choice survives a reload.
@@ -589,7 +600,12 @@ public class FullSizeWidgetEditorComponent : WidgetEditDialogBase<FullSizeWidget
         // only the path is kept.
         string imageUrl = response.Headers.Location.GetLeftPart(UriPartial.Path);
 
-        UpdateImageUrl(element, imageUrl);
+        int lcid = element.ImageUrls.Keys.Single();
+        EditedConfiguration = EditedConfiguration with
+        {
+            ImageType = ImageType.Image,
+            Element = EditedConfiguration.Element with { ImageUrls = EditedConfiguration.Element.ImageUrls.SetItem(lcid, imageUrl) }
+        };
     }
 
     /// <summary>
