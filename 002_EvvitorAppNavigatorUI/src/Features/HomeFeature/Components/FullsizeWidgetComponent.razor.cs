@@ -100,7 +100,10 @@ public class FullsizeWidgetComponent : WidgetComponentBase<FullSizeWidgetConfigu
         // target URL exists for the current culture, so an empty link does nothing.
         if (Configuration.IsRelatedToObject)
         {
-            await NavigationService.NavigateToElement(Element);
+            if (Element != null)
+            {
+                await NavigationService.NavigateToElement(Element);
+            }
         }
         else if (!string.IsNullOrWhiteSpace(Configuration.Element?.TargetUrls.GetByCurrentCultureOrDefault()))
         {
@@ -152,13 +155,12 @@ public class FullsizeWidgetComponent : WidgetComponentBase<FullSizeWidgetConfigu
             };
 
             var searchResponse = await SearchClient.GetSearchResultAsync<UiElement>(searchOptions);
-            // Only the first hit is used; this line assumes the search returns at least one
-            // result.
-            Element = searchResponse.Content.Values[0].Document;
+            // Only the first hit is used; an empty result leaves the element null.
+            Element = searchResponse.Content.Values.FirstOrDefault()?.Document;
 
             // The diagram is fetched only when the element has one and the widget is set to show a
             // graphic; otherwise the image path below is rendered.
-            if (Element.CompressedEditorSvgExists && Configuration.ImageType == ImageType.Graphic)
+            if (Element?.CompressedEditorSvgExists == true && Configuration.ImageType == ImageType.Graphic)
             {
                 SvgMarkup = await PrepareSvgMarkup(Element);
             }
