@@ -83,6 +83,8 @@ public partial class OverviewWidgetComponent : WidgetComponentBase<OverviewWidge
 
     private DashboardSearchArgs _previousSearchArgs { get; set; }
 
+    private int _loadVersion;
+
     protected override void OnInitialized()
     {
         SubscribeToConfigurationChange(async () =>
@@ -181,6 +183,7 @@ public partial class OverviewWidgetComponent : WidgetComponentBase<OverviewWidge
     {
         if (!searchArgs.IsValid()) return;
 
+        var loadVersion = ++_loadVersion;
         IsLoadingData = true;
         // The flag is set and a render is forced before the first await, so the tabs can show
         // their loading state during the requests.
@@ -223,6 +226,8 @@ public partial class OverviewWidgetComponent : WidgetComponentBase<OverviewWidge
                 var response = await SearchApi.GetOverviewWidgetSearchResultAsync(
                     options
                 );
+
+                if (loadVersion != _loadVersion) return;
 
                 // A null Content still yields an empty collection, so the area gets a tab with
                 // zero elements instead of keeping stale data.
