@@ -103,6 +103,25 @@ public sealed record DashboardSearchArgs
         return true;
     }
 
+    public override int GetHashCode()
+    {
+        var hash = new HashCode();
+        hash.Add(CompanyId);
+        hash.Add(TenantId);
+        hash.Add(SortBy);
+        hash.Add(SortOrder);
+        if (Areas is not null)
+        {
+            foreach (var area in Areas)
+            {
+                hash.Add(area);
+            }
+        }
+
+        hash.Add(EnableScopeFilters);
+        return hash.ToHashCode();
+    }
+
     /// <summary>
     /// CompanyId and TenantId default to null and must be set; at least one area is required.
     /// </summary>
