@@ -298,13 +298,24 @@ public sealed record EvaluationWidgetSearchArgs
       + System.Collections.Generic.EqualityComparer<string>.Default.GetHashCode(CompanyId)) * -1521134295
       + System.Collections.Generic.EqualityComparer<Evvitor.Service.Profile.Models.ScopeFilter.ScopeFilterValueDto>.Default.GetHashCode(CurrentScopeFilters)) * -1521134295
       + System.Collections.Generic.EqualityComparer<bool>.Default.GetHashCode(EnableScopeFilters)) * -1521134295
-      + System.Collections.Generic.EqualityComparer<System.Collections.Generic.HashSet<Evvitor.App.Navigator.Models.TypeOfInformationFilterModel>>.Default.GetHashCode(InfoTypeFilterValues)) * -1521134295
+      + SequenceHash(InfoTypeFilterValues)) * -1521134295
       + System.Collections.Generic.EqualityComparer<string>.Default.GetHashCode(SearchTerm)) * -1521134295
-      + System.Collections.Generic.EqualityComparer<System.Collections.Immutable.ImmutableList<string>>.Default.GetHashCode(SelectedStates)) * -1521134295
+      + SequenceHash(SelectedStates)) * -1521134295
       + System.Collections.Generic.EqualityComparer<Evvitor.App.Navigator.UI.Models.Timespan>.Default.GetHashCode(SelectedTimespan)) * -1521134295
       + System.Collections.Generic.EqualityComparer<Evvitor.App.Navigator.Models.SortBy>.Default.GetHashCode(SortBy)) * -1521134295
       + System.Collections.Generic.EqualityComparer<Evvitor.App.Navigator.Models.SortOrder>.Default.GetHashCode(SortOrder)) * -1521134295
       + System.Collections.Generic.EqualityComparer<string>.Default.GetHashCode(TenantId);
+
+  private static int SequenceHash<T>(IEnumerable<T> items)
+  {
+    var hash = 0;
+    foreach (var item in items)
+    {
+      hash = hash * -1521134295 + (item is null ? 0 : EqualityComparer<T>.Default.GetHashCode(item));
+    }
+
+    return hash;
+  }
 
   /// <summary>
   /// Initializes a new instance of the EvaluationWidgetSearchArgs class by copying the values from an existing instance.
