@@ -38,10 +38,11 @@ public partial class InsightComponent : FluxorComponent {
 
     private List<ReportsResult.Report> Reports { get; set; } = new();
 
-    protected override async Task OnInitializedAsync()
+    protected override async Task OnParametersSetAsync()
     {
-        // Runs once per component instance; a change of Company or TenantId in the route alone
-        // does not reload the reports.
+        // Runs whenever the route parameters are set, so a change of Company or TenantId reloads
+        // the reports.
+        this.Reports.Clear();
         var apiResult = await this.NavigatorApi.GetInsightReportsAsync(this.Company, this.TenantId);
 
         // On a failed status the list stays empty and the page renders no reports, with no error
@@ -54,6 +55,6 @@ public partial class InsightComponent : FluxorComponent {
             StateHasChanged();
         }
         
-        await base.OnInitializedAsync();
+        await base.OnParametersSetAsync();
     }
 }
