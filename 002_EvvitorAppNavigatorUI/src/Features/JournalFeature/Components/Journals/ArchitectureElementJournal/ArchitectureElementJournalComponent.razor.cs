@@ -88,18 +88,25 @@ public class ArchitectureElementJournalComponent : ComponentBase
         if (Element.VersionId != _previousElementId)
         {
             _previousElementId = Element.VersionId;
+            var versionId = _previousElementId;
             await LoadGraphicElement();
+            if (versionId != _previousElementId)
+                return;
             // Clears the old element's children and renders before the slower fetch, so the view
             // never shows children of the previous element next to the new one's profile.
             ChildElements = ImmutableList<JournalElement>.Empty;
             await InvokeAsync(StateHasChanged);
             // Diagram-category elements, including "processHouse", list their content filtered to
             // the supported content types. All other elements list their direct children.
+            ImmutableList<JournalElement> childElements;
             if (IsDiagramCategory())
-                ChildElements =
+                childElements =
                     await JournalService.GetContentAsync(TenantId, CompanyId, Element, _supportedContentTypes);
             else
-                ChildElements = await JournalService.GetChildElementsAsync(TenantId, CompanyId, Element);
+                childElements = await JournalService.GetChildElementsAsync(TenantId, CompanyId, Element);
+            if (versionId != _previousElementId)
+                return;
+            ChildElements = childElements;
 
             await InvokeAsync(StateHasChanged);
 
@@ -131,12 +138,16 @@ public class ArchitectureElementJournalComponent : ComponentBase
     }
 
     /// <summary>
-    /// Leaves GraphicJson unchanged when there is no element or no layouts, or when deserialization
-    /// fails, so the previous element's layout can stay in place.
+    /// Clears GraphicJson first, so it stays empty when there is no element or no layouts, or when
+    /// deserialization fails.
     /// </summary>
     private async Task LoadGraphicElement()
     {
+        GraphicJson = null;
+        var versionId = _previousElementId;
         var graphicElement = await GraphicService.GetGraphicElement(Element.ElementId, TenantId, CompanyId);
+        if (versionId != _previousElementId)
+            return;
 
         if (graphicElement is not null && !string.IsNullOrWhiteSpace(graphicElement.CompressedLayouts))
         {
