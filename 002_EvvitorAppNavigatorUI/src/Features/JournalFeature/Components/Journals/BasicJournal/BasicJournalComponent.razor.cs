@@ -113,6 +113,7 @@ public class BasicJournalComponent : ComponentBase
             // The id is recorded before the first await. A parameter update that arrives mid-load
             // for the same version therefore skips the reload instead of starting a second one.
             _previousElementId = Element.VersionId;
+            var versionId = _previousElementId;
 
             // Relations and trainings are cleared so lists from the previous element never show
             // beside the new profile.
@@ -123,7 +124,12 @@ public class BasicJournalComponent : ComponentBase
             // Render the cleared state now, because the following fetches can take a while.
             await InvokeAsync(StateHasChanged);
 
-            ChildElements = await JournalService.GetChildElementsAsync(TenantId, CompanyId, Element);
+            var childElements = await JournalService.GetChildElementsAsync(TenantId, CompanyId, Element);
+            if (versionId != _previousElementId)
+            {
+                return;
+            }
+            ChildElements = childElements;
 
             await InvokeAsync(StateHasChanged);
 
@@ -132,7 +138,12 @@ public class BasicJournalComponent : ComponentBase
             // dispatched.
             Dispatcher.Dispatch(new GetRelationsAttachmentsAction(GetUniqueChildElementRelationIds()));
 
-            Trainings = await JournalService.GetTrainingsAsync(TenantId, CompanyId, Element, null);
+            var trainings = await JournalService.GetTrainingsAsync(TenantId, CompanyId, Element, null);
+            if (versionId != _previousElementId)
+            {
+                return;
+            }
+            Trainings = trainings;
 
             await InvokeAsync(StateHasChanged);
 
@@ -140,6 +151,10 @@ public class BasicJournalComponent : ComponentBase
             // element. Both calls set the same RelationsAreLoading flag.
             await OnRelationsSearchArgsChanged(RelationsSearchArgs);
             await OnReverseRelationsSearchArgsChanged(ReverseRelationsSearchArgs);
+            if (versionId != _previousElementId)
+            {
+                return;
+            }
 
             // The totals are captured only here, after the first searches for this version. Later
             // filter changes update the live totals but leave these alone, so the widget can tell
@@ -177,7 +192,12 @@ public class BasicJournalComponent : ComponentBase
     {
         RelationsAreLoading = true;
         RelationsSearchArgs = args;
+        var versionId = _previousElementId;
         var result = await JournalService.GetRelationsAsync(TenantId, CompanyId, RelationsSearchArgs, Element, SupportedAreas);
+        if (versionId != _previousElementId)
+        {
+            return;
+        }
 
         RelationsTotalCount = result.TotalCount;
         Relations = result.Elements;
@@ -196,7 +216,12 @@ public class BasicJournalComponent : ComponentBase
         RelationsAreLoading = true;
 
         ReverseRelationsSearchArgs = args;
+        var versionId = _previousElementId;
         var result = await JournalService.GetReverseRelationsAsync(TenantId, CompanyId, ReverseRelationsSearchArgs, Element, SupportedAreas);
+        if (versionId != _previousElementId)
+        {
+            return;
+        }
 
         ReverseRelationsTotalCount = result.TotalCount;
         ReverseRelations = result.Elements;
