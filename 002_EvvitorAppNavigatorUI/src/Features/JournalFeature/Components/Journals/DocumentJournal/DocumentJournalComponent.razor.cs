@@ -110,14 +110,22 @@ public partial class DocumentJournalComponent : ComponentBase
         _previousElementId = Element.VersionId;
         if (elementHasChanged)
         {
+            var versionId = _previousElementId;
             Relations = ImmutableList<JournalElement>.Empty;
             ReverseRelations = ImmutableList<JournalElement>.Empty;
+
+            // Rebuild the chapter map and parent links for the new element.
+            OnInitialized();
 
             // Renders once with the emptied lists, so relations from the previous element are not
             // shown while the new ones load.
             await InvokeAsync(StateHasChanged);
             await OnRelationsSearchArgsChanged(RelationsSearchArgs);
             await OnReverseRelationsSearchArgsChanged(ReverseRelationsSearchArgs);
+            if (versionId != _previousElementId)
+            {
+                return;
+            }
 
             // Taken right after the first unfiltered load for this element, so the widget can
             // still show the full counts after later searches narrow them.
@@ -167,9 +175,14 @@ public partial class DocumentJournalComponent : ComponentBase
     {
         RelationsAreLoading = true;
         RelationsSearchArgs = args;
+        var versionId = _previousElementId;
         var relationsResult =
             await JournalService.GetRelationsAsync(TenantId, CompanyId, RelationsSearchArgs, Element,
                 _supportedAreas);
+        if (versionId != _previousElementId)
+        {
+            return;
+        }
         RelationsTotalCount = relationsResult.TotalCount;
         Relations = relationsResult.Elements;
         RelationsTypeFilter = relationsResult.Types;
@@ -183,9 +196,14 @@ public partial class DocumentJournalComponent : ComponentBase
         // the other is still running.
         RelationsAreLoading = true;
         ReverseRelationsSearchArgs = args;
+        var versionId = _previousElementId;
         var reverseRelationsResult =
             await JournalService.GetReverseRelationsAsync(TenantId, CompanyId, ReverseRelationsSearchArgs,
                 Element, _supportedAreas);
+        if (versionId != _previousElementId)
+        {
+            return;
+        }
         ReverseRelationsTotalCount = reverseRelationsResult.TotalCount;
         ReverseRelations = reverseRelationsResult.Elements;
         ReverseRelationsTypeFilter = reverseRelationsResult.Types;
