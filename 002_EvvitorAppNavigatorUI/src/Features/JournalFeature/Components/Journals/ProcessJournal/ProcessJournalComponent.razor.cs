@@ -110,6 +110,7 @@ public partial class ProcessJournalComponent : ComponentBase
 
         if (isNewElement)
         {
+            var versionId = _previousElementId;
             // Lists are cleared and rendered first so the previous element's data is not shown
             // while the new one loads.
             ContentElements = ImmutableList<JournalElement>.Empty;
@@ -119,7 +120,12 @@ public partial class ProcessJournalComponent : ComponentBase
             Trainings = ImmutableList<JournalElement>.Empty;
             await InvokeAsync(StateHasChanged);
 
-            ContentElements = await JournalService.GetContentAsync(TenantId, CompanyId, Element, _supportedContentTypes);
+            var contentElements = await JournalService.GetContentAsync(TenantId, CompanyId, Element, _supportedContentTypes);
+            if (versionId != _previousElementId)
+            {
+                return;
+            }
+            ContentElements = contentElements;
 
             // Tasks are only the content-type items. Graphic-type items stay in ContentElements,
             // which the graphic component receives.
@@ -128,18 +134,31 @@ public partial class ProcessJournalComponent : ComponentBase
 
             await LoadGraphicElement();
             await InvokeAsync(StateHasChanged);
+            if (versionId != _previousElementId)
+            {
+                return;
+            }
             
             // The HashSet drops repeated relations that several content elements share, as far as
             // IdentifiableElement equality treats them as equal.
             Dispatcher.Dispatch(new GetRelationsAttachmentsAction(GetUniqueContentRelationIds()));
 
-            Trainings = await JournalService.GetTrainingsAsync(TenantId, CompanyId, Element, ContentElements);
+            var trainings = await JournalService.GetTrainingsAsync(TenantId, CompanyId, Element, ContentElements);
+            if (versionId != _previousElementId)
+            {
+                return;
+            }
+            Trainings = trainings;
             await InvokeAsync(StateHasChanged);
 
             // The relation searches run last, with the current search args, so the trainings and
             // diagram appear first.
             await OnRelationsSearchArgsChanged(RelationsSearchArgs);
             await OnReverseRelationsSearchArgsChanged(ReverseRelationsSearchArgs);
+            if (versionId != _previousElementId)
+            {
+                return;
+            }
             // These counts are captured once per element and stay fixed, while later filtering or
             // paging changes only the current totals.
             InitialRelationsTotalCount = RelationsTotalCount;
@@ -164,12 +183,18 @@ public partial class ProcessJournalComponent : ComponentBase
     }
 
     /// <summary>
-    /// Picks the layout to show from the element's compressed layouts. GraphicJson keeps its
-    /// previous value when the element has no graphic, has no layouts, or the JSON does not parse.
+    /// Picks the layout to show from the element's compressed layouts. GraphicJson is cleared
+    /// when the element has no graphic, has no layouts, or the JSON does not parse.
     /// </summary>
     private async Task LoadGraphicElement()
     {
+        GraphicJson = null;
+        var versionId = _previousElementId;
         GraphicElement? graphicElement = await GraphicService.GetGraphicElement(Element.ElementId, TenantId, CompanyId);
+        if (versionId != _previousElementId)
+        {
+            return;
+        }
 
         if (graphicElement != null && !string.IsNullOrWhiteSpace(graphicElement.CompressedLayouts))
         {
@@ -212,7 +237,12 @@ public partial class ProcessJournalComponent : ComponentBase
     {
         RelationsAreLoading = true;
         RelationsSearchArgs = args;
+        var versionId = _previousElementId;
         var result = await JournalService.GetRelationsAsync(TenantId, CompanyId, RelationsSearchArgs, Element, _supportedAreas);
+        if (versionId != _previousElementId)
+        {
+            return;
+        }
         RelationsTotalCount = result.TotalCount;
         Relations = result.Elements;
         RelationsTypeFilter = result.Types;
@@ -227,7 +257,12 @@ public partial class ProcessJournalComponent : ComponentBase
     {
         RelationsAreLoading = true;
         ReverseRelationsSearchArgs = args;
+        var versionId = _previousElementId;
         var result = await JournalService.GetReverseRelationsAsync(TenantId, CompanyId, ReverseRelationsSearchArgs, Element, _supportedAreas);
+        if (versionId != _previousElementId)
+        {
+            return;
+        }
         ReverseRelationsTotalCount = result.TotalCount;
         ReverseRelations = result.Elements;
         ReverseRelationsTypeFilter = result.Types;
