@@ -44,9 +44,9 @@ public class DetailsDescriptionComponent : ComponentBase
         builder.AddComponentParameter(1, "Element", SelectedElement);
         builder.CloseComponent();
 
-        // The guard checks the plain Description, not HtmlDescription. An element with only an
-        // HTML description renders no description block.
-        if (!string.IsNullOrWhiteSpace(SelectedElement?.Description))
+        // The guard checks both the plain Description and HtmlDescription, so an element with only
+        // an HTML description still renders the description block.
+        if (!string.IsNullOrWhiteSpace(SelectedElement?.Description) || !string.IsNullOrWhiteSpace(SelectedElement?.HtmlDescription))
         {
             var description = Description;
             // Cached image URLs inside the text are rewritten against the current base URI,
