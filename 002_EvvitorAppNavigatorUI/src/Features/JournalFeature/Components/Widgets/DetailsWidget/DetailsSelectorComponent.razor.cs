@@ -27,7 +27,7 @@ using Syncfusion.Blazor.Data;
 namespace Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.DetailsWidget;
 
 [Authorize]
-public class DetailsSelectorComponent : ComponentBase
+public class DetailsSelectorComponent : ComponentBase, IDisposable
 {
     private IReadOnlyCollection<JournalElement> FilteredElements { get; set; } = [];
 
@@ -117,6 +117,11 @@ public class DetailsSelectorComponent : ComponentBase
         );
 
         base.OnInitialized();
+    }
+
+    public void Dispose()
+    {
+        ActionSubscriber.UnsubscribeFromAllActions(this);
     }
 
     /// <summary>
