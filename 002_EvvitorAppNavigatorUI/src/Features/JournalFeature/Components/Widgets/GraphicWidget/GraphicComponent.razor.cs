@@ -187,6 +187,11 @@ public class GraphicComponent : FluxorComponent
 
     protected override async Task OnParametersSetAsync()
     {
+        if (ElementId != _previousElementId)
+        {
+            _tasksAndNavigationItemsLoaded = false;
+            _shapesToDisableLoaded = false;
+        }
         // Checks if the tasks and navigation items already have been loaded, if so this doesn't have to be done again
         if (ElementId != Guid.Empty && VersionId != Guid.Empty && ContainerId != Guid.Empty &&
             !_tasksAndNavigationItemsLoaded)
