@@ -82,6 +82,7 @@ public class AccountableOrganizationsComponent : ComponentBase
     private void ShowMoreClickHandler(bool isActive)
     {
         IsExpanded = isActive;
+        _shouldRender = true;
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
