@@ -75,6 +75,7 @@ public class AuthorsComponent : ComponentBase
     private void ShowMoreClickHandler(bool isActive)
     {
         IsExpanded = isActive;
+        _shouldRender = true;
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
