@@ -59,6 +59,6 @@ public static class JournalExtensions
                 ValidFrom = journalElement?.ValidFrom ?? null,
                 ReleasedOn = journalElement?.ReleasedOn ?? default,
                 Url = journalElement.Url,
-                RootPath = journalElement.RootPath.ToList()
+                RootPath = journalElement.RootPath?.ToList() ?? UiElement.Empty.RootPath
             };
 }
