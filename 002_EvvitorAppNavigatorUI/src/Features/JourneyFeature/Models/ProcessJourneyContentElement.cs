@@ -105,7 +105,7 @@ public record ProcessJourneyContentElement : IHasImageInformation
     /// <param name="additionalTypes">Additional types to filter the related elements.</param>
     /// <returns>An <see cref="IEnumerable{T}"/> of <see cref="ProcessJourneyRelation"/> that represents the related elements of the specified type.</returns>
     public IEnumerable<ProcessJourneyRelation> GetRelatedElementsByType(string type, params string[] additionalTypes)
-        => FullRelatedElements.Where(x => x.ConsolidatedType.Key == type || additionalTypes.Contains(x.ConsolidatedType.TypeKey));
+        => FullRelatedElements.Where(x => x.ConsolidatedType.Key == type || additionalTypes.Contains(x.ConsolidatedType.Key));
 
     /// <summary>
     /// Retrieves the collection of related elements that are of "Role" type.
