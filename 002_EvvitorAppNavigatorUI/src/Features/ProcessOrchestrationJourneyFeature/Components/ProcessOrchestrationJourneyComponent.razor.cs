@@ -71,6 +71,7 @@ public class ProcessOrchestrationJourneyComponent : ComponentBase
         };
 
         var response = await SearchApi.GetJournalElement(searchOptions);
+        AvailableLayouts.Clear();
         // A failed call, a missing body or an empty hit list all reset the element to an empty
         // instance rather than null, so the render code can read its members without null checks.
         if (!response.IsSuccessStatusCode || response.Content == null || response.Content.Values.Count == 0)
@@ -80,8 +81,8 @@ public class ProcessOrchestrationJourneyComponent : ComponentBase
         }
         Element = response.Content.Values[0].Document;
 
-        // The layout list is replaced only when the element carries layout types; otherwise the
-        // previous element's layouts stay in place.
+        // The layout list is filled only when the element carries layout types; otherwise it
+        // stays empty.
         if (Element?.CompressedLayoutsInfo?.LayoutTypes != null)
         {
             AvailableLayouts.Clear();
