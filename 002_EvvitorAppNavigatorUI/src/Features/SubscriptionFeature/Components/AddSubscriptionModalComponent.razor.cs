@@ -19,7 +19,7 @@ using Evvitor.Base.Components;
 namespace Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Components;
 
 [Authorize]
-public class AddSubscriptionModalComponent : ComponentBase
+public class AddSubscriptionModalComponent : ComponentBase, IDisposable
 {
     /// <summary>
     /// Paging starts at page 1, and the loop counter in GetSubscriptionGroups assumes this value.
@@ -178,6 +178,11 @@ public class AddSubscriptionModalComponent : ComponentBase
             System.Globalization.CultureInfo.CurrentCulture.Name, elementId);
         // A null result from the service is treated as "no group follows this element yet".
         UsedGroupIds = usedGroupIds ?? ImmutableList<string>.Empty;
+    }
+
+    public void Dispose()
+    {
+        ActionSubscriber.UnsubscribeFromAllActions(this);
     }
 
     private void OnClose()
