@@ -85,6 +85,7 @@ public class FilterElementsSheetComponent : ComponentBase
     private ImmutableArray<UiElement> InternalFilterElements { get; set; } = ImmutableArray<UiElement>.Empty;
 
     private long TotalRecords { get; set; } = 0;
+    private int _searchVersion;
     #endregion
         
     #region event handlers
@@ -300,7 +301,8 @@ public class FilterElementsSheetComponent : ComponentBase
     {
         // Old results are cleared before the await, so a stale list never stays visible while a
         // new search runs or after an invalid one. Results from an earlier request that finishes
-        // late can still overwrite these.
+        // late are discarded.
+        var requestVersion = ++_searchVersion;
         InternalFilterElements = InternalFilterElements.Clear();
         TotalRecords = 0;
         
@@ -319,6 +321,10 @@ public class FilterElementsSheetComponent : ComponentBase
         }
 
         var results = await SearchApi.GetSearchResultAsync<SearchFilterTypeResult>(options.WithSelectFrom<SearchFilterTypeResult>());
+        if (requestVersion != _searchVersion)
+        {
+            return;
+        }
         // Each search result's document becomes a UiElement. Guid.Parse throws on a ContainerId
         // that isn't a GUID, so one bad document fails the whole search. A missing Content yields
         // an empty list, not null.
