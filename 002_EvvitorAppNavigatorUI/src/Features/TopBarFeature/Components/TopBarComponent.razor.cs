@@ -475,6 +475,7 @@ public class TopBarComponent : FluxorComponent
         SuggestedResults.Clear();
         AutocompleteValues.Clear();
         SuggestionsFullCount = 0;
+        CurrentSuggestedResult = null;
         LoadingSuggestions = true;
         SuggestionTimer!.Start();
 
