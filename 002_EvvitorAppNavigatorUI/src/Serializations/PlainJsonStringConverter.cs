@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Evvitor.App.Navigator.UI.Serializations;
 
@@ -16,9 +17,13 @@ public class PlainJsonStringConverter : JsonConverter
 
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
-        // The token is expected to be a string holding JSON; any other token keeps the existing
-        // value.
-        var jsonString = reader.Value as string;
+        // The token is either a string holding JSON or the embedded JSON itself; a null token keeps
+        // the existing value.
+        var jsonString = reader.TokenType == JsonToken.String
+            ? reader.Value as string
+            : reader.TokenType == JsonToken.Null
+                ? null
+                : JToken.Load(reader).ToString(Formatting.None);
         return jsonString == null
             ? existingValue
             : JsonConvert.DeserializeObject(jsonString, objectType) ?? existingValue;
