@@ -231,16 +231,16 @@ namespace Evvitor.App.Navigator.UI.Services
                             {
                                 newKpiLiveData.Id = elementId ?? kpiLiveData.Id;
                                 liveDataProviderKpis.Add(newKpiLiveData);
-                            }
 
-                            // Child ids are rewritten on the provider's original object, not on
-                            // the clone; each is mapped to the element owning that instance id,
-                            // else to the current element.
-                            foreach (var childKpi in kpiLiveData.ChildKpis!)
-                            {
-                                var correspondingElementId = elementToInstanceIds.FirstOrDefault(pair =>
-                                    pair.Value.Contains(childKpi.Id)).Key;
-                                childKpi.Id = correspondingElementId ?? elementId ?? childKpi.Id;
+                                // Child ids are rewritten on the clone, not on the provider's
+                                // original object; each is mapped to the element owning that
+                                // instance id, else to the current element.
+                                foreach (var childKpi in newKpiLiveData.ChildKpis!)
+                                {
+                                    var correspondingElementId = elementToInstanceIds.FirstOrDefault(pair =>
+                                        pair.Value.Contains(childKpi.Id)).Key;
+                                    childKpi.Id = correspondingElementId ?? elementId ?? childKpi.Id;
+                                }
                             }
                         }
                     }
