@@ -41,6 +41,11 @@ namespace Evvitor.App.Navigator.UI.Services
             // Without this call the base class has no BaseUri or Uri, and reading either throws
             // before the first navigation.
             Initialize(_navigationManager.BaseUri, _navigationManager.Uri);
+            _navigationManager.LocationChanged += (sender, args) =>
+            {
+                Uri = args.Location;
+                NotifyLocationChanged(args.IsNavigationIntercepted);
+            };
         }
 
         string INavigationService.BaseUri => BaseUri;
@@ -393,8 +398,8 @@ namespace Evvitor.App.Navigator.UI.Services
         protected override void NavigateToCore(string uri, NavigationOptions options)
         {
             // Uri is set before delegating so this instance's Uri reflects the target at once; a
-            // leading slash is dropped so BaseUri is not followed by "//".
-            Uri = BaseUri + uri?.TrimStart('/');
+            // leading slash is dropped so a relative path stays under BaseUri.
+            Uri = ToAbsoluteUri(uri?.TrimStart('/') ?? string.Empty).ToString();
 
             _navigationManager.NavigateTo(uri, options);
         }
