@@ -64,7 +64,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui.Filter
 
         private string GetHtmlDateString(DateTime time)
         {
-            return time.Date.ToString("yyyy-MM-dd");
+            return time.Date.ToString(DateFormat, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui.Filter
         {
             var value = args.Value as string;
 
-            if (value != null && DateTime.TryParse(value, out var writtenDate))
+            if (value != null && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var writtenDate))
             {
                 NewDateLower = writtenDate;
             }
@@ -119,7 +119,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui.Filter
         {
             var value = args.Value as string;
 
-            if (value != null && DateTime.TryParse(value, out var writtenDate))
+            if (value != null && DateTime.TryParse(value, CultureInfo.InvariantCulture, out var writtenDate))
             {
                 NewDateUpper = writtenDate;
             }
