@@ -126,8 +126,9 @@ public class HorizontalBarChartFilter : ComponentBase
     }
 
     /// <summary>
-    /// Bars are built only from RelativeCountPerValue keys, so the else branch always finds the
-    /// key. With totals present, a key absent from the totals is scaled against the largest total
+    /// Without totals, every bar is scaled against the largest relative count. Bars are built only
+    /// from RelativeCountPerValue keys, so that dictionary is never empty here. With totals present,
+    /// a key absent from the totals is scaled against the largest total
     /// instead. The result is clamped to at least 1 so the division in GetBarCssWidth never divides
     /// by zero.
     /// </summary>
@@ -143,9 +144,7 @@ public class HorizontalBarChartFilter : ComponentBase
         }
         else
         {
-            valueToUse = RelativeCountPerValue.TryGetValue(barEntry.Key, out var value)
-                ? value
-                : RelativeCountPerValue.Values.Max();
+            valueToUse = RelativeCountPerValue.Values.Max();
         }
 
         return valueToUse > 0 ? valueToUse : 1;
