@@ -171,10 +171,20 @@ public partial class TextFilter : ComponentBase, IDisposable
     }
 
     /// <summary>
-    /// Runs on the timer's thread and reports whatever text is current when the pause ends.
+    /// Fires on the timer's thread, hands the work to the renderer and reports whatever text is
+    /// current when the pause ends.
     /// </summary>
     private async void TimerElapsedHandler(object source, ElapsedEventArgs e)
     {
-        await OnValueChanged.InvokeAsync(_value);
+        try
+        {
+            await InvokeAsync(() => OnValueChanged.InvokeAsync(_value));
+        }
+        catch (Exception exception)
+        {
+            // An error in the callback goes to the renderer, like one from an input event, instead
+            // of escaping onto the timer thread.
+            await DispatchExceptionAsync(exception);
+        }
     }
 }
