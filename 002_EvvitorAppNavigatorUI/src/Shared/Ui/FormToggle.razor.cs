@@ -74,8 +74,8 @@ public class FormToggle : ComponentBase {
       builder.AddAttribute(11, "disabled", !Enabled);
       builder.AddAttribute(12, "class", (Value ? "bg-blue-600" : "bg-trueGray-200") + " relative inline-flex flex-shrink-0 h-6 w-11 border-2 border-transparent rounded-full cursor-pointer transition-colors ease-in-out duration-200 focus:outline-none focus:ring-2 focus:ring-offset-2 focus:ring-blue-600 disabled:cursor-not-allowed disabled:opacity-50");
       builder.AddAttribute(13, "role", "switch");
-      // This is the constant "false" and does not follow Value.
-      builder.AddAttribute(14, "aria-checked", "false");
+      // This is "true" or "false" following Value.
+      builder.AddAttribute(14, "aria-checked", Value ? "true" : "false");
       builder.AddAttribute(15, "aria-labelledby", Name);
       builder.OpenElement(16, "span");
       builder.AddAttribute(17, "aria-hidden", "true");
