@@ -139,8 +139,8 @@ public class MockUpGraphic : FluxorComponent
         
         // AvailableLayouts is init-only, so it is refilled in place rather than replaced. "flow"
         // is excluded and the rest are sorted by name, descending.
+        AvailableLayouts.Clear();
         if (Element?.CompressedLayoutsInfo?.LayoutTypes is not null) {
-            AvailableLayouts.Clear();
             AvailableLayouts.AddRange(Element.CompressedLayoutsInfo.LayoutTypes
                 .Where(x=> x.Name != "flow")
                 .OrderByDescending(order => order.Name)
@@ -208,7 +208,7 @@ public class MockUpGraphic : FluxorComponent
         
         // Dispatch Detail Modal
         Dispatcher.Dispatch(new OpenDetailModalAction(
-            CurrentTask.ContainerId,
+            new Guid(SelectedShapeId),
             Tasks.ConvertAll(t => t.ToDetailElement()), null,
             new DetailModalSettings(false, false, false)
         ));
