@@ -91,9 +91,9 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui
                 _isLoading = true;
                 var storageId = Guid.TryParse(StorageId, out Guid test) ? test : Guid.Empty;
 
-                var result = await ProfileClient.GetCompanyLogoAsync(storageId, CompanyId);
+                var result = UseDefaultStorageLogo ? default : await ProfileClient.GetCompanyLogoAsync(storageId, CompanyId);
 
-                if (result.Success && result.Content?.LogoUrl != null)
+                if (!UseDefaultStorageLogo && result.Success && result.Content?.LogoUrl != null)
                 {
                     LogoUrl = $"{result.Content.LogoUrl}?DummyTicks={DateTime.Now.Ticks}";
                 }
@@ -139,8 +139,8 @@ namespace Evvitor.App.Navigator.UI.Shared.Ui
             else
             {
                 builder.OpenElement(7, "img");
-                // Each error triggers another SetLogoUrl call. The service is called again before
-                // any fallback is used.
+                // Each error triggers another SetLogoUrl call, which steps to the next fallback
+                // without asking the service again.
                 builder.AddAttribute(8, "onerror", EventCallback.Factory.Create<ErrorEventArgs>(this, RetryLoadLogo));
                 builder.AddAttribute(9, "src", LogoUrl);
                 builder.AddAttribute(10, "class", "header-brand-logo");
