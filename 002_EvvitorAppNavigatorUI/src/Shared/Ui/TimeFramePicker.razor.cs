@@ -86,9 +86,14 @@ public partial class TimeFramePicker : ComponentBase
             return parsedTime;
         }
 
-        // Any string that fits none of the formats falls back to noon rather than failing. "24:00"
-        // is one such string: hh allows at most 23, so choosing it from the list yields 12:00, not
-        // midnight.
+        // hh allows at most 23, so "24:00" is mapped to the last second of the day, like the
+        // default end time.
+        if (time == "24:00")
+        {
+            return new TimeSpan(23, 59, 59);
+        }
+
+        // Any other string that fits none of the formats falls back to noon rather than failing.
         return new TimeSpan(12, 0, 0);
     }
     
