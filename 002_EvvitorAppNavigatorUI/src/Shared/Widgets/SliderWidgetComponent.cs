@@ -128,7 +128,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
         {
             _timer.Stop();
             // This wraps from the last slide back to the first. With 3 slides, index 2 goes to 0.
-            this.CurrentElementIndex = (this.CurrentElementIndex + 1) % this.Elements.Length;
+            this.CurrentElementIndex = this.Elements.Length == 0 ? 0 : (this.CurrentElementIndex + 1) % this.Elements.Length;
             _timer.Start();
         }
 
@@ -137,7 +137,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
             _timer.Stop();
             // Length is added before the modulo so the result is never negative. With 3 slides,
             // index 0 goes to (0 - 1 + 3) % 3 = 2.
-            this.CurrentElementIndex = (this.CurrentElementIndex - 1 + this.Elements.Length) % this.Elements.Length;
+            this.CurrentElementIndex = this.Elements.Length == 0 ? 0 : (this.CurrentElementIndex - 1 + this.Elements.Length) % this.Elements.Length;
             _timer.Start();
         }
 
