@@ -56,6 +56,11 @@ public class InternalTokenProvider : ITokenProvider
 
         var tokenResponse = await _httpClient.RequestClientCredentialsTokenAsync(request);
 
+        if (tokenResponse.IsError)
+        {
+            throw new InvalidOperationException($"Token request failed: {tokenResponse.Error}");
+        }
+
         _cache.Set(
             CACHE_KEY,
             tokenResponse.AccessToken,
