@@ -121,9 +121,15 @@ public class SearchClient : ISearchClient
         var environmentResult = await this.GetStorageInfoAsync(companyId, tenant);
         var cultures = new List<Models.Search.EvvitorCulture>();
         // The configuration culture is taken from the first document flagged as default; if none
-        // is flagged, from the first document that has a ConfigCultureLcid. First throws when no
-        // document has one, even though TotalCount was non-zero.
-        var configCultureLcid = culturesResult.Content.Values.Find(x => x.Document.IsDefaultCulture ?? false)?.Document.ConfigCultureLcid ?? culturesResult.Content.Values.First(x => x.Document.ConfigCultureLcid.HasValue).Document.ConfigCultureLcid.GetValueOrDefault();
+        // is flagged, from the first document that has a ConfigCultureLcid. When no document has
+        // one, the call fails even though TotalCount was non-zero.
+        var foundConfigCultureLcid = culturesResult.Content.Values.Find(x => x.Document.IsDefaultCulture ?? false)?.Document.ConfigCultureLcid ?? culturesResult.Content.Values.FirstOrDefault(x => x.Document.ConfigCultureLcid.HasValue)?.Document.ConfigCultureLcid;
+        if (!foundConfigCultureLcid.HasValue)
+        {
+            return Result<IReadOnlyCollection<Models.Search.EvvitorCulture>>.Failed("No culture document has a configuration culture identifier.", culturesResult.StatusCode);
+        }
+
+        var configCultureLcid = foundConfigCultureLcid.Value;
         // Documents are grouped by configuration culture, so each EvvitorCulture gathers that
         // culture's texts in every display language; documents without a ConfigCultureLcid are
         // dropped here.
