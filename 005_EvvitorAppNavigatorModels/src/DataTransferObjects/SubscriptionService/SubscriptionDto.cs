@@ -20,7 +20,6 @@ public record SubscriptionDto
     /// <summary>
     /// The Evvitor author.
     /// </summary>
-    [MaxLength(length: 64)]
     public AuthorDto Author { get; init; } = new();
 
     /// <summary>
@@ -67,7 +66,6 @@ public record SubscriptionDto
     /// <summary>
     /// The Evvitor responsible.
     /// </summary>
-    [MaxLength(length: 64)]
     public ResponsibleDto Responsible { get; init; } = new();
 
     /// <summary>
