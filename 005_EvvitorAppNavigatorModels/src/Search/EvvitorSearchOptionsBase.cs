@@ -104,10 +104,10 @@ namespace Evvitor.App.Navigator.Models.Search
                 // Whitespace-only filters are dropped so the clause list gets no empty term.
                 if (!string.IsNullOrWhiteSpace(CustomFilter))
                 {
-                    filterQueries.Add(CustomFilter);
+                    filterQueries.Add($"({CustomFilter})");
                 }
 
-                // Example: both clauses present gives "(VersionId ne '…') and <custom>".
+                // Example: both clauses present gives "(VersionId ne '…') and (<custom>)".
                 return filterQueries.Count == 0 ? null : string.Join(" and ", filterQueries);
             }
         }

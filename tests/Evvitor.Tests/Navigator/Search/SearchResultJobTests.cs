@@ -51,7 +51,7 @@ public class SearchResultJobTests : BunitContext
     [Theory]
     [InlineData(false, "(VersionId ne '00000000-0000-0000-0000-000000000000')")]
     // A facet chosen in the top bar narrows by the elements' area, as the top bar's suggestions do.
-    [InlineData(true, "(VersionId ne '00000000-0000-0000-0000-000000000000') and (ConsolidatedType/Area eq 'processes')")]
+    [InlineData(true, "(VersionId ne '00000000-0000-0000-0000-000000000000') and ((ConsolidatedType/Area eq 'processes'))")]
     public async Task SearchTerm_ListsTheFoundElementsWithTheirTypeCounts(bool facetSelected, string filter)
     {
         var store = Services.GetRequiredService<IStore>();

@@ -41,7 +41,7 @@ public class SearchRulesTests
             + " and AggregatedRelations/any(r: (r/ContainerId eq 'ABC-D' and (r/Relation eq 'multipleOrganisations' or r/Relation eq 'globalOrganisations') and r/IsAggregated eq false))"
             + " and (State eq 'inWork')",
             options.CustomFilter);
-        Assert.StartsWith("(VersionId ne '00000000-0000-0000-0000-000000000000') and (ConsolidatedType/Area", options.Filter);
+        Assert.StartsWith("(VersionId ne '00000000-0000-0000-0000-000000000000') and ((ConsolidatedType/Area", options.Filter);
     }
 
     [Theory]
