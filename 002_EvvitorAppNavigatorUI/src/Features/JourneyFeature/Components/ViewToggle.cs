@@ -50,8 +50,7 @@ public class ViewToggle : ComponentBase
         // Track colour and knob offset both read IsEnabled, so the two always change together.
         builder.AddAttribute(11, "class", (IsEnabled ? "bg-blue-600" : "bg-trueGray-200") + " relative inline-flex flex-shrink-0 h-5 w-8 border-2 border-transparent rounded-full cursor-pointer transition-colors ease-in-out duration-200 focus:outline-none focus:ring-2 focus:ring-offset-2 focus:ring-blue-600 disabled:cursor-not-allowed disabled:opacity-50");
         builder.AddAttribute(12, "role", "switch");
-        // aria-checked is the constant "false" and does not follow IsEnabled.
-        builder.AddAttribute(13, "aria-checked", "false");
+        builder.AddAttribute(13, "aria-checked", IsEnabled ? "true" : "false");
         builder.OpenElement(14, "span");
         builder.AddAttribute(15, "aria-hidden", "true");
         // translate-x-3 moves the 16px knob across the 32px track, leaving room for the 2px border
