@@ -56,8 +56,7 @@ public class ViewToggle : ComponentBase
         // disabled attribute is set.
         __builder.AddAttribute(11, "class", (IsEnabled ? "bg-blue-600" : "bg-trueGray-200") + " relative inline-flex flex-shrink-0 h-5 w-8 border-2 border-transparent rounded-full cursor-pointer transition-colors ease-in-out duration-200 focus:outline-none focus:ring-2 focus:ring-offset-2 focus:ring-blue-600 disabled:cursor-not-allowed disabled:opacity-50");
         __builder.AddAttribute(12, "role", "switch");
-        // aria-checked is written as a constant and does not follow IsEnabled.
-        __builder.AddAttribute(13, "aria-checked", "false");
+        __builder.AddAttribute(13, "aria-checked", IsEnabled ? "true" : "false");
         __builder.OpenElement(14, "span");
         __builder.AddAttribute(15, "aria-hidden", "true");
         // translate-x-3 moves the 16px knob across the 32px track, which has a 2px border on each
