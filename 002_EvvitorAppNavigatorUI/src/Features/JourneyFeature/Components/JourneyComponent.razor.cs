@@ -177,11 +177,11 @@ public partial class JourneyComponent : ComponentBase
     private async Task LoadElement()
     {
         Element = await JourneyService.GetProcessJourneyParentElement(ElementId, TenantId, CompanyId);
+        // Cleared first because the list is init-only and reused across parameter changes;
+        // "flow" layouts are excluded and the rest ordered by name descending.
+        AvailableLayouts.Clear();
         if (Element.CompressedLayoutsInfo != null && Element.CompressedLayoutsInfo.LayoutTypes != null)
         {
-            // Cleared first because the list is init-only and reused across parameter changes;
-            // "flow" layouts are excluded and the rest ordered by name descending.
-            AvailableLayouts.Clear();
             AvailableLayouts.AddRange(Element.CompressedLayoutsInfo.LayoutTypes
                 .Where(x => x.Name != "flow")
                 .OrderByDescending(order => order.Name));
