@@ -85,9 +85,9 @@ public partial class EditorGraphicPage
 
         // The list is cleared and refilled in place, so components holding the same list see the
         // new layouts; "flow" layouts are left out and the rest are sorted by name, descending.
+        AvailableLayouts.Clear();
         if (Element?.CompressedLayoutsInfo?.LayoutTypes != null)
         {
-            AvailableLayouts.Clear();
             AvailableLayouts.AddRange(Element.CompressedLayoutsInfo.LayoutTypes
                 .Where(x => x.Name != "flow")
                 .OrderByDescending(order => order.Name));
