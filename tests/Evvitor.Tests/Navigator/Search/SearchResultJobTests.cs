@@ -80,4 +80,26 @@ public class SearchResultJobTests : BunitContext
         Assert.Equal(filter, (string?)body["filter"]);
         Assert.Equal(12, (int)body["size"]!);
     }
+
+    [Fact]
+    public void ValidPeriod_InACultureWithTheThaiCalendar_WritesAndReadsGregorianDates()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+        try
+        {
+            Evvitor.App.Navigator.UI.Models.DateTimeSet? sent = null;
+            var filter = Render<Evvitor.App.Navigator.UI.Shared.Ui.Filter.DateFilter>(p => p
+                .Add(x => x.ShowAsInline, true).Add(x => x.OnDateChanged, (Evvitor.App.Navigator.UI.Models.DateTimeSet set) => sent = set));
+
+            Assert.Equal("9999-12-31", filter.Find("input[name=dateFromLower]").GetAttribute("max"));
+            filter.Find("input[name=dateFromLower]").Input("2024-05-01");
+            Assert.Equal(new DateTime(2024, 5, 1), sent!.LowerBound);
+            Assert.Equal("2024-05-01", filter.Find("input[name=dateFromUpper]").GetAttribute("min"));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
 }
