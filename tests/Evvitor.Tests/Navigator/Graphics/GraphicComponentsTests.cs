@@ -112,6 +112,29 @@ public class GraphicComponentsTests : BunitContext
         Assert.All(["1 Journal_Interfaces", "1 Journal_Systems", "2 Journal_BusinesObjects", "2 Journal_Risks"], text => Assert.Contains(text, cut.Markup));
     }
 
+    [Fact]
+    public async Task TimeFramePicker_EndingAt2400_SetsTheRangeToTheEndOfTheDay()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddBlazoredLocalStorage();
+        Services.AddLocalization();
+        Services.AddFluxor(o => o.ScanTypes(typeof(GlobalState), typeof(GlobalReducers)));
+        Services.AddScoped<IDateService, DateService>().AddScoped<IFeatureService, FeatureService>().AddScoped<INavigationService, NavigationService>();
+        Services.AddSingleton<Evvitor.Base.Components.ToolTip.Services.IPopperService>(new Evvitor.Base.Components.ToolTip.Services.PopperService(JSInterop.JSRuntime));
+        await Services.GetRequiredService<IStore>().InitializeAsync();
+        var picker = Render<TimeFramePicker>(p => p
+            .Add(x => x.DateRanges, new List<Evvitor.App.Navigator.UI.Models.RangePreset>())
+            .Add(x => x.LiveDataMappingPerTimeRange, new Dictionary<int, int>()));
+
+        picker.Find("[data-id=dropdown-toggle]").Click();
+        picker.FindAll("[data-id=dropdown-toggle]")[^1].Click();
+        picker.FindAll("li").Last(li => li.TextContent.Trim() == "24:00").Click();
+        picker.FindAll("button").First(b => b.TextContent.Trim() == "Apply").Click();
+
+        var range = Services.GetRequiredService<IState<GlobalState>>().Value.LiveDataInfo;
+        Assert.Equal(new TimeSpan(23, 59, 59), range.EndDate!.Value.ToLocalTime().TimeOfDay);
+    }
+
     private async Task Setup()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
