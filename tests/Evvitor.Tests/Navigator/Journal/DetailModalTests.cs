@@ -1,12 +1,17 @@
 using System.Collections.Immutable;
+using System.Reflection;
+using Bunit;
 using Evvitor.App.Navigator.Models.DataTransferObjects;
+using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Components.Body.TypedComponents;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models.Data;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Store;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store;
 using Evvitor.App.Navigator.UI.Services;
+using Evvitor.Base.Components.ToolTip;
 using Evvitor.Service.Search.Client;
+using Evvitor.Tests.Navigator.Graphics;
 using Evvitor.Tests.Search;
 using Fluxor;
 using Microsoft.Extensions.DependencyInjection;
@@ -68,6 +73,26 @@ public class DetailModalTests
         Assert.Collection(dispatcher.Actions.OfType<SetReleaseHistoryElementsAction>(), cleared => Assert.Empty(cleared.Elements),
             loaded => Assert.Equal(["2.0", "1.0"], loaded.Elements.Select(e => e.Version)));
         Assert.Contains(handler.Requests, r => r.Body?.Contains("\"mode\":\"releaseHistory\"") == true && r.Body.Contains("ContainerId eq \\u0027a8e379a4-4098-5118-a6dc-06a1dc7317ef"));
+    }
+
+    [Theory]
+    [InlineData("")]
+    [InlineData("policy")]
+    public async Task AMultiLineValue_ShowsItsTextAsWritten(string searchText)
+    {
+        var (effects, _) = CreateEffects(ElementJson.Replace("Resolve\\nand learn", "Answer within 2 days <see policy>"));
+        var dispatcher = new RecordingDispatcher();
+        await effects.OnSelectFullDetailElementAction(new SelectFullDetailElementAction(Guid.Parse("f4249ca3-38ef-57a2-a134-3c8270341e3f"), false), dispatcher);
+        var purpose = Assert.Single(dispatcher.Actions.OfType<SetSelectedDetailElementAction>()).DisplayData.Single(d => d.Property.Name == "purpose");
+
+        await using var context = new BunitContext();
+        context.JSInterop.Mode = JSRuntimeMode.Loose;
+        context.Services.AddLocalization().ConfigureToolTipComponents().AddSingleton<IDateService, DateService>().AddSingleton<IDispatcher>(dispatcher)
+            .AddSingleton(DispatchProxy.Create<INavigationService, GraphicComponentsTests.FakeProxy>());
+        var cut = context.Render<MultiLinePropertyComponent>(p => p.Add(c => c.DataProvider, (MultiLineDataProvider)purpose.DataProvider)
+            .Add(c => c.SelectedFilters, new DetailModalFilterArgs { SearchText = searchText }).Add(c => c.UiDisplay, purpose));
+
+        Assert.Equal("Answer within 2 days <see policy>", cut.Find("[data-id=collapsible-text]").TextContent.Trim());
     }
 
     [Fact]
