@@ -1,6 +1,7 @@
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using Evvitor.App.Navigator.Models;
+using Evvitor.App.Navigator.UI.Features.FooterFeature.Components;
 using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.HomeFeature.Store;
 using Evvitor.App.Navigator.UI.Features.SettingsFeature.Components;
@@ -28,6 +29,18 @@ public class SettingsPageComponentTests
         page.WaitForAssertion(() => Assert.Contains("Settings saved.", page.Markup));
         Assert.Equal("Plant portal", context.Global.UserInfo.CurrentStorage.Name);
         Assert.Contains("Plant portal", context.Profile[$"/api/profile/companies/demo/storages/{NavigatorContext.StorageId}/settings"]);
+    }
+
+    [Fact]
+    public void AStorageNameFromElsewhereShowsInTheFooter()
+    {
+        using var context = new NavigatorContext();
+        var footer = context.Render<FooterComponent>();
+        Assert.Contains("Demo process portal", footer.Markup);
+
+        context.Services.GetRequiredService<IDispatcher>().Dispatch(new SetCurrentStorageNameAction("Plant portal"));
+
+        footer.WaitForAssertion(() => Assert.Contains("Plant portal", footer.Markup));
     }
 
     [Theory]
