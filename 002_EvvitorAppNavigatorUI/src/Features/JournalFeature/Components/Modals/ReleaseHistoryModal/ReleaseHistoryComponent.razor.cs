@@ -93,8 +93,8 @@ public class ReleaseHistoryComponent : ComponentBase
     }
 
     /// <summary>
-    /// Render is skipped unless the last parameter set switched to a different element version, so
-    /// the list and modal are not rebuilt for unchanged input.
+    /// Render is skipped unless the last parameter set switched to a different element version or
+    /// the modal was toggled since, so the list and modal are not rebuilt for unchanged input.
     /// </summary>
     protected override bool ShouldRender()
     {
@@ -263,7 +263,11 @@ public class ReleaseHistoryComponent : ComponentBase
     /// <summary>
     /// Toggles the modal to be open or closed.
     /// </summary>
-    private void ToggleModal() => IsModalOpen = !IsModalOpen;
+    private void ToggleModal()
+    {
+        IsModalOpen = !IsModalOpen;
+        _shouldRender = true;
+    }
 
     /// <summary>
     /// Search settings for the version list. IsCurrentVersion = false keeps older versions in the
