@@ -6,6 +6,9 @@ using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.Archi
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.BasicJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.DocumentJournal;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Journals.ProcessJournal;
+using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Modals.ReleaseHistoryModal;
+using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.ProfileWidget;
+using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.RelationsWidget;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.TrainingsWidget;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.JournalFeature.Store;
@@ -99,12 +102,75 @@ public class JournalKindsTests : BunitContext
         Assert.Equal("https://www.youtube.com/embed/Dm0Tr41n1ng", trainings.Find("iframe").GetAttribute("src"));
     }
 
-    private async Task SetUp(string answer = Related)
+    [Fact]
+    public async Task ALateAnswerForThePreviousElement_DoesNotShowUnderTheNextOne()
+    {
+        // The first element's trainings answer is held back until the journal has moved on to the next element.
+        var held = new TaskCompletionSource<string>();
+        var training = Guid.NewGuid();
+        await SetUp(handler: new GateHandler(body => body.Contains(training.ToString(), StringComparison.OrdinalIgnoreCase)
+            ? held.Task
+            : Task.FromResult(Related)));
+        var first = Element("document") with { AggregatedRelations = [new() { VersionId = training, Relation = "trainings", Name = "Complaint Handling Basics" }] };
+        var next = Element("role") with { Name = "Quality Assurance" };
+
+        var journal = Render<BasicJournalComponent>(p => p.Add(c => c.Element, first).Add(c => c.CompanyId, "demo").Add(c => c.TenantId, "tenant"));
+        journal.Render(p => p.Add(c => c.Element, next));
+        // The next element's load runs to its end (its relation totals are taken last) before the held answer comes.
+        journal.WaitForAssertion(() => Assert.Equal(1, journal.FindComponent<RelationsComponent>().Instance.InitialResourcesTotalCount));
+        held.SetResult(Related.Replace("Complaint Manager", "Complaint Handling Basics").Replace("\"role\",\"TypeName\":\"Role\"", "\"training\",\"TypeName\":\"Training\""));
+        await Task.Delay(300);
+
+        Assert.Contains("Quality Assurance", journal.Markup);
+        Assert.DoesNotContain("Complaint Handling Basics", journal.Markup);
+    }
+
+    [Fact]
+    public async Task ShowMore_ExpandsTheAuthorsAndTheOrganizationsAfterAnUnchangedReRender()
+    {
+        await SetUp();
+        var authors = Render<AuthorsComponent>(p => p.Add(c => c.Author, new() { Name = "Ben Miller", UserId = Guid.NewGuid() })
+            .Add(c => c.SecondaryAuthors, new[] { "Anna", "Carla", "Dana", "Eric" }.Select(n => new User { Name = n, UserId = Guid.NewGuid() }).ToList()));
+        var organizations = Render<AccountableOrganizationsComponent>(p => p.Add(c => c.GlobalOrganizationName, "Demo Industries")
+            .Add(c => c.LocalOrganizationNames, ["Berlin", "Lyon", "Milan", "Vienna"]));
+
+        // The profile re-renders them with the same values while the journal loads, then the user clicks show more.
+        authors.Render();
+        organizations.Render();
+        authors.Find("button").Click();
+        organizations.Find("button").Click();
+
+        Assert.Equal(5, authors.FindAll("[data-id=user-name]").Count);
+        Assert.Contains("Vienna", organizations.Markup);
+    }
+
+    [Fact]
+    public async Task TheReleaseHistoryButton_OpensTheVersionsAfterAnUnchangedReRender()
+    {
+        await SetUp("""{"totalCount":1,"values":[{"document":{"Name":"Quality Management Handbook","Version":"1.0","TypeOfChange":[],"Author":{"Name":"Ben Miller"},"Responsible":{"Name":"Anna Schmidt"}}}]}""");
+        var element = Element("knowledgeStructureDocument");
+        element.VersionHistory = [Element("knowledgeStructureDocument")];
+
+        var history = Render<ReleaseHistoryComponent>(p => p.AddCascadingValue("Element", (IBasicJournalElement)element)
+            .AddCascadingValue("CompanyId", "demo").AddCascadingValue("TenantId", "tenant"));
+        history.Render();
+        history.Find("[data-id=releasehistory-button]").Click();
+
+        Assert.NotEmpty(history.FindAll("[role=dialog]"));
+    }
+
+    private sealed class GateHandler(Func<string, Task<string>> answer) : HttpMessageHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            => StubHandler.Json(await answer(request.Content is null ? "" : await request.Content.ReadAsStringAsync(cancellationToken)));
+    }
+
+    private async Task SetUp(string answer = Related, HttpMessageHandler? handler = null)
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
         // The graphic widget is the graphics job's; it stands aside here.
         ComponentFactories.AddStub<Evvitor.App.Navigator.UI.Features.JournalFeature.Components.Widgets.GraphicWidget.GraphicComponent>();
-        var handler = new StubHandler(_ => StubHandler.Json(answer));
+        handler ??= new StubHandler(_ => StubHandler.Json(answer));
         var settings = new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() }));
         Services.AddSingleton(RestService.For<ISearchApi>(new HttpClient(handler) { BaseAddress = new("http://host/") }, settings));
         Services.AddFluxor(o => o.ScanTypes(typeof(GlobalState), typeof(JournalState), typeof(JournalReducers), typeof(DetailModalState), typeof(DetailModalReducers)));
