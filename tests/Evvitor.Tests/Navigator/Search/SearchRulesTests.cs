@@ -71,6 +71,17 @@ public class SearchRulesTests
         Assert.Same(options, options.AppendFieldFilter("Type", []));
     }
 
+    [Fact]
+    public void Filter_KeepsTheVersionableClauseOverEveryBranchOfAnOrAppendedFilter()
+    {
+        // As the relation attachments search builds it: versions or, for relations without one, containers.
+        var options = SearchUtils.CreateEvvitorSearchOptions("t", "demo", 1033, 10, 1)
+            .AppendFieldFilter("VersionId", ["a"])
+            .AppendFieldFilter("ContainerId", ["c"], LogicalOperator.Or, LogicalOperator.Or);
+
+        Assert.Equal("(VersionId ne '00000000-0000-0000-0000-000000000000') and ((VersionId eq 'a') or (ContainerId eq 'c'))", options.Filter);
+    }
+
     [Theory]
     [InlineData("23b8c1e9-3924-46de-beb1-3b9046685257", "23b8c1e9-3924-46de-beb1-3b9046685257")]
     [InlineData("not a guid", "00000000-0000-0000-0000-000000000000")]
