@@ -7,6 +7,8 @@ using Evvitor.App.Navigator.UI.Features.GlobalFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Components;
 using Evvitor.App.Navigator.UI.Features.SubscriptionFeature.Store;
 using Evvitor.App.Navigator.UI.Services;
+using Evvitor.App.Navigator.UI.Shared.Ui.Filter;
+using Evvitor.App.Navigator.Models;
 using System.Collections.ObjectModel;
 using Evvitor.Base.Components.ToolTip;
 using Evvitor.Service.Search.Models.Search;
@@ -41,9 +43,9 @@ public class SubscriptionPageTests
         services.AddScoped<IDateService, DateService>();
         services.AddScoped<INavigationService, NavigationService>();
         services.AddScoped<ISubscriptionService, SubscriptionService>();
-        services.AddSingleton(_ => RestService.For<ISearchApi>(new HttpClient(backend) { BaseAddress = new("http://localhost") }));
-        services.AddSingleton(_ => RestService.For<ISubscriptionApi>(new HttpClient(backend) { BaseAddress = new("http://localhost") },
-            new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() }))));
+        var refit = new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() }));
+        services.AddSingleton(_ => RestService.For<ISearchApi>(new HttpClient(backend) { BaseAddress = new("http://localhost") }, refit));
+        services.AddSingleton(_ => RestService.For<ISubscriptionApi>(new HttpClient(backend) { BaseAddress = new("http://localhost") }, refit));
         services.GetRequiredService<IStore>().InitializeAsync().GetAwaiter().GetResult();
         var dispatcher = services.GetRequiredService<IDispatcher>();
         dispatcher.Dispatch(new SetCompanyAction(new CompanyDto("demo", "Demo")));
@@ -89,10 +91,31 @@ public class SubscriptionPageTests
             && r.Contains("\"ownerIds\":[]") && r.Contains("\"userIds\":[]") && r.Contains("\"titles\":{\"en-US\":\"Audit\"}") && r.Contains("\"type\":2")));
     }
 
+    [Fact]
+    public async Task FilterElementsSheet_DropsAnAnswerThatArrivesAfterTheSearchBoxWasCleared()
+    {
+        _backend.SearchGate = new();
+        await using var context = Context(_backend);
+        var sheet = context.Render<FilterElementsSheetComponent>(p => p.Add(x => x.FilterElementTypes, [new ConsolidatedType { Key = "task", TypeKey = "task", Name = "Task" }]));
+        var text = sheet.FindComponent<TextFilter>().Instance;
+
+        // The answer to "credit" arrives only after the search box was cleared.
+        var typed = sheet.InvokeAsync(() => text.OnValueChanged.InvokeAsync("credit"));
+        sheet.WaitForAssertion(() => Assert.Contains(_backend.Requests, r => r.StartsWith("POST /api/search/Elements")));
+        await sheet.InvokeAsync(() => text.OnValueChanged.InvokeAsync(""));
+        _backend.SearchGate.SetResult();
+        await typed;
+
+        Assert.Empty(sheet.FindAll("[data-id^=filterElement-]"));
+    }
+
     /// <summary>Answers the subscription routes with one static group holding one element, and records every call.</summary>
     private sealed class FakeBackend : HttpMessageHandler
     {
         public List<string> Requests { get; } = [];
+
+        /// <summary>When set, an element search is answered only once it completes.</summary>
+        public TaskCompletionSource? SearchGate { get; set; }
 
         protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
@@ -101,6 +124,12 @@ public class SubscriptionPageTests
             lock (Requests)
             {
                 Requests.Add($"{request.Method} {path} {body}".Trim());
+            }
+
+            if (SearchGate is not null && request.RequestUri.AbsolutePath == "/api/search/Elements")
+            {
+                await SearchGate.Task;
+                return Json($$$"""{"totalCount":1,"values":[{"document":{"containerId":"{{{ElementId}}}","name":"Check customer credit","type":"task"}}]}""");
             }
 
             var group = $$"""{"id":"{{GroupId}}","type":2,"isOwned":true,"titles":{"en-US":"Sales watch"},"subscriptionCount":1}""";
