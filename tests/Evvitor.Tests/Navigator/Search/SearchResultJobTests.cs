@@ -8,7 +8,13 @@ using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Models;
 using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Store;
 using Evvitor.App.Navigator.UI.Features.SearchResultFeature.Store.Actions;
 using Evvitor.App.Navigator.UI.Services;
+using Evvitor.App.Navigator.UI.Features.TopBarFeature.Components;
 using Evvitor.App.Navigator.UI.Shared.Ui;
+using Evvitor.Service.Profile.Client;
+using Evvitor.Tests.Profile;
+using Blazored.LocalStorage;
+using Evvitor.Base.Components.ToolTip;
+using Microsoft.AspNetCore.Components.Web;
 using Evvitor.Tests.Search;
 using Fluxor;
 using Microsoft.Extensions.DependencyInjection;
@@ -101,5 +107,44 @@ public class SearchResultJobTests : BunitContext
         {
             System.Globalization.CultureInfo.CurrentCulture = culture;
         }
+    }
+
+    [Fact]
+    public async Task TopBar_EnterAfterTypingOnFromAPickedSuggestion_SearchesTheNewText()
+    {
+        // Its own context: the top bar's dropdowns need the tooltip services, which dispose only asynchronously.
+        await using var context = new BunitContext();
+        context.JSInterop.Mode = JSRuntimeMode.Loose;
+        var settings = new RefitSettings(new NewtonsoftJsonContentSerializer(new() { ContractResolver = new CamelCasePropertyNamesContractResolver() }));
+        context.Services.AddSingleton(RestService.For<ISearchApi>(new HttpClient(_search) { BaseAddress = new("http://host/") }, settings));
+        context.Services.AddFluxor(o => o.ScanTypes(typeof(GlobalState), typeof(GlobalReducers), typeof(SearchResultState), typeof(SearchResultReducers)));
+        context.Services.AddLocalization();
+        context.Services.ConfigureToolTipComponents();
+        context.Services.AddBlazoredLocalStorage();
+        context.Services.AddScoped<IDateService, DateService>().AddScoped<IFeatureService, FeatureService>()
+            .AddScoped<INavigationService, NavigationService>().AddScoped<IFavoriteService, FavoriteService>();
+        context.Services.AddSingleton(new Dictionary<string, string>()).AddTransient<ProfileServiceStub>().AddTransientProfileClient<ProfileServiceStub>("http://localhost/api/profile");
+        context.ComponentFactories.AddStub<TopBarButtonComponent>();
+        context.ComponentFactories.AddStub<UserMenuComponent>();
+        context.ComponentFactories.AddStub<SearchSuggestionsComponent>(p => $"<p class=\"suggestions\">{p.Get(x => x.SuggestedResults).Count}</p>");
+        await context.Services.GetRequiredService<IStore>().InitializeAsync();
+        var dispatcher = context.Services.GetRequiredService<IDispatcher>();
+        var storage = new StorageDto { Id = "t" };
+        dispatcher.Dispatch(new SetUserInfoAction(new UserDto { IsAuthenticated = true, CurrentStorage = storage, Storages = [storage] }));
+        dispatcher.Dispatch(new SetCompanyAction(new CompanyDto("demo", "Demo")));
+        var cut = context.Render<TopBarComponent>();
+        var box = cut.Find("input[type=text]");
+
+        box.Input("proc");
+        box.KeyUp(new KeyboardEventArgs { Code = "KeyC" });
+        cut.WaitForAssertion(() => Assert.Equal("2", cut.Find("p.suggestions").TextContent), TimeSpan.FromSeconds(5));
+        cut.Find("input[type=text]").KeyUp(new KeyboardEventArgs { Code = "ArrowDown" });
+        // More text and Enter before the suggestions for it arrive.
+        cut.Find("input[type=text]").Input("proce");
+        cut.Find("input[type=text]").KeyUp(new KeyboardEventArgs { Code = "KeyE" });
+        cut.Find("input[type=text]").KeyUp(new KeyboardEventArgs { Code = "Enter" });
+
+        Assert.EndsWith("/search", context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().Uri);
+        Assert.Equal("proce", context.Services.GetRequiredService<IState<SearchResultState>>().Value.SearchParameters.SearchTerm);
     }
 }
