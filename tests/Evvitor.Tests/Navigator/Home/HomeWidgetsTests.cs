@@ -14,12 +14,19 @@ using Evvitor.App.Navigator.UI.Shared.Ui.Filter;
 using Evvitor.App.Navigator.UI.Shared.Widgets;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
+using Evvitor.Base.Components;
+using Evvitor.Service.Search.Client;
+using Fluxor;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
 
 namespace Evvitor.Tests.Navigator.Home;
 
 /// <summary>
 /// The home widgets as the page renders them, over the real widget service and Refit clients: the quick links
-/// widget's read order and empty state, the overview's counts per facet, the slider editor's save, and HomePageReducers.
+/// widget's read order and empty state, the overview's counts per facet and newest search, the slider and banner
+/// editors' save, the banner editor's opening, and HomePageReducers.
 /// </summary>
 public class HomeWidgetsTests : HomeFixture
 {
@@ -105,6 +112,110 @@ public class HomeWidgetsTests : HomeFixture
 
         var slide = Assert.Single(saved.Elements);
         Assert.Equal(("Chosen image first", "http://localhost/api/widgets/images/t1/home/sliderwidgetconfiguration/s1"), (slide.Titles[1033], slide.ImageUrls[1033]));
+    }
+
+    [Fact]
+    public void Overview_ShowsTheNewestSearch_WhenAnOlderSearchIsAnsweredLast()
+    {
+        var seed = new Dictionary<string, string[]> { ["processes"] = ["Order to Cash", "Invoicing", "Order Processing"], ["documents"] = ["Credit Policy"] };
+        var gate = new TaskCompletionSource();
+        Answer = async (request, body) =>
+        {
+            if (request.RequestUri!.AbsolutePath.StartsWith("/api/widgets"))
+            {
+                return (HttpStatusCode.OK, """{"areas":["processes","documents"],"areasOrder":["processes","documents"],"titles":{"1033":"Overview"}}""");
+            }
+
+            // The search for "invoic" is answered only after the newer search for "order".
+            if (body.Contains("\"searchText\":\"invoic"))
+            {
+                await gate.Task;
+            }
+
+            return (HttpStatusCode.OK, "{\"totalCount\":" + Count(seed, body) + "}");
+        };
+        ComponentFactories.AddStub<OverviewWidgetFilterBarComponent>();
+        ComponentFactories.AddStub<SortingSelector>();
+        ComponentFactories.AddStub<AccessInformationTab>();
+        var args = new DashboardSearchArgs { CompanyId = "demo", TenantId = "t1", Areas = ["processes", "documents"] };
+
+        var widget = Render<OverviewWidgetComponent>(p => p
+            .AddCascadingValue(Context)
+            .Add(x => x.WidgetView, "home")
+            .Add(x => x.SearchArgs, args)
+            .Add(x => x.AllFacets, [new AggregatedFacetInfo { FacetId = "processes", Name = "Processes" }, new AggregatedFacetInfo { FacetId = "documents", Name = "Documents" }]));
+        string Tabs() => string.Join(" | ", widget.FindAll("select[name=tabs] option").Skip(1).Select(o => o.TextContent.Trim()));
+        Eventually(widget, () => Assert.Equal("Processes (3) | Documents (1)", Tabs()));
+
+        widget.Render(p => p.Add(x => x.SearchArgs, args with { SearchTerm = "invoic" }));
+        widget.Render(p => p.Add(x => x.SearchArgs, args with { SearchTerm = "order" }));
+        Eventually(widget, () => Assert.Equal("Processes (2) | Documents (0)", Tabs()));
+        gate.SetResult();
+        Thread.Sleep(500);
+
+        Eventually(widget, () => Assert.Equal("Processes (2) | Documents (0)", Tabs()));
+    }
+
+    [Fact]
+    public async Task FullSizeEditor_SavesTheTitleTypedAfterThePictureWasPicked_WithThePictureUnderItsLanguage()
+    {
+        Answer = (request, _) => Task.FromResult(request.Method == HttpMethod.Put
+            ? (HttpStatusCode.Created, "\"http://localhost/api/widgets/images/t1/home/fullsizewidgetconfiguration/f1\"")
+            : (HttpStatusCode.NotFound, ""));
+        AddFullSizeEditorServices();
+        var editor = Render<FullSizeWidgetEditorComponent>(p => p
+            .Add(x => x.Configuration, new FullSizeWidgetConfiguration()).Add(x => x.ApplicationContext, Context).Add(x => x.ViewId, "home").Add(x => x.LCID, 1033));
+
+        editor.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "banner.png", contentType: "image/png"));
+        editor.Find("input[name=title]").Change("Typed after the pick");
+        await editor.InvokeAsync(() => editor.Instance.UpdateLcid(1031));
+        var saved = await editor.InvokeAsync(() => editor.Instance.Save(OperationMode.Edit));
+
+        Assert.Equal("Typed after the pick", saved.Element.Titles[1033]);
+        Assert.Equal([(1033, "http://localhost/api/widgets/images/t1/home/fullsizewidgetconfiguration/f1")], saved.Element.ImageUrls.Select(x => (x.Key, x.Value)));
+    }
+
+    [Fact]
+    public async Task FullSizeEditor_UploadsNoPictureThatWasDeletedBeforeSave()
+    {
+        Answer = (request, _) => Task.FromResult(request.Method == HttpMethod.Put
+            ? (HttpStatusCode.Created, "\"http://localhost/api/widgets/images/t1/home/fullsizewidgetconfiguration/f1\"")
+            : (HttpStatusCode.NotFound, ""));
+        AddFullSizeEditorServices();
+        var editor = Render<FullSizeWidgetEditorComponent>(p => p
+            .Add(x => x.Configuration, new FullSizeWidgetConfiguration()).Add(x => x.ApplicationContext, Context).Add(x => x.ViewId, "home").Add(x => x.LCID, 1033));
+
+        editor.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "banner.png", contentType: "image/png"));
+        editor.Find("[data-id=btnDeleteImage]").Click();
+        var saved = await editor.InvokeAsync(() => editor.Instance.Save(OperationMode.Edit));
+
+        Assert.Empty(saved.Element.ImageUrls);
+        Assert.DoesNotContain(Sent, x => x.Request.Method == HttpMethod.Put);
+    }
+
+    [Fact]
+    public async Task FullSizeEditor_OpensForALinkedObjectTheSearchNoLongerFinds()
+    {
+        AddFullSizeEditorServices();
+        await Services.GetRequiredService<IStore>().InitializeAsync();
+        Services.GetRequiredService<IDispatcher>().Dispatch(new SetCompanyAction(new CompanyDto("demo", "Demo")));
+        Services.GetRequiredService<IDispatcher>().Dispatch(new SetTenantIdAction("t1"));
+        var configuration = new FullSizeWidgetConfiguration { IsRelatedToObject = true, ContainerId = Guid.NewGuid(), Element = new ImageButtonElement() };
+
+        var editor = Render<FullSizeWidgetEditorComponent>(p => p
+            .Add(x => x.Configuration, configuration).Add(x => x.ApplicationContext, Context).Add(x => x.ViewId, "home").Add(x => x.LCID, 1033));
+
+        editor.WaitForAssertion(() => Assert.Equal("", editor.Find("input[name=title]").GetAttribute("value") ?? ""));
+        Assert.True(editor.Instance.EditedConfiguration.IsRelatedToObject);
+    }
+
+    /// <summary>The banner editor's tooltips as their reference alone, and its search client over a search that finds nothing (an object deleted since).</summary>
+    private void AddFullSizeEditorServices()
+    {
+        ComponentFactories.AddStub<PopperTooltip>(p => p.Get(x => x.Reference));
+        Services.AddSingleton(typeof(ILogger<>), typeof(NullLogger<>))
+            .AddSingleton(new Evvitor.Tests.Search.StubHandler(_ => Evvitor.Tests.Search.StubHandler.Json("""{"TotalCount":0,"Values":[]}""")))
+            .AddTransientSearchClient<Evvitor.Tests.Search.StubHandler>(Evvitor.Tests.Search.StubHandler.BaseUrl);
     }
 
     private IRenderedComponent<QuickLinksWidgetComponent> RenderQuickLinks()
