@@ -39,7 +39,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
         /// Images chosen in the dialog wait here and are only uploaded on Save, so a cancelled edit
         /// sends nothing to the server.
         /// </summary>
-        private readonly List<(SliderWidgetElement Element, IBrowserFile File)> _filesToAdd = [];
+        private readonly List<(SliderWidgetElement Element, IBrowserFile File, int Lcid)> _filesToAdd = [];
         /// <summary>
         /// Removed slides whose images are deleted on Save. They are kept until then because the
         /// removal can still be cancelled.
@@ -69,9 +69,9 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
         {
             // One request per selected file, run one after another. If a slide got several files,
             // each is uploaded in turn under the same element id.
-            foreach (var (element, file) in _filesToAdd)
+            foreach (var (element, file, lcid) in _filesToAdd)
             {
-                await UploadImage(element, file);
+                await UploadImage(element, file, lcid);
             }
 
             foreach (var file in _filesToRemove)
@@ -124,7 +124,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
 
         private void SelectFile(SliderWidgetElement element, IBrowserFile file)
         {
-            _filesToAdd.Add((element, file));
+            _filesToAdd.Add((element, file, LCID));
         }
 
         private void Toggle(bool isEnabled)
@@ -136,13 +136,13 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
         }
 
         /// <summary>
-        /// Sets the URL only for the current language (LCID). Other languages keep their values.
+        /// Sets the URL only for the given language. Other languages keep their values.
         /// </summary>
-        private void UpdateImageUrl(SliderWidgetElement element, string url)
+        private void UpdateImageUrl(SliderWidgetElement element, string url, int lcid)
         {
             var value = element with
             {
-                ImageUrls = element.ImageUrls.SetItem(LCID, url)
+                ImageUrls = element.ImageUrls.SetItem(lcid, url)
             };
 
             // Replace finds the old element by value equality. Callers must pass the instance that
@@ -180,10 +180,10 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
         }
 
         /// <summary>
-        /// Uploads one file under the element's id. The stored URL is then updated for the current
-        /// language only.
+        /// Uploads one file under the element's id. The stored URL is then updated only for the
+        /// language the file was chosen in.
         /// </summary>
-        private async Task UploadImage(SliderWidgetElement element, IBrowserFile file)
+        private async Task UploadImage(SliderWidgetElement element, IBrowserFile file, int lcid)
         {
             // 5 << 20 is 5,242,880 bytes (5 MiB), the largest stream that will be read. The
             // element id is passed as the part's file name.
@@ -197,7 +197,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
                 // GetLeftPart(UriPartial.Path) drops the query string and fragment. For example,
                 // ".../img.png?v=2" becomes ".../img.png". The element is the one kept when the file
                 // was chosen; edits since (a title) replaced it in Elements, so it is found by Id.
-                UpdateImageUrl(EditedConfiguration.Elements.First(e => e.Id == element.Id), response.Headers.Location!.GetLeftPart(UriPartial.Path));
+                UpdateImageUrl(EditedConfiguration.Elements.First(e => e.Id == element.Id), response.Headers.Location!.GetLeftPart(UriPartial.Path), lcid);
             }
         }
 
