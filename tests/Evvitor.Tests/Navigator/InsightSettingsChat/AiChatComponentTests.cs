@@ -32,4 +32,27 @@ public class AiChatComponentTests
         Assert.Contains("\"companyId\":\"demo\"", body);
         Assert.Contains("\"content\":\"What is Order to Cash?\",\"role\":\"User\"", body);
     }
+
+    [Fact]
+    public void AnswerThatFinishesWhileThePanelIsClosedKeepsItsCitation()
+    {
+        using var context = new NavigatorContext();
+        context.Answers["/api/openai/chat"] = ("application/x-ndjson", string.Join('\n',
+            $$"""{"citations":[{"containerId":"17fc695a-07a0-4a6e-8822-e8f36c031199","versionId":"{{VersionId}}","name":"Order to Cash"}]}""",
+            """{"part":"I found one element. Order to Cash (Process): End-to-end order handling[doc1]."}""",
+            """{"finished":{"message":"I found one element. Order to Cash (Process): End-to-end order handling[doc1].","intents":[]}}"""));
+        var chat = context.Render<AiChatComponent>();
+
+        chat.Find("button.rounded-full").Click();
+        chat.Find("textarea").Input("What is Order to Cash?");
+        chat.Find("textarea").KeyUp("Enter");
+        chat.Find("button.rounded-full").Click();
+        chat.WaitForAssertion(() => Assert.Empty(chat.FindAll("textarea")));
+        chat.WaitForAssertion(() => Assert.Contains(context.JSInterop.Invocations, i => i.Identifier == "localStorage.setItem"), TimeSpan.FromSeconds(10));
+        chat.Find("button.rounded-full").Click();
+
+        chat.WaitForAssertion(() => Assert.Equal("Order to Cash (Process): End-to-end order handling",
+            chat.Find($"a[href$='/journal/{VersionId}']").TextContent));
+        Assert.Equal("1. Order to Cash", chat.Find(".sy-tag").TextContent);
+    }
 }
