@@ -174,4 +174,34 @@ public class ActionCenterTests : ActionCenterFixture
         cut.WaitForAssertion(() => Assert.Contains("Sales Representative", cut.Markup));
         Assert.Contains("Enter responsibles", cut.Markup);
     }
+
+    [Fact]
+    public async Task RoleAssignmentModal_AssignsTheTaskToTheLatestChosenResponsible()
+    {
+        const string Carla = "BD9C66B3-AD3C-4D6D-9A3D-1FA7BC8960A9";
+        Answer = r =>
+        {
+            var body = r.Content!.ReadAsStringAsync().Result;
+            var (id, name) = body.Contains("Carla") ? (Carla, "Carla Rossi") : (Ben, "Ben Miller");
+            return $$$"""{"values":[{"document":{"Name":"{{{name}}}","ContainerId":"{{{id}}}"}}]}""";
+        };
+        await SignIn();
+        var task = new JournalElement
+        {
+            Name = "Check customer credit", ContainerId = Guid.NewGuid(),
+            AggregatedRelations = [new JournalElementRelation { Relation = "responsibleRole", Name = "Sales Representative", ContainerId = Guid.NewGuid() }],
+        };
+        List<UserAction>? confirmed = null;
+        var cut = Render<RoleAssignmentModalComponent>(p => p.Add(x => x.IsVisible, true).Add(x => x.Elements, [task])
+            .Add(x => x.OnModalConfirmed, actions => confirmed = actions));
+
+        foreach (var (typed, user) in new[] { ("Ben", "Ben Miller"), ("Carla", "Carla Rossi") })
+        {
+            cut.Find("input").Input(typed);
+            cut.WaitForAssertion(() => cut.FindAll("li").Single(l => l.TextContent == user).Click());
+        }
+        cut.FindAll("button").First(b => b.TextContent.Trim() == "Ok").Click();
+
+        Assert.Equal(Guid.Parse(Carla), Assert.Single(confirmed!).UserId);
+    }
 }
