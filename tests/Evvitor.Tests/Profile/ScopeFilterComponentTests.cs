@@ -36,4 +36,23 @@ public class ScopeFilterComponentTests
         again.WaitForAssertion(() => Assert.Equal("Quality manager", again.Find(".sy-tag span").TextContent));
         Assert.Equal([role.ContainerId], changes[^1].Roles);
     }
+
+    [Fact]
+    public void SavingKeepsTheStoredStateAndAddsTheToggledOne()
+    {
+        var storageId = Guid.NewGuid();
+        var path = $"/api/profile/companies/c1/storages/{storageId}/scopefilter";
+        var stored = new Dictionary<string, string>
+        {
+            [path] = """{"value":{"locations":[],"organizations":[],"roles":[],"states":["Valid"],"tags":[],"showOnlyValidObjects":false}}""",
+        };
+        using var context = ProfileServiceStub.Context(stored, new TestElement(Guid.NewGuid(), "Quality manager", "role"));
+        var cut = context.Render<ScopeFilterComponent>(p => p
+            .Add(c => c.CompanyId, "c1").Add(c => c.StorageId, storageId).Add(c => c.Lcid, 127).Add(c => c.IsVisible, true));
+
+        cut.WaitForElement("[data-id='btnReleased']").Click();
+        cut.Find("[data-id='btnSave']").Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("\"states\":[\"Valid\",\"released\"]", stored[path]));
+    }
 }
