@@ -82,7 +82,14 @@ public class RequestParticipantsComponent : FluxorComponent
             // them.
             if (InputValue != string.Empty && EvvitorUsersSearchOptions.TryCreate(GlobalState.Value.CurrentCompany.Id, GlobalState.Value.UserInfo!.CurrentStorage.Id, GlobalState.Value.CurrentCulture.LCID, InputValue!, out EvvitorUsersSearchOptions? options))
             {
+                var searchTerm = InputValue;
                 var searchResponse = await SearchApi.GetUsersSearchResultAsync(options);
+
+                // An older search that answers after a newer one is dropped.
+                if (searchTerm != InputValue)
+                {
+                    return;
+                }
 
                 // A failed call or a missing result set keeps the suggestions cleared and shows
                 // nothing new.
