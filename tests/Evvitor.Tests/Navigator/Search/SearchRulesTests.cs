@@ -41,7 +41,7 @@ public class SearchRulesTests
             + " and AggregatedRelations/any(r: (r/ContainerId eq 'ABC-D' and (r/Relation eq 'multipleOrganisations' or r/Relation eq 'globalOrganisations') and r/IsAggregated eq false))"
             + " and (State eq 'inWork')",
             options.CustomFilter);
-        Assert.StartsWith("(VersionId ne '00000000-0000-0000-0000-000000000000') and (ConsolidatedType/Area", options.Filter);
+        Assert.StartsWith("(VersionId ne '00000000-0000-0000-0000-000000000000') and ((ConsolidatedType/Area", options.Filter);
     }
 
     [Theory]
@@ -69,6 +69,17 @@ public class SearchRulesTests
 
         Assert.Equal("((Type eq 'a' or Type eq 'b''c') or (Roles/any(x: x/Key eq 'r'))) and search.in(Tag, 'x,y') and search.ismatch('\"o''k\"', 'Name')", options.CustomFilter);
         Assert.Same(options, options.AppendFieldFilter("Type", []));
+    }
+
+    [Fact]
+    public void Filter_KeepsTheVersionableClauseOverEveryBranchOfAnOrAppendedFilter()
+    {
+        // As the relation attachments search builds it: versions or, for relations without one, containers.
+        var options = SearchUtils.CreateEvvitorSearchOptions("t", "demo", 1033, 10, 1)
+            .AppendFieldFilter("VersionId", ["a"])
+            .AppendFieldFilter("ContainerId", ["c"], LogicalOperator.Or, LogicalOperator.Or);
+
+        Assert.Equal("(VersionId ne '00000000-0000-0000-0000-000000000000') and ((VersionId eq 'a') or (ContainerId eq 'c'))", options.Filter);
     }
 
     [Theory]
