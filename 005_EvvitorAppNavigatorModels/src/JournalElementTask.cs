@@ -44,8 +44,7 @@ public record JournalElementTask : INavigationElement
     /// </summary>
     public bool ContainsRelatedElement(RelatedElement element)
     {
-        var contains = GetRelatedElements().Any(x => x == element);
-        return contains;
+        return GetRelatedElements().Any(x => x == element);
     }
 
     /// <summary>

@@ -141,8 +141,7 @@ namespace Evvitor.App.Navigator.UI.Services
             var uri = new Uri(Uri);
             // Index 2 is the tenant segment of the company/tenant/page layout; it is null when the
             // URI has fewer segments.
-            var tenant = uri.Segments.ElementAtOrDefault(2)?.Trim('/');
-            return tenant;
+            return uri.Segments.ElementAtOrDefault(2)?.Trim('/');
         }
 
         public void NavigateToAccessDenied()

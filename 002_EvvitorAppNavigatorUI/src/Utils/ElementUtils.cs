@@ -108,8 +108,7 @@ public static partial class ElementUtils
             queryParameters["tenant-id"] = tenantId;
         }
 
-        var result = ReplaceImageCacheUrlInternal(thumbnail, serviceUrl, queryParameters);
-        return result;
+        return ReplaceImageCacheUrlInternal(thumbnail, serviceUrl, queryParameters);
     }
 
     /// <summary>
@@ -144,8 +143,7 @@ public static partial class ElementUtils
             queryParameters["tenant-id"] = tenantId;
         }
 
-        var result = ReplaceImageCacheUrlInternal(input, targetUrl, queryParameters);
-        return result;
+        return ReplaceImageCacheUrlInternal(input, targetUrl, queryParameters);
     }
 
     private static string? ReplaceImageCacheUrlInternal(

@@ -70,7 +70,6 @@ internal class SearchApiFactory : ISearchApiFactory
         }
 
         // "az-search" is the product key passed to the resolver; the result may be null.
-        var searchBaseUrl = await _resolver.ResolveUrlAsync(companyId, tenant, "az-search");
-        return searchBaseUrl;
+        return await _resolver.ResolveUrlAsync(companyId, tenant, "az-search");
     }
 }

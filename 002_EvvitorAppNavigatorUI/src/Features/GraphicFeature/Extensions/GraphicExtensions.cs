@@ -18,7 +18,7 @@ public static class GraphicExtensions
         {
             MemoryStream inputStream = new(Convert.FromBase64String(compressedString));
             // Throws if the decoded bytes are not a valid Brotli stream.
-            var uncompressedData = Brotli.DecompressBuffer(inputStream.ToArray(), 0, (int)inputStream.ToArray().Length);
+            var uncompressedData = Brotli.DecompressBuffer(inputStream.ToArray(), 0, inputStream.ToArray().Length);
             return Encoding.UTF8.GetString(uncompressedData);
         }
         return string.Empty;

@@ -109,7 +109,7 @@ public partial class JourneyComponent : ComponentBase
             // value overwritten in place; if none matches, a new "ImageUrl" entry is added.
             var imageUrlKey = element.Keys.FirstOrDefault(key => key.Equals("ImageUrl", StringComparison.OrdinalIgnoreCase), "ImageUrl") ;
             // Replaces the raw image URL with a cache URL sized 320 by 200 for the cards.
-            element[imageUrlKey] = ElementUtils.GetImageCacheUrl(NavigationService.BaseUri, (string?)element.ImageUrl, CompanyId, TenantId, 320, 200);
+            element[imageUrlKey] = ElementUtils.GetImageCacheUrl(NavigationService.BaseUri, element.ImageUrl, CompanyId, TenantId, 320, 200);
         }
 
         Elements = elements.ToList();

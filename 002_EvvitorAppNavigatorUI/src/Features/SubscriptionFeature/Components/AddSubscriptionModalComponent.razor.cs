@@ -137,7 +137,7 @@ public class AddSubscriptionModalComponent : ComponentBase, IDisposable
         }
 
         subscriptionGroups.AddRange(subscriptionGroupsView.Values);
-        var page = 1;
+        var page = PAGE;
         // Paging continues while more items exist than the pages read so far can hold. With a
         // TotalCount of 45 and a page size of 20, pages 2 and 3 are requested and the loop stops
         // at 60.
