@@ -319,9 +319,9 @@ namespace Evvitor.App.Navigator.UI.Services
             }
 
             // HashSets make repeated instance ids harmless when several elements share a provider.
-            if (liveDataProviderToIds.TryGetValue(liveDataProviderInfoOfMainKpi.LiveDataProviderId, out var ids1))
+            if (liveDataProviderToIds.TryGetValue(liveDataProviderInfoOfMainKpi.LiveDataProviderId, out var instanceIds))
             {
-                ids1.Add(liveDataProviderInfoOfMainKpi.InstanceId);
+                instanceIds.Add(liveDataProviderInfoOfMainKpi.InstanceId);
             }
             else
             {

@@ -28,7 +28,7 @@ public class MatrixComponent : ComponentBase
     /// keep the same count and order as the five journey headers and the hand-written card rows.
     /// Otherwise, columns fall out of line.
     /// </summary>
-    private List<(string OI, string Description, string src, string kpi, string Text)> Items { get; set; } = new()
+    private List<(string Title, string Description, string src, string kpi, string Text)> Items { get; set; } = new()
     {
         (
             "Procurement of Direct Materials",
