@@ -144,7 +144,10 @@ public class SearchResultJobTests : BunitContext
         cut.Find("input[type=text]").KeyUp(new KeyboardEventArgs { Code = "KeyE" });
         cut.Find("input[type=text]").KeyUp(new KeyboardEventArgs { Code = "Enter" });
 
-        Assert.EndsWith("/search", context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().Uri);
-        Assert.Equal("proce", context.Services.GetRequiredService<IState<SearchResultState>>().Value.SearchParameters.SearchTerm);
+        cut.WaitForAssertion(() =>
+        {
+            Assert.EndsWith("/search", context.Services.GetRequiredService<Microsoft.AspNetCore.Components.NavigationManager>().Uri);
+            Assert.Equal("proce", context.Services.GetRequiredService<IState<SearchResultState>>().Value.SearchParameters.SearchTerm);
+        }, TimeSpan.FromSeconds(5));
     }
 }
