@@ -198,9 +198,10 @@ public class ActionCenterTests : ActionCenterFixture
         foreach (var (typed, user) in new[] { ("Ben", "Ben Miller"), ("Carla", "Carla Rossi") })
         {
             cut.Find("input").Input(typed);
-            cut.WaitForAssertion(() => cut.FindAll("li").Single(l => l.TextContent == user).Click());
+            cut.WaitForAssertion(() => Assert.Contains(cut.FindAll("li"), l => l.TextContent == user));
+            await cut.FindAll("li").Single(l => l.TextContent == user).ClickAsync(new());
         }
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "Ok").Click();
+        await cut.FindAll("button").First(b => b.TextContent.Trim() == "Ok").ClickAsync(new());
 
         Assert.Equal(Guid.Parse(Carla), Assert.Single(confirmed!).UserId);
     }
