@@ -30,10 +30,10 @@ public class ActionCenterTests : ActionCenterFixture
          {"id":"00000000-0000-0000-0000-000000000003","name":"Send invoice","state":1,"type":4,"userId":"{{Anna}}","involvedUserIds":["{{Anna}}"]}]
         """;
 
-    private static void Pick<T>(IRenderedComponent<T> cut, string toggle, string item) where T : Microsoft.AspNetCore.Components.IComponent
+    private static async Task Pick<T>(IRenderedComponent<T> cut, string toggle, string item) where T : Microsoft.AspNetCore.Components.IComponent
     {
-        cut.FindAll("button").First(b => b.TextContent.Trim() == toggle).Click();
-        cut.FindAll("li").First(l => l.TextContent.Trim() == item).Click();
+        await cut.FindAll("button").First(b => b.TextContent.Trim() == toggle).ClickAsync(new());
+        await cut.FindAll("li").First(l => l.TextContent.Trim() == item).ClickAsync(new());
     }
 
     private static string[] Heads(IRenderedComponent<ActionCenterComponent> cut)
@@ -55,7 +55,7 @@ public class ActionCenterTests : ActionCenterFixture
         cut.WaitForAssertion(() => Assert.Equal(["Not started (1)", "Started (2)", "Finished (0)"], Heads(cut)));
         Assert.Contains(Requests, r => r.Url == $"/api/servicebus/actions?companyId=demo&tenantId=t1&userId={Anna.ToLowerInvariant()}");
         cut.WaitForAssertion(() => Assert.Contains("Ben Miller", cut.FindAll(".sy-actions-entry").Single(e => e.TextContent.Contains("Review rules")).TextContent));
-        Pick(cut, "State", "Started");
+        await Pick(cut, "State", "Started");
         Assert.Equal(["Not started (0)", "Started (2)", "Finished (0)"], Heads(cut));
     }
 
@@ -69,8 +69,8 @@ public class ActionCenterTests : ActionCenterFixture
 
         for (var i = 0; i < 2; i++)
         {
-            cut.FindAll("button").First(b => b.TextContent.Trim() == "New").Click();
-            cut.FindAll("button").First(b => b.TextContent.Trim() == "Save action").Click();
+            await cut.FindAll("button").First(b => b.TextContent.Trim() == "New").ClickAsync(new());
+            await cut.FindAll("button").First(b => b.TextContent.Trim() == "Save action").ClickAsync(new());
         }
 
         Assert.Equal("Not started (2)", Heads(cut)[0]);
@@ -111,10 +111,10 @@ public class ActionCenterTests : ActionCenterFixture
         dispatcher.Dispatch(new SetActionModalVisibilityAction(true));
 
         cut.WaitForElement("#title");
-        Pick(cut, "Choose…", "Question");
-        Pick(cut, "Choose…", "High");
+        await Pick(cut, "Choose…", "Question");
+        await Pick(cut, "Choose…", "High");
         cut.Find("#title").Input(title);
-        cut.FindAll("button").First(b => b.TextContent.Trim() == "Submit").Click();
+        await cut.FindAll("button").First(b => b.TextContent.Trim() == "Submit").ClickAsync(new());
 
         if (title.Length > 0)
         {
@@ -144,15 +144,15 @@ public class ActionCenterTests : ActionCenterFixture
     }
 
     [Fact]
-    public void FilterBar_ChangesOneCriterionAtATime_MarksTheAppliedOnes_AndClearingKeepsTheGrouping()
+    public async Task FilterBar_ChangesOneCriterionAtATime_MarksTheAppliedOnes_AndClearingKeepsTheGrouping()
     {
         var args = new UserActionsFilterArgs { SearchText = "credit", State = State.Started, SortBy = ActionGrouping.Priority };
         UserActionsFilterArgs? sent = null;
         var cut = Render<UserActionsFilterBar>(p => p.Add(x => x.CurrentFilterArgs, args).Add(x => x.OnFilterChanged, a => sent = a));
 
-        Pick(cut, "Type", "Manual");
+        await Pick(cut, "Type", "Manual");
         Assert.Equal(args with { Type = ActionType.Manual }, sent);
-        Pick(cut, "State", "Finished");
+        await Pick(cut, "State", "Finished");
         Assert.Equal(args with { State = State.Finished }, sent);
         cut.FindAll("button").First(b => b.TextContent.Trim() == "State").Click();
         Assert.Equal(["Started"], cut.FindAll("li.font-bold").Select(l => l.TextContent.Trim()));
