@@ -78,12 +78,13 @@ public class DetailModalTests
     [Theory]
     [InlineData("")]
     [InlineData("policy")]
-    public async Task AMultiLineValue_ShowsItsTextAsWritten(string searchText)
+    public async Task AMultiLineOrStringValue_ShowsItsTextAsWritten(string searchText)
     {
-        var (effects, _) = CreateEffects(ElementJson.Replace("Resolve\\nand learn", "Answer within 2 days <see policy>"));
+        var (effects, _) = CreateEffects(ElementJson.Replace("Resolve\\nand learn", "Answer within 2 days <see policy>").Replace("\"Name\":\"Customer Complaint Handling\"", "\"Name\":\"Complaints <policy>\""));
         var dispatcher = new RecordingDispatcher();
         await effects.OnSelectFullDetailElementAction(new SelectFullDetailElementAction(Guid.Parse("f4249ca3-38ef-57a2-a134-3c8270341e3f"), false), dispatcher);
-        var purpose = Assert.Single(dispatcher.Actions.OfType<SetSelectedDetailElementAction>()).DisplayData.Single(d => d.Property.Name == "purpose");
+        var data = Assert.Single(dispatcher.Actions.OfType<SetSelectedDetailElementAction>()).DisplayData;
+        var (purpose, name) = (data.Single(d => d.Property.Name == "purpose"), data.Single(d => d.Property.Name == "name"));
 
         await using var context = new BunitContext();
         context.JSInterop.Mode = JSRuntimeMode.Loose;
@@ -92,7 +93,11 @@ public class DetailModalTests
         var cut = context.Render<MultiLinePropertyComponent>(p => p.Add(c => c.DataProvider, (MultiLineDataProvider)purpose.DataProvider)
             .Add(c => c.SelectedFilters, new DetailModalFilterArgs { SearchText = searchText }).Add(c => c.UiDisplay, purpose));
 
+        var text = context.Render<StringPropertyComponent>(p => p.Add(c => c.DataProvider, (DefaultDataProvider)name.DataProvider)
+            .Add(c => c.SelectedFilters, new DetailModalFilterArgs { SearchText = searchText }).Add(c => c.UiDisplay, name));
+
         Assert.Equal("Answer within 2 days <see policy>", cut.Find("[data-id=collapsible-text]").TextContent.Trim());
+        Assert.Equal("Complaints <policy>", text.Find("[data-id=collapsible-text]").TextContent.Trim());
     }
 
     [Fact]

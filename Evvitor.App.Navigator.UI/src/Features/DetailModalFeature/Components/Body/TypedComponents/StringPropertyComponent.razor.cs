@@ -37,11 +37,11 @@ public class StringPropertyComponent : ComponentBase
             string value = DataProvider.GetValue(SelectedFilters);
 
             if (SelectedFilters?.IsDefault ?? false)
-                return value;
+                return WebUtility.HtmlEncode(value);
 
             // A null value stays null. Otherwise matches of the search text are highlighted,
-            // unless the filters are default.
-            return value == null ? null : Utils.Utils.ReturnHighlightedText(value, SelectedFilters?.SearchText);
+            // unless the filters are default. The value is encoded like the name.
+            return value == null ? null : Utils.Utils.ReturnHighlightedText(WebUtility.HtmlEncode(value), WebUtility.HtmlEncode(SelectedFilters?.SearchText));
         }
     }
 
