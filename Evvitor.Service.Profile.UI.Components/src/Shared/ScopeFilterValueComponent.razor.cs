@@ -175,11 +175,13 @@ public class ScopeFilterValueComponent : ComponentBase
     {
       await InvokeAsync(() =>
       {
-        // An older search that answers after a newer one is dropped.
+        // An older search that answers after a newer one is dropped, and one for the same text
+        // replaces the entries that it would repeat.
         if (name != (string.IsNullOrWhiteSpace(InputValue) ? "*" : InputValue))
         {
           return;
         }
+        SearchedElements.Clear();
 
         // Already chosen entries are excluded by ContainerId; if every hit is chosen, the list stays
         // hidden.
