@@ -61,6 +61,8 @@ public partial class EvaluationWidgetComponent : WidgetComponentBase<EvaluationW
 
     private EvaluationWidgetSearchArgs? _previousSearchArgs;
 
+    private int _loadVersion;
+
     [Inject] private ISearchApi SearchApi { get; init; } = null!;
 
     private long TotalCount { get; set; }
@@ -97,6 +99,7 @@ public partial class EvaluationWidgetComponent : WidgetComponentBase<EvaluationW
             return;
         }
 
+        var loadVersion = ++_loadVersion;
         ElementsAreLoading = true;
 
         var response = await SearchApi
@@ -118,6 +121,8 @@ public partial class EvaluationWidgetComponent : WidgetComponentBase<EvaluationW
                     validFromUpper: searchArgs.SelectedTimespan.End,
                     typeOfInformationFilters: searchArgs.InfoTypeFilterValues,
                     states: searchArgs.SelectedStates));
+
+        if (loadVersion != _loadVersion) return;
 
         // Any failed or empty response resets the list, facets and users to empty rather than
         // keeping the previous results.
