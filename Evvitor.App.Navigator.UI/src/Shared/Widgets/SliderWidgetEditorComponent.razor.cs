@@ -68,9 +68,14 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
         public override async Task<SliderWidgetConfiguration> Save(OperationMode mode)
         {
             // One request per selected file, run one after another. If a slide got several files,
-            // each is uploaded in turn under the same element id.
+            // each is uploaded in turn under the same element id. A slide removed since is skipped.
             foreach (var (element, file, lcid) in _filesToAdd)
             {
+                if (!EditedConfiguration.Elements.Any(e => e.Id == element.Id))
+                {
+                    continue;
+                }
+
                 await UploadImage(element, file, lcid);
             }
 

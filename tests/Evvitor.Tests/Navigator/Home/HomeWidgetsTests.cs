@@ -115,6 +115,22 @@ public class HomeWidgetsTests : HomeFixture
     }
 
     [Fact]
+    public async Task SliderEditor_UploadsNoPictureOfASlideRemovedBeforeSave()
+    {
+        Answer = (request, _) => Task.FromResult((HttpStatusCode.NotFound, ""));
+        var editor = Render<SliderWidgetEditorComponent>(p => p
+            .Add(x => x.Configuration, new SliderWidgetConfiguration()).Add(x => x.ApplicationContext, Context).Add(x => x.ViewId, "home").Add(x => x.LCID, 1033));
+
+        editor.FindAll("button").First(b => b.TextContent == "Add new").Click();
+        editor.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromBinary([1, 2, 3], "slide.png", contentType: "image/png"));
+        editor.FindAll("button").First(b => b.TextContent == "Delete").Click();
+        var saved = await editor.InvokeAsync(() => editor.Instance.Save(OperationMode.Edit));
+
+        Assert.Empty(saved.Elements);
+        Assert.DoesNotContain(Sent, x => x.Request.Method == HttpMethod.Put);
+    }
+
+    [Fact]
     public void Overview_ShowsTheNewestSearch_WhenAnOlderSearchIsAnsweredLast()
     {
         var seed = new Dictionary<string, string[]> { ["processes"] = ["Order to Cash", "Invoicing", "Order Processing"], ["documents"] = ["Credit Policy"] };
