@@ -188,7 +188,13 @@ public partial class JournalComponent : FluxorComponent
                 Mode = ViewMode.Single
             };
 
+        // An older load that answers after the route moved on to another element is dropped.
+        var requestedElementId = ElementId;
         var response = await SearchApi.GetJournalElement(options);
+        if (requestedElementId != ElementId)
+        {
+            return;
+        }
 
         // Both failure and an empty result end here alike.
         if (!response.IsSuccessStatusCode || response.Content is null || response.Content.Values.Count == 0)
@@ -204,6 +210,10 @@ public partial class JournalComponent : FluxorComponent
         if (Element.Type == "knowledgeStructureDocument")
         {
             await LoadChapters(Element);
+            if (requestedElementId != ElementId)
+            {
+                return;
+            }
         }
 
         SetContent(Element);
