@@ -114,6 +114,7 @@ public partial class ProcessJournalComponent : ComponentBase
             // Lists are cleared and rendered first so the previous element's data is not shown
             // while the new one loads.
             ContentElements = ImmutableList<JournalElement>.Empty;
+            GraphicJson = null;
             Tasks = ImmutableList<JournalElement>.Empty;
             Relations = ImmutableList<JournalElement>.Empty;
             ReverseRelations = ImmutableList<JournalElement>.Empty;
