@@ -397,8 +397,13 @@ namespace Evvitor.App.Navigator.UI.Services
         protected override void NavigateToCore(string uri, NavigationOptions options)
         {
             // Uri is set before delegating so this instance's Uri reflects the target at once; a
-            // leading slash is dropped so a relative path stays under BaseUri.
-            Uri = ToAbsoluteUri(uri?.TrimStart('/') ?? string.Empty).ToString();
+            // leading slash is dropped so a relative path stays under BaseUri. A same-host address
+            // outside BaseUri (another scheme or port) leaves the app and isn't taken.
+            var target = ToAbsoluteUri(uri?.TrimStart('/') ?? string.Empty).ToString();
+            if (target.StartsWith(BaseUri, StringComparison.Ordinal))
+            {
+                Uri = target;
+            }
 
             _navigationManager.NavigateTo(uri, options);
         }

@@ -131,6 +131,14 @@ public class HomeWidgetsTests : HomeFixture
     }
 
     [Fact]
+    public async Task ABannerLinkToTheAppsHostOnAnotherPort_IsFollowedOutOfTheApp()
+    {
+        await Services.GetRequiredService<Evvitor.App.Navigator.UI.Services.INavigationService>().NavigateToLink("https://localhost:8443/demo/t1/search");
+
+        Assert.Equal("https://localhost:8443/demo/t1/search", Services.GetRequiredService<Bunit.TestDoubles.BunitNavigationManager>().History.First().Uri);
+    }
+
+    [Fact]
     public void Overview_ShowsTheNewestSearch_WhenAnOlderSearchIsAnsweredLast()
     {
         var seed = new Dictionary<string, string[]> { ["processes"] = ["Order to Cash", "Invoicing", "Order Processing"], ["documents"] = ["Credit Policy"] };
