@@ -188,6 +188,12 @@ public class FilterUsersSheetComponent : ComponentBase
             return;
 
         var apiResponse = await SearchApi.GetUsersSearchResultAsync(options);
+        // An answer for a term that the box no longer holds is dropped.
+        if (searchTerm != SearchTerm)
+        {
+            return;
+        }
+
         FoundUsers = apiResponse is { IsSuccessStatusCode: true, Content: not null }
             ? apiResponse.Content.Values.Select(x => x.Document.ToSubscriptionViewModel()).ToImmutableList()
             : ImmutableList.Create<User>();
