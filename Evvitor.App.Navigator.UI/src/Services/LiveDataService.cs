@@ -200,9 +200,9 @@ namespace Evvitor.App.Navigator.UI.Services
                 // The local time is relabelled as UTC without conversion, e.g. 14:30 local becomes
                 // "…T14:30:00Z".
                 var from = DateTime.SpecifyKind(liveDataInfoFrom, DateTimeKind.Utc)
-                    .ToString("yyyy-MM-ddTHH:mm:ssZ");
+                    .ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
                 var to = DateTime.SpecifyKind(liveDataInfoTo ?? DateTime.Now, DateTimeKind.Utc)
-                    .ToString("yyyy-MM-ddTHH:mm:ssZ");
+                    .ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
 
                 var body = new LiveDataRequestBody
                 {

@@ -43,7 +43,11 @@ public class LiveDataServiceTests : BunitContext
         var range = Services.GetRequiredService<IStateSelection<GlobalState, LiveDataInfo>>();
         range.Select(s => s.LiveDataInfo);
 
+        // Under a culture with another calendar the range still goes out in Gregorian years.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("th-TH");
         var json = await service.LoadLiveData(Process, forElement, user, range);
+        System.Globalization.CultureInfo.CurrentCulture = culture;
 
         // The steps of the process with live data, then per step its KPIs until the first main one (no KPI above it).
         Assert.Contains($"element/VersionId eq '{Process.ToString().ToUpperInvariant()}'", _searchFilters[0]);
@@ -51,6 +55,7 @@ public class LiveDataServiceTests : BunitContext
         var request = Assert.Single(_liveData.Requests);
         Assert.Equal($"http://host/api/graphics/{Provider}/liveData?storageId=tenant", request.Url);
         Assert.Equal(["i-a", "i-b"], JObject.Parse(request.Body)["kpiInstanceIds"]!.Select(x => (string)x!));
+        Assert.Contains($"\"endDate\":\"{DateTime.Now.Year}-", request.Body);
         Assert.Equal(providerAnswers, forElement.IsAvailable);
         Assert.True(forElement.LoadedAfterElementChanged);
         if (providerAnswers)
