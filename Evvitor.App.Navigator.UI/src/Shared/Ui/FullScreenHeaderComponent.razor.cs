@@ -411,6 +411,7 @@ public partial class FullScreenHeaderComponent : FluxorComponent
         SuggestedResults.Clear();
         AutocompleteValues.Clear();
         SuggestionsFullCount = 0;
+        CurrentSuggestedResult = null;
         LoadingSuggestions = true;
         SuggestionTimer.Start();
         StateHasChanged();
