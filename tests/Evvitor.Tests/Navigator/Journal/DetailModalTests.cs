@@ -2,6 +2,7 @@ using System.Collections.Immutable;
 using System.Reflection;
 using Bunit;
 using Evvitor.App.Navigator.Models.DataTransferObjects;
+using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Components;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Components.Body.TypedComponents;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models;
 using Evvitor.App.Navigator.UI.Features.DetailModalFeature.Models.Data;
@@ -70,7 +71,7 @@ public class DetailModalTests
 
         await effects.OnLoadReleaseHistoryElementsAction(new LoadReleaseHistoryElementsAction(selected.Element.ContainerId), dispatcher);
 
-        Assert.Collection(dispatcher.Actions.OfType<SetReleaseHistoryElementsAction>(), cleared => Assert.Empty(cleared.Elements),
+        Assert.Collection(dispatcher.Actions.OfType<SetReleaseHistoryElementsAction>(), cleared => Assert.Null(cleared.Elements),
             loaded => Assert.Equal(["2.0", "1.0"], loaded.Elements.Select(e => e.Version)));
         Assert.Contains(handler.Requests, r => r.Body?.Contains("\"mode\":\"releaseHistory\"") == true && r.Body.Contains("ContainerId eq \\u0027a8e379a4-4098-5118-a6dc-06a1dc7317ef"));
     }
@@ -98,6 +99,19 @@ public class DetailModalTests
 
         Assert.Equal("Answer within 2 days <see policy>", cut.Find("[data-id=collapsible-text]").TextContent.Trim());
         Assert.Equal("Complaints <policy>", text.Find("[data-id=collapsible-text]").TextContent.Trim());
+    }
+
+    [Fact]
+    public async Task AReleaseHistoryWithNoEntries_ShowsItsTabAsLoaded()
+    {
+        await using var context = new BunitContext();
+        context.Services.AddLocalization().AddSingleton<IDateService, DateService>().AddSingleton<IDispatcher>(new RecordingDispatcher())
+            .AddSingleton(DispatchProxy.Create<INavigationService, GraphicComponentsTests.FakeProxy>());
+
+        var tab = context.Render<DetailsReleaseHistoryTab>(p => p.Add(c => c.ReleaseHistoryElements, []));
+
+        Assert.False(tab.Find("button").HasAttribute("disabled"));
+        Assert.Empty(tab.FindAll(".fa-spin"));
     }
 
     [Fact]

@@ -17,7 +17,7 @@ namespace Evvitor.App.Navigator.UI.Features.DetailModalFeature.Components;
 public class DetailsReleaseHistoryTab : ComponentBase {
     [Parameter] public bool SideBySide { get; init; } = false;
     
-    [Parameter] public List<JournalsCommon.ReleaseHistoryElement> ReleaseHistoryElements { get; init; } = new();
+    [Parameter] public List<JournalsCommon.ReleaseHistoryElement>? ReleaseHistoryElements { get; init; } = new();
 
     [Parameter] public DateTime? ReviewDate { get; init; }
 
@@ -32,9 +32,8 @@ public class DetailsReleaseHistoryTab : ComponentBase {
     protected override void BuildRenderTree(RenderTreeBuilder builder) {
         builder.OpenComponent<Tab>(0);
         builder.AddComponentParameter(1, "Title", Localizer["Journal_ReleaseHistory"].Value);
-        // An empty list is treated as still loading, so a history with no entries shows the
-        // loading state rather than an empty list.
-        builder.AddComponentParameter(2, "IsLoading", ReleaseHistoryElements.Count == 0);
+        // A null list is still loading; a loaded history with no entries shows an empty list.
+        builder.AddComponentParameter(2, "IsLoading", ReleaseHistoryElements is null);
         builder.AddComponentParameter(3, "ChildContent", (RenderFragment)(content => {
             content.OpenElement(0, "div");
             content.AddAttribute(1, "data-id", "tab-content-releasehistory");
@@ -44,7 +43,7 @@ public class DetailsReleaseHistoryTab : ComponentBase {
             content.AddAttribute(2, "class", "relative " + (SideBySide ? "" : "overflow-y-auto overscroll-contain scrollbar-thin scrollbar-thumb-trueGray-300 scrollbar-track-transparent scrollbar-thumb-rounded-full scrollbar-track-rounded-full -mr-5 pr-5 flex-1"));
             content.OpenComponent<ReleaseHistoryComponent>(3);
             content.AddComponentParameter(4, "ReviewDate", ReviewDate);
-            content.AddComponentParameter(5, "ReleaseHistoryElements", ReleaseHistoryElements);
+            content.AddComponentParameter(5, "ReleaseHistoryElements", ReleaseHistoryElements ?? new());
             content.CloseComponent();
             content.CloseElement();
         }));

@@ -86,7 +86,7 @@ public class DetailModalEffects
     IDispatcher dispatcher)
   {
     IFullDetailElement? element;
-    dispatcher.Dispatch(new SetReleaseHistoryElementsAction([]));
+    dispatcher.Dispatch(new SetReleaseHistoryElementsAction(null));
     // The loading flag is cleared when the scope ends, including on the early return.
     using (new LoadingScope(dispatcher, new SetIsLoadingAction(true)))
     {

@@ -68,5 +68,5 @@ public record DetailModalState
   /// Unlike the other members this has a public setter, so it can change after the record is
   /// created.
   /// </summary>
-  public IImmutableList<ReleaseHistoryElement> ReleaseHistoryElements { get; set; } = ImmutableList<ReleaseHistoryElement>.Empty;
+  public IImmutableList<ReleaseHistoryElement>? ReleaseHistoryElements { get; set; } = ImmutableList<ReleaseHistoryElement>.Empty;
 }

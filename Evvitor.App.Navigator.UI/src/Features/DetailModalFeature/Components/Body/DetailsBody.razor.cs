@@ -123,15 +123,15 @@ public class DetailsBody : ComponentBase {
             }
 
             // The history tab depends on Element.VersionHistory, but its rows come from
-            // ReleaseHistoryElements. It can therefore appear while that list is still empty, and
-            // the tab then shows as loading.
+            // ReleaseHistoryElements. It can therefore appear while that list is still loading (null),
+            // and the tab then shows as loading.
             if (Element.VersionHistory.Any()) {
                 content.OpenComponent<DetailsReleaseHistoryTab>(5);
                 content.AddComponentParameter(6, "SideBySide", DialogCentered);
                 content.AddComponentParameter(7, "ReviewDate", Element.ReviewDate);
                 // ToList hands the child a new List, because the child parameter is List and not
                 // IImmutableList.
-                content.AddComponentParameter(8, "ReleaseHistoryElements", ReleaseHistoryElements.ToList());
+                content.AddComponentParameter(8, "ReleaseHistoryElements", ReleaseHistoryElements?.ToList());
                 content.CloseComponent();
             }
         }));
