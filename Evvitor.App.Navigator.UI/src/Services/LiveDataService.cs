@@ -197,11 +197,11 @@ namespace Evvitor.App.Navigator.UI.Services
 
                 var liveDataInfoTo = endDate != default ? endDate : _globalState.Value.LiveDataInfo.EndDate;
                 var liveDataInfoFrom = currentLiveDataInfo ?? DateTime.Now.AddDays(-1);
-                // The local time is relabelled as UTC without conversion, e.g. 14:30 local becomes
-                // "…T14:30:00Z".
-                var from = DateTime.SpecifyKind(liveDataInfoFrom, DateTimeKind.Utc)
+                // Local times are converted to UTC, e.g. 14:30 at UTC+2 becomes "…T12:30:00Z"; the
+                // state's range is UTC already and stays as it is.
+                var from = liveDataInfoFrom.ToUniversalTime()
                     .ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
-                var to = DateTime.SpecifyKind(liveDataInfoTo ?? DateTime.Now, DateTimeKind.Utc)
+                var to = (liveDataInfoTo ?? DateTime.Now).ToUniversalTime()
                     .ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
 
                 var body = new LiveDataRequestBody

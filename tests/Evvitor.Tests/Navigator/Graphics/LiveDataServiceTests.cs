@@ -43,7 +43,8 @@ public class LiveDataServiceTests : BunitContext
         var range = Services.GetRequiredService<IStateSelection<GlobalState, LiveDataInfo>>();
         range.Select(s => s.LiveDataInfo);
 
-        // Under a culture with another calendar the range still goes out in Gregorian years.
+        // Under a culture with another calendar the range still goes out in Gregorian years, and in UTC
+        // away from UTC (the tests' run settings set the time zone).
         var culture = System.Globalization.CultureInfo.CurrentCulture;
         System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("th-TH");
         var json = await service.LoadLiveData(Process, forElement, user, range);
@@ -55,7 +56,7 @@ public class LiveDataServiceTests : BunitContext
         var request = Assert.Single(_liveData.Requests);
         Assert.Equal($"http://host/api/graphics/{Provider}/liveData?storageId=tenant", request.Url);
         Assert.Equal(["i-a", "i-b"], JObject.Parse(request.Body)["kpiInstanceIds"]!.Select(x => (string)x!));
-        Assert.Contains($"\"endDate\":\"{DateTime.Now.Year}-", request.Body);
+        Assert.InRange(DateTime.UtcNow - (DateTime)JObject.Parse(request.Body)["endDate"]!, TimeSpan.Zero, TimeSpan.FromMinutes(5));
         Assert.Equal(providerAnswers, forElement.IsAvailable);
         Assert.True(forElement.LoadedAfterElementChanged);
         if (providerAnswers)
