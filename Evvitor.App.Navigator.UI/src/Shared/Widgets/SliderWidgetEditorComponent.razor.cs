@@ -76,7 +76,7 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
                     continue;
                 }
 
-                await UploadImage(element, file, lcid);
+                await UploadImage(element, file, lcid, mode);
             }
 
             foreach (var file in _filesToRemove)
@@ -188,12 +188,12 @@ namespace Evvitor.App.Navigator.UI.Shared.Widgets
         /// Uploads one file under the element's id. The stored URL is then updated only for the
         /// language the file was chosen in.
         /// </summary>
-        private async Task UploadImage(SliderWidgetElement element, IBrowserFile file, int lcid)
+        private async Task UploadImage(SliderWidgetElement element, IBrowserFile file, int lcid, OperationMode mode)
         {
             // 5 << 20 is 5,242,880 bytes (5 MiB), the largest stream that will be read. The
             // element id is passed as the part's file name.
             var upload = new StreamPart(file.OpenReadStream(5 << 20), element.Id);
-            var response = await WidgetApi.AddOrUpdateWidgetImage(ApplicationContext.Company.Id, ApplicationContext.Storage.Id, ViewId, typeof(SliderWidgetConfiguration).Name, element.Id, OperationMode.Edit, upload);
+            var response = await WidgetApi.AddOrUpdateWidgetImage(ApplicationContext.Company.Id, ApplicationContext.Storage.Id, ViewId, typeof(SliderWidgetConfiguration).Name, element.Id, mode, upload);
 
             // The URL comes from the Location header, not from the body. A non-empty body is taken
             // to mean the header is present.
