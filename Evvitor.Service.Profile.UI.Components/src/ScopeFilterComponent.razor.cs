@@ -215,10 +215,12 @@ namespace Evvitor.Service.Profile.UI.Components {
         /// </summary>
         /// <returns>A task containing the asynchronous operation.</returns>
         protected override Task OnInitializedAsync() {
-            // Create a context.
-            _ = InvokeAsync(GetScopeFilter);
+            // The first parameter pass's Lcid is loaded here, so OnParametersSetAsync doesn't
+            // start a second load beside this one.
+            _previousLcid = Lcid;
 
-            return base.OnInitializedAsync();
+            // Create a context.
+            return InvokeAsync(GetScopeFilter);
         }
 
         /// <summary>
@@ -226,9 +228,8 @@ namespace Evvitor.Service.Profile.UI.Components {
         /// </summary>
         /// <returns>A task containing the asynchronous operation.</returns>
         protected override Task OnParametersSetAsync() {
-            // _previousLcid starts at 0, so any non-zero Lcid on the first parameter pass also
-            // starts a load. After that, only a language change reloads, because the element
-            // searches depend on the culture.
+            // The first load runs from OnInitializedAsync. After that, only a language change
+            // reloads, because the element searches depend on the culture.
             if (_previousLcid != Lcid) {
                 _previousLcid = Lcid;
 

@@ -35,6 +35,8 @@ public class ScopeFilterComponentTests
         var again = Render();
         again.WaitForAssertion(() => Assert.Equal("Quality manager", again.Find(".sy-tag span").TextContent));
         Assert.Equal([role.ContainerId], changes[^1].Roles);
+        // The save's change and one from loading again, not one per load.
+        Assert.Equal(2, changes.Count);
     }
 
     [Fact]
