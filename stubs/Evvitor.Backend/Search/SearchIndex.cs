@@ -111,6 +111,8 @@ public sealed class SearchIndex
             }
         }
 
+        // The index answers a change-type list with no values as an empty list, not a missing field.
+        element["TypeOfChange"] ??= new JsonArray();
         return element;
     }
 }
